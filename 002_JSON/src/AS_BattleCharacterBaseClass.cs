@@ -21,7 +21,7 @@ public abstract class AS_BattleCharacterBaseClass : MonoBehaviour
     public int terrainSkillLevel = 0;
     public int action2SkillID = 0;
 
-    public AS_UnitType type1 = AS_UnitType.INVALID;
+    public AS_UnitType type1 = AS_UnitType.NONE;
     public AS_Element element1 = AS_Element.INVALID;
     public int race = 0;
     public int race2 = 0;
@@ -115,7 +115,7 @@ public abstract class AS_BattleCharacterBaseClass : MonoBehaviour
 
     public List<AS_AttributeOverride> attackRaceDefOverrideList = new List<AS_AttributeOverride>();
 
-    public AS_CharacterState state = AS_CharacterState.WAIT;
+    public AS_CharacterState state = AS_CharacterState.CHAR_WAIT;
 
     public abstract void AddHP(int val);
     public abstract void RegenAddHP(int val);

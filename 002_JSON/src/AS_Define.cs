@@ -125,8 +125,8 @@ public class AS_Define
     /// <returns>Opposite side for current side.</returns>
     public static AS_Side GetOppositeSide(AS_Side side)
     {
-        // Any value other than SIDE_LEFT maps to SIDE_LEFT, not only SIDE_RIGHT.
-        return (side == AS_Side.SIDE_LEFT) ? AS_Side.SIDE_RIGHT : AS_Side.SIDE_LEFT;
+        // Any value other than PLAYER_SIDE maps to PLAYER_SIDE, not only ENEMY_SIDE.
+        return (side == AS_Side.PLAYER_SIDE) ? AS_Side.ENEMY_SIDE : AS_Side.PLAYER_SIDE;
     }
 
     /// <summary>

@@ -306,8 +306,8 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
         AS_Localization localization = AS_ProjectSetting.Instance.localization;
 
         switch (localization) {
-            case AS_Localization.Japanese:
-                if (AS_ProjectSetting.Instance.server == AS_ServerType.Test) {
+            case AS_Localization.eLang_Japanese:
+                if (AS_ProjectSetting.Instance.server == AS_ServerType.SERVER_TEST) {
                     if ((UnityEngine.Application.platform == UnityEngine.RuntimePlatform.IPhonePlayer) || (Instance.isDebugIPhoneAssetBundle)) {
                         patchPath = "http://cdn-jp.example/ios/test/2.0JP";
                     } else {
@@ -316,7 +316,7 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
 
                     serverPath = "http://test-jp.example/asserver";
                     eventDataPath = "http://test-jp.example/asevent";
-                } else if (AS_ProjectSetting.Instance.server == AS_ServerType.AdHoc) {
+                } else if (AS_ProjectSetting.Instance.server == AS_ServerType.SERVER_TEMP) {
                     if ((UnityEngine.Application.platform == UnityEngine.RuntimePlatform.IPhonePlayer) || (Instance.isDebugIPhoneAssetBundle)) {
                         patchPath = "http://cdn-jp.example/ios/test/2.0JP";
                     } else {
@@ -1010,7 +1010,7 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
         Boomlagoon.JSON.JSONObject saveObject = null;
         saveObject = new Boomlagoon.JSON.JSONObject();
         saveObject["saveVersion"] = SAVE_VERSION;
-        if (AS_ProjectSetting.Instance.localization == AS_Localization.Japanese) {
+        if (AS_ProjectSetting.Instance.localization == AS_Localization.eLang_Japanese) {
             saveObject["clientVersion"] = System.Convert.ToSingle(AS_Define.CLIENT_VERSION_JP);
         } else {
             saveObject["clientVersion"] = System.Convert.ToSingle(AS_Define.CLIENT_VERSION);

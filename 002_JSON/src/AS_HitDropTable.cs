@@ -254,19 +254,19 @@ public class AS_HitDropTable : MonoBehaviour
         {
             if(string.Compare(pair.Key, "money", true) == 0)
             {
-                drop.table[(int)AS_DropType.Money]          = (float)pair.Value.Number;   
+                drop.table[(int)AS_DropType.MONEY]          = (float)pair.Value.Number;   
             }
             else if(string.Compare(pair.Key, "soul", true) == 0)
             {
-                drop.table[(int)AS_DropType.Soul]           = (float)pair.Value.Number;
+                drop.table[(int)AS_DropType.SOUL]           = (float)pair.Value.Number;
             }
             else if(string.Compare(pair.Key, "ss", true) == 0)
             {
-                drop.table[(int)AS_DropType.SkillStone]     = (float)pair.Value.Number;
+                drop.table[(int)AS_DropType.S_STONE]     = (float)pair.Value.Number;
             }
             else if(string.Compare(pair.Key, "rs", true) == 0)
             {
-                drop.table[(int)AS_DropType.RecoverStone]   = (float)pair.Value.Number;
+                drop.table[(int)AS_DropType.R_STONE]   = (float)pair.Value.Number;
             }
             else if(string.Compare(pair.Key, "ssMin", true) == 0)
             {
@@ -296,27 +296,27 @@ public class AS_HitDropTable : MonoBehaviour
         {
             if(string.Compare(pair.Key, "money", true) == 0)
             {
-                drop.table[(int)AS_DropType.Money]          = (float)pair.Value.Number;   
+                drop.table[(int)AS_DropType.MONEY]          = (float)pair.Value.Number;   
             }
             else if(string.Compare(pair.Key, "soul", true) == 0)
             {
-                drop.table[(int)AS_DropType.Soul]           = (float)pair.Value.Number;
+                drop.table[(int)AS_DropType.SOUL]           = (float)pair.Value.Number;
             }
             else if(string.Compare(pair.Key, "bss", true) == 0)
             {
-                drop.table[(int)AS_DropType.BigSkillStone]  = (float)pair.Value.Number;
+                drop.table[(int)AS_DropType.BS_STONE]  = (float)pair.Value.Number;
             }
             else if(string.Compare(pair.Key, "brs", true) == 0)
             {
-                drop.table[(int)AS_DropType.BigRecoverStone]= (float)pair.Value.Number;
+                drop.table[(int)AS_DropType.BR_STONE]= (float)pair.Value.Number;
             }
             else if(string.Compare(pair.Key, "es", true) == 0)
             {
-                drop.table[(int)AS_DropType.Essence]        = (float)pair.Value.Number;
+                drop.table[(int)AS_DropType.EXP]        = (float)pair.Value.Number;
             }
             else if(string.Compare(pair.Key, "item", true) == 0)
             {
-                drop.table[(int)AS_DropType.Item]           = (float)pair.Value.Number;
+                drop.table[(int)AS_DropType.ITEM]           = (float)pair.Value.Number;
             }
             else if(string.Compare(pair.Key, "bssMin", true) == 0)
             {

@@ -22,8 +22,8 @@ public class AS_Log
             Debug.Log(msg);
             WriteLogFile(msg);
         } else {
-            // Lower levels are more verbose: Log prints only when logLevel is NORMAL or lower.
-            if ((int)logLevel <= (int)AS_LogLevel.NORMAL) {
+            // Lower levels are more verbose: Log prints only when logLevel is DEBUG.
+            if ((int)logLevel <= (int)AS_LogLevel.DEBUG) {
                 Debug.Log(msg);
                 WriteLogFile(msg);
             }

@@ -574,23 +574,23 @@ public class AS_CharStatusClass : MonoBehaviour
 		HeaderLayer.transform.Find ("NoShd").GetComponent <tk2dTextMesh> ().text = "No. " + charDefine.ID.ToString ().PadLeft (3, '0');
 		switch(AS_ProjectSetting.Instance.localization)
 		{
-		case AS_Localization.KR:
+		case AS_Localization.eLang_Korean:
 		{
-			string str = ST.s(600000 + CharData.ID);
+			string charName = ST.s(600000 + CharData.ID);
 			TextMesh tm = HeaderLayer.transform.Find ("Name").GetComponent <TextMesh> ();
 			tm.characterSize = 10f;
-			tm.text = str;
+			tm.text = charName;
 			tm = HeaderLayer.transform.Find ("NameShd").GetComponent <TextMesh> ();
 			tm.characterSize = 10f;
-			tm.text = str;
+			tm.text = charName;
 			break;
 		}
 		default:
 		{
 			TextMesh tm = HeaderLayer.transform.Find ("Name").GetComponent <TextMesh> ();
-			string str = ST.s(600000 + CharData.ID);
-			HeaderLayer.transform.Find ("NameShd").GetComponent <TextMesh> ().text = str;
-			tm.text = str;
+			string charName = ST.s(600000 + CharData.ID);
+			HeaderLayer.transform.Find ("NameShd").GetComponent <TextMesh> ().text = charName;
+			tm.text = charName;
 			break;
 		}
 		}
@@ -657,7 +657,7 @@ public class AS_CharStatusClass : MonoBehaviour
 
 		switch(AS_ProjectSetting.Instance.localization)
 		{
-		case AS_Localization.KR:
+		case AS_Localization.eLang_Korean:
 		{
 			TextMesh tm = SkillLayer.transform.Find ("SkillName").GetComponent <TextMesh> ();
 			tm.characterSize = 9f;
@@ -848,7 +848,7 @@ public class AS_CharStatusClass : MonoBehaviour
 		tm1 = DesType.transform.Find ("TypeDes").GetComponent<TextMesh> ();
 		switch(AS_ProjectSetting.Instance.localization)
 		{
-		case AS_Localization.KR:
+		case AS_Localization.eLang_Korean:
 		{
 			tm1.lineSpacing = 0.75f;
 			break;
@@ -865,7 +865,7 @@ public class AS_CharStatusClass : MonoBehaviour
 		{
 			switch(AS_ProjectSetting.Instance.localization)
 			{
-			case AS_Localization.KR:
+			case AS_Localization.eLang_Korean:
 			{
 				TextMeshSeries.characterSize = 9f;
 				TextMeshSeries.lineSpacing = 0.7f;
@@ -1138,7 +1138,7 @@ public class AS_CharStatusClass : MonoBehaviour
 		TextMesh tm = dummy.transform.Find ("Text").GetComponent<TextMesh> ();
 		switch(AS_ProjectSetting.Instance.localization)
 		{
-		case AS_Localization.KR:
+		case AS_Localization.eLang_Korean:
 		{
 			tm.characterSize = 9f;
 			tm.lineSpacing = 0.7f;
@@ -1443,7 +1443,7 @@ public class AS_CharStatusClass : MonoBehaviour
 		if(AS_GlobalData.Instance.syncRateUIEnabled)
 		{
 			// The share button is hidden on page 1 (the sync page) and in the JP build.
-			shareButton.SetActive(curPage!=1 && AS_ProjectSetting.Instance.localization != AS_Localization.JP);
+			shareButton.SetActive(curPage!=1 && AS_ProjectSetting.Instance.localization != AS_Localization.eLang_Japanese);
 		}
 		StatusFadeInOut.MoveEffect (StatusFadeInOut.transform.localPosition.x, StatusFadeInOut.transform.localPosition.x - 1100f, 4000f, false);
 		if (AS_GlobalData.Instance.syncRateUIEnabled) {
@@ -1467,7 +1467,7 @@ public class AS_CharStatusClass : MonoBehaviour
 		curPage = curPage > 0 ? curPage - 1 : 0;
 		if(AS_GlobalData.Instance.syncRateUIEnabled)
 		{
-			shareButton.SetActive(curPage!=1 && AS_ProjectSetting.Instance.localization != AS_Localization.JP);
+			shareButton.SetActive(curPage!=1 && AS_ProjectSetting.Instance.localization != AS_Localization.eLang_Japanese);
 		}
 		StatusFadeInOut.MoveEffect (StatusFadeInOut.transform.localPosition.x, StatusFadeInOut.transform.localPosition.x + 1100f, 4000f, false);
 		if (AS_GlobalData.Instance.syncRateUIEnabled) {
@@ -1636,7 +1636,7 @@ public class AS_CharStatusClass : MonoBehaviour
 		}
 		backButton.SetActive (true);
 		FBCaption.SetActive (false);
-		shareButton.SetActive(AS_ProjectSetting.Instance.localization != AS_Localization.JP);
+		shareButton.SetActive(AS_ProjectSetting.Instance.localization != AS_Localization.eLang_Japanese);
 		bFBOK = false;
 		bFBCancel = false;
 	}

@@ -99,6 +99,7 @@ public struct AS_EggDrop
 /// </summary>
 public enum AS_Element
 {
+    INVALID = 0,
     ELE_FIRE = 1,               // 1
     ELE_WATER,                  // 2
     ELE_WOOD,                   // 3
@@ -208,35 +209,12 @@ public struct AS_LevelStat
     public int HEL;
 }
 
-public enum AS_Localization
-{
-    TraditionalChinese = 0,
-    Japanese = 1,
-    SimplifiedChinese = 2,
-}
-
 public enum AS_LogLevel
 {
     DEBUG   = 0,
     WARNING = 1,
     ERROR   = 2,
 };
-
-public enum AS_LoginGiftType
-{
-    INVALID = 0,
-    MONEY = 1,
-    FRIEND_POINT = 2,
-    MAGIC_STONE = 3,
-    CHARACTER = 4,
-    ITEM = 5,
-    GACHA_TICKET = 6,
-    STAMINA_TICKET = 7,
-    CONTINUE_TICKET = 8,
-    GACHA_TICKET_EX = 9,
-    ENERGY_TICKET = 10,
-    QUEST_TICKET = 11,
-}
 
 public enum AS_ModifierApplyTime
 {
@@ -302,13 +280,6 @@ public struct AS_QuestTerrainStateDefine
     public int startTurn;
     public bool isRepeat;
     public int coolDown;
-};
-
-public enum AS_ServerType
-{
-    TestServer = 0,
-    AdHoc = 1,
-    ProductionServer = 2,
 };
 
 public enum AS_Sex
