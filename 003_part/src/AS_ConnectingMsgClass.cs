@@ -1,0 +1,65 @@
+using System;
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// The "connecting" overlay shown while a server request is in flight, and the reconnect prompt
+/// after a timeout or a bad reply.
+/// </summary>
+public class AS_ConnectingMsgClass : MonoBehaviour {
+
+	public static AS_ConnectingMsgClass instance;
+
+	private bool connecting = false;
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	void OnDestroy()
+	{
+		instance = null;
+	}
+
+	static void CreateUI()
+	{
+		if (instance == null)
+		{
+			GameObject prefab = Resources.Load("UIPrefabs/ConnectingMsgLayer", typeof(GameObject)) as GameObject;
+			GameObject obj = Instantiate(prefab) as GameObject;
+			obj.transform.parent = GameObject.Find("tk2dCamera MainUI/Anchor (MiddleCenter)").transform;
+			obj.transform.localPosition = prefab.transform.localPosition;
+			instance = obj.GetComponent<AS_ConnectingMsgClass>();
+		}
+	}
+
+	public static void Show()
+	{
+		CreateUI();
+		instance.connecting = true;
+		instance.gameObject.SetActive(true);
+	}
+
+	public static void hide()
+	{
+		if (instance != null)
+		{
+			instance.connecting = false;
+			instance.gameObject.SetActive(false);
+		}
+	}
+
+	/// <summary>
+	/// Asks the player to retry; retry runs the request again, cancel (may be null) gives up.
+	/// </summary>
+	public static void ReConnecting(Action retry, Action cancel = null)
+	{
+		throw new NotImplementedException(); // TODO(shell)
+	}
+
+	public bool IsConnection()
+	{
+		return connecting;
+	}
+}
