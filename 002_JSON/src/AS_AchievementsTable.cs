@@ -23,6 +23,10 @@ public class AS_AchievementsTable : MonoBehaviour {
     public AS_AchievementList timeLimit = new AS_AchievementList();
     public AS_AchievementList achEvent = new AS_AchievementList();
     public static AS_AchievementsTable instance;
+
+    // Daily achievements: IDs of today's list, and its end in seconds since 1970-01-01.
+    public List<int> DailyList = new List<int>();
+    public double DailyEndTime = 0;
     
     // Singelton creation
     public static AS_AchievementsTable Instance { 
@@ -429,6 +433,17 @@ public class AS_AchievementsTable : MonoBehaviour {
 		return null;
 	}	
 	
+	/// <summary>
+	/// Finds an achievement by id and version in the normal, time-limited and event lists, in
+	/// that order; null when none matches.
+	/// </summary>
+	public AS_AchievementDefine GetAchievement(int id, int version){
+		AS_AchievementDefine data = normal.table.Find(x => x.id == id && x.version == version);
+		if(data == null) data = timeLimit.table.Find(x => x.id == id && x.version == version);
+		if(data == null) data = achEvent.table.Find(x => x.id == id && x.version == version);
+		return data;
+	}
+
 	public void SetState(int id,int ver,bool gain){
 		if(id==0){
 			AS_Log.Error("ERROR: Achievement id : 0");

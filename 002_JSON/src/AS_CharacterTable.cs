@@ -136,3 +136,77 @@ public class AS_CharacterDefine
     public int spCard;
     public int recyclePoint;
 }
+
+/// <summary>
+/// Singleton table of character definitions keyed by character ID. The action, body-effect, enemy
+/// and level tables wait for loaded before they read it.
+/// </summary>
+public class AS_CharacterTable : MonoBehaviour
+{
+    private static AS_CharacterTable instance;
+
+    private Dictionary<int, AS_CharacterDefine> charMap = new Dictionary<int, AS_CharacterDefine>();
+
+    public bool loaded = false;
+
+    public static AS_CharacterTable Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = (AS_CharacterTable) FindObjectOfType(typeof(AS_CharacterTable));
+                if (instance == null)
+                {
+                    GameObject go = new GameObject();
+                    go.name = "CharacterTable";
+                    instance = (AS_CharacterTable) go.AddComponent(typeof(AS_CharacterTable));
+                }
+            }
+
+            return instance;
+        }
+    }
+
+    void Awake()
+    {
+        if (instance != null && instance != this)
+        {
+            Destroy(this.gameObject);
+        }
+        else
+        {
+            DontDestroyOnLoad(this.gameObject);
+            instance = this;
+        }
+    }
+
+    void Start()
+    {
+        // TODO(shell): load the character definitions into charMap, then set loaded; runs at start, so it must not throw.
+        return;
+    }
+
+    public Dictionary<int, AS_CharacterDefine> GetCharacterTable()
+    {
+        return charMap;
+    }
+
+    /// <summary>
+    /// Null for an unknown ID; callers check for it.
+    /// </summary>
+    public AS_CharacterDefine GetCharDefine(int charID)
+    {
+        AS_CharacterDefine result = null;
+        charMap.TryGetValue(charID, out result);
+        return result;
+    }
+
+    /// <summary>
+    /// The character ID whose full picture the given character shows.
+    /// </summary>
+    public int ResolveCharFullPicAlias(AS_CharacterDefine def)
+    {
+        throw new System.NotImplementedException(); // TODO(shell)
+    }
+}

@@ -18,7 +18,7 @@ public class AS_ClientSetPushToken : AS_Client
 	{		
 	}
 	
-	public void Execute(int providerID, string token)
+	public void Execute(string providerName, int providerID, string token)
 	{
 		url = AS_GlobalData.Instance.serverPath + "/as_set_push_token.php";
 		

@@ -130,6 +130,15 @@ public class AS_Define
     }
 
     /// <summary>
+    /// Folder of the localized assets, named after the project's localization (for example
+    /// "eLang_Japanese"); callers append paths such as "/UI/...".
+    /// </summary>
+    public static string GetLocalizationPath()
+    {
+        return AS_ProjectSetting.Instance.localization.ToString();
+    }
+
+    /// <summary>
     /// 攻撃距離に対する基準距離
     /// アニメによって詰める距離を決定する
     /// </summary>

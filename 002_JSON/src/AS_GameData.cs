@@ -18,6 +18,8 @@ public class AS_CharData
     public int      terrainSkillID     = 0;
     public int      terrainSkillLevel  = 0;
 
+    public int      heart              = 0;
+
 	public void Reset()
 	{
 		UID					= 0;
@@ -32,6 +34,7 @@ public class AS_CharData
         addHel              = 0;
         terrainSkillID      = 0;
         terrainSkillLevel   = 0;
+        heart               = 0;
 	}
 
     /// <summary>

@@ -148,6 +148,7 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
     public System.Collections.Generic.List<AS_PurchaseLog> purchaseLogList;
     public bool purchaseLogChecked = false;
     public int serverTSOffset = 0;
+    public int serverTimeZoneOffset = 0;
     public int enterYear = 0;
     public int enterMonth = 0;
     public int enterDay = 0;
@@ -159,6 +160,12 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
     public System.DateTime dateTimeZero = new System.DateTime(1970, 1, 1, 0, 0, 0);
     public int CharUIDSelect = 0;
     public int charSortType = AS_Define.SORT_DEFAULT;
+    // Character list filters, indexed by type, element and race (index 0 unused); true shows
+    // that kind, so everything is shown by default.
+    public bool[] charFilterType = { true, true, true, true, true, true, true };
+    public bool[] charFilterElement = { true, true, true, true, true, true };
+    public bool[] charFilterRace = { true, true, true, true, true, true, true, true, true, true, true, true, true,
+                                     true, true, true, true, true, true, true, true, true, true, true, true, true };
     public int[] CharUIDsSelect = new int[AS_Define.MAX_SELECT];
 
     // -- Next Scene Info
@@ -182,6 +189,16 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
 
     // -- Enable Flags -- 
     public bool noticeFlag = false;
+    public bool dailyAchievementEnabled = false;
+    public bool charHeartEnabled = false;
+    public bool TicTacToeEnabled = false;
+
+    // -- Char heart (key: sync group, value: heart level) --
+    public System.Collections.Generic.Dictionary<int, int> charHeartList = new System.Collections.Generic.Dictionary<int, int>();
+
+    // -- Gift exchange (key: shop table ID) --
+    public System.Collections.Generic.Dictionary<int, MS_GiftExchangeData> giftExchangeDataList = new System.Collections.Generic.Dictionary<int, MS_GiftExchangeData>();
+    public int giftExchangeTimeStamp = 0;
 
     public int playerChecksum1 = 0;
     public int enemyChecksum1 = 0;
@@ -2251,7 +2268,7 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
         return false;
     }
 
-    public void UpdateServerTime(uint serverTS, bool isFirstUpdate) {
+    public void UpdateServerTime(uint serverTS, bool isFirstUpdate = false) {
         System.DateTime ts = dateTimeZero.AddSeconds(serverTS);
         serverTSOffset = (int)(System.DateTime.Now - ts).TotalSeconds;
         if (isFirstUpdate) {

@@ -33,6 +33,7 @@ public class AS_PlayerData
     public int      partyTeamLimit          = AS_Define.MAX_PARTY_DEFAULT;
 
     public int      achievementLoginCount   = 0;
+    public int      playerTitle             = 0;
 
     /// <summary>
     /// Stored masked with a fixed value; the property always returns and takes the plain value.

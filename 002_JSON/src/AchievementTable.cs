@@ -42,6 +42,10 @@ public class AS_AchievementType
     public static readonly int DUNGOEN_MONEY = 0x14;
     public static readonly int OVERKILL = 0x15;
     public static readonly int CHAR_LEVEL = 0x19;
+    // TODO(shell): codes not confirmed; they must match the type codes of the achievement data.
+    public static readonly int GIFT_EXCHANGE = 0x1A;
+    public static readonly int GIFT_EXCHANGE_MONEY = 0x1B;
+    public static readonly int GIFT_EXCHANGE_SOUL = 0x1C;
 }
 
 public class AS_AchievementDefine
@@ -66,6 +70,9 @@ public class AS_AchievementDefine
 	public AS_LoginGiftInfo gift = new AS_LoginGiftInfo();
 	public bool alwayDisplay = false;
     public bool hide = false;
+    public int freeGacha = 0;
+    public bool random = false;
+    public bool bingo = false;
 }
 
 public class AS_AchievementList

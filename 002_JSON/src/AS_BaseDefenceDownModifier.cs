@@ -1,0 +1,16 @@
+/// <summary>
+/// Lowers defence by a percentage of the base defence.
+/// </summary>
+[System.Serializable]
+public class AS_BaseDefenceDownModifier : AS_Modifier
+{
+    public AS_BaseDefenceDownModifier(float _val)
+    {
+        modifyValue = _val;
+    }
+
+    public override void Apply(AS_BattleCharacterBaseClass sourceChar, AS_BattleCharacterBaseClass battleChar, float addPower)
+    {
+        throw new System.NotImplementedException(); // TODO(shell)
+    }
+}

@@ -1,0 +1,16 @@
+/// <summary>
+/// Raises defence by a percentage of the base defence.
+/// </summary>
+[System.Serializable]
+public class AS_BaseDefenceUpModifier : AS_Modifier
+{
+    public AS_BaseDefenceUpModifier(float _val)
+    {
+        modifyValue = _val;
+    }
+
+    public override void Apply(AS_BattleCharacterBaseClass sourceChar, AS_BattleCharacterBaseClass battleChar, float addPower)
+    {
+        throw new System.NotImplementedException(); // TODO(shell)
+    }
+}
