@@ -14,4 +14,21 @@ public class AS_AbilityFactor
     public bool isDefenceWithHPPercentageDamageLimit = false;
     public int attackHitAddSP = 0;
     public int defenceHitAddSP = 0;
+
+    /// <summary>
+    /// Back to the defaults; the fighter calls it before each pass, as the functions compound.
+    /// </summary>
+    public void Reset()
+    {
+        AttackDamageFactor = 1.0f;
+        AttackDamageEffectEnabled = false;
+        DefenceDamageFactor = 1.0f;
+        CriticalRateUp = 0.0f;
+        CriticalPowerAdd = 0.0f;
+        DestroyBarrier = false;
+        isTough = false;
+        isDefenceWithHPPercentageDamageLimit = false;
+        attackHitAddSP = 0;
+        defenceHitAddSP = 0;
+    }
 }

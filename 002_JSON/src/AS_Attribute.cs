@@ -4,13 +4,17 @@
 /// </summary>
 public class AS_Attribute
 {
+    public int MaxHP;
+    public int MaxSP;
     public int Atk;
+    public int Def;
+    public int Hel;
 
     public static readonly float DamageFactor = 1.0f;
     public static readonly float AttackDamageFactor = 1.0f;
     public static readonly float criticalRate = 0.0f;
     public static readonly float damageReflection = 0.0f;
-    // TODO(shell): no caller changes these three yet; 1 (no change) until the damage formula says otherwise.
+    // no caller changes these three yet; 1 (no change) until the damage formula says otherwise.
     public static readonly float criticalPower = 1.0f;
     public static readonly float chargePower = 1.0f;
     public static readonly float chargeDefenceFactor = 1.0f;

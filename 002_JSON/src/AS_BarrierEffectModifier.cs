@@ -7,10 +7,11 @@ public class AS_BarrierEffectModifier : AS_Modifier
     public AS_BarrierEffectModifier(int _val)
     {
         modifyValue = _val;
+        applyTime = AS_ModifierApplyTime.ONCE;
     }
 
     public override void Apply(AS_BattleCharacterBaseClass sourceChar, AS_BattleCharacterBaseClass battleChar, float addPower)
     {
-        throw new System.NotImplementedException(); // TODO(shell)
+        battleChar.SetBarrierEffect((int)modifyValue);
     }
 }

@@ -6,11 +6,12 @@ public class AS_BaseAttackUpModifier : AS_Modifier
 {
     public AS_BaseAttackUpModifier(float _val)
     {
+        stateType = AS_Modifier.STR_UP;
         modifyValue = _val;
     }
 
     public override void Apply(AS_BattleCharacterBaseClass sourceChar, AS_BattleCharacterBaseClass battleChar, float addPower)
     {
-        throw new System.NotImplementedException(); // TODO(shell)
+        battleChar.Atk += (int)(battleChar.baseAttr.Atk * (modifyValue + addPower) * 0.01f);
     }
 }

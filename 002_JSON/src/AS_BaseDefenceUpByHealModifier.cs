@@ -6,11 +6,12 @@ public class AS_BaseDefenceUpByHealModifier : AS_Modifier
 {
     public AS_BaseDefenceUpByHealModifier(float _val)
     {
+        stateType = AS_Modifier.DEF_UP;
         modifyValue = _val;
     }
 
     public override void Apply(AS_BattleCharacterBaseClass sourceChar, AS_BattleCharacterBaseClass battleChar, float addPower)
     {
-        throw new System.NotImplementedException(); // TODO(shell)
+        battleChar.Def += (int)(battleChar.baseAttr.Hel * (modifyValue + addPower) * 0.01f);
     }
 }

@@ -6,11 +6,12 @@ public class AS_BaseHealDownModifier : AS_Modifier
 {
     public AS_BaseHealDownModifier(float _val)
     {
+        stateType = AS_Modifier.HEL_DOWN;
         modifyValue = _val;
     }
 
     public override void Apply(AS_BattleCharacterBaseClass sourceChar, AS_BattleCharacterBaseClass battleChar, float addPower)
     {
-        throw new System.NotImplementedException(); // TODO(shell)
+        battleChar.Hel -= (int)(battleChar.baseAttr.Hel * (modifyValue + addPower) * 0.01f);
     }
 }

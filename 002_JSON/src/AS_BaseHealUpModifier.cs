@@ -6,11 +6,12 @@ public class AS_BaseHealUpModifier : AS_Modifier
 {
     public AS_BaseHealUpModifier(float _val)
     {
+        stateType = AS_Modifier.HEL_UP;
         modifyValue = _val;
     }
 
     public override void Apply(AS_BattleCharacterBaseClass sourceChar, AS_BattleCharacterBaseClass battleChar, float addPower)
     {
-        throw new System.NotImplementedException(); // TODO(shell)
+        battleChar.Hel += (int)(battleChar.baseAttr.Hel * (modifyValue + addPower) * 0.01f);
     }
 }

@@ -7,10 +7,13 @@ public class AS_HPReducePercentModifier : AS_Modifier
     public AS_HPReducePercentModifier(float _val)
     {
         modifyValue = _val;
+        applyTime = AS_ModifierApplyTime.ONCE;
     }
 
     public override void Apply(AS_BattleCharacterBaseClass sourceChar, AS_BattleCharacterBaseClass battleChar, float addPower)
     {
-        throw new System.NotImplementedException(); // TODO(shell)
+        // takes a percentage of the current HP
+        float percentage = (float)battleChar.HP / (float)battleChar.MaxHP * 100f;
+        battleChar.SetHPPercentage(percentage * (1.0f - (modifyValue + addPower) * 0.01f));
     }
 }

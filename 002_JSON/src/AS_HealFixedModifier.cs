@@ -12,6 +12,6 @@ public class AS_HealFixedModifier : AS_Modifier
 
     public override void Apply(AS_BattleCharacterBaseClass sourceChar, AS_BattleCharacterBaseClass battleChar, float addPower)
     {
-        throw new System.NotImplementedException(); // TODO(shell)
+        battleChar.AddHP((int)modifyValue);
     }
 }

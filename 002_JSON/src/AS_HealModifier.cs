@@ -12,6 +12,7 @@ public class AS_HealModifier : AS_Modifier
 
     public override void Apply(AS_BattleCharacterBaseClass sourceChar, AS_BattleCharacterBaseClass battleChar, float addPower)
     {
-        throw new System.NotImplementedException(); // TODO(shell)
+        // a percentage of the healer's heal
+        battleChar.AddHP((int)(sourceChar.Hel * (modifyValue + addPower) * 0.01f));
     }
 }

@@ -13,6 +13,6 @@ public class AS_RegenModifier : AS_Modifier
 
     public override void Apply(AS_BattleCharacterBaseClass sourceChar, AS_BattleCharacterBaseClass battleChar, float addPower)
     {
-        throw new System.NotImplementedException(); // TODO(shell)
+        battleChar.RegenAddHP((int)(sourceChar.Hel * (modifyValue + addPower) * 0.01f));
     }
 }

@@ -11,6 +11,6 @@ public class AS_ReviveModifier : AS_Modifier
 
     public override void Apply(AS_BattleCharacterBaseClass sourceChar, AS_BattleCharacterBaseClass battleChar, float addPower)
     {
-        throw new System.NotImplementedException(); // TODO(shell)
+        battleChar.Revive(false);
     }
 }

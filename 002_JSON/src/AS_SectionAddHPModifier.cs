@@ -12,6 +12,6 @@ public class AS_SectionAddHPModifier : AS_Modifier
 
     public override void Apply(AS_BattleCharacterBaseClass sourceChar, AS_BattleCharacterBaseClass battleChar, float addPower)
     {
-        throw new System.NotImplementedException(); // TODO(shell)
+        battleChar.AddHP((int)(battleChar.MaxHP * (modifyValue + addPower) * 0.01f));
     }
 }
