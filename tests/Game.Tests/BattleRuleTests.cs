@@ -1,0 +1,291 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Battle rules: skills, items and terrain states loaded by their tables from JSON rows, built by the
+// modifier and condition factories, attached to fighters and applied.
+public class BattleRuleTests : System.IDisposable
+{
+    const string SKILLS = @"{""skill"":[
+        {""id"":901,""type"":""support"",""turn"":3,""modifier"":{""AttackUP"":50}},
+        {""id"":902,""type"":""attack"",""turn"":3,""modifier"":{""DefenceDown"":20}},
+        {""id"":903,""type"":""attack"",""turn"":2,""modifier"":{""Poison"":10}},
+        {""id"":904,""type"":""heal"",""turn"":3,""modifier"":{""RegenFixed"":50}},
+        {""id"":905,""type"":""support"",""modifier"":{""ResistPoison"":1}},
+        {""id"":906,""type"":""heal"",""apply"":""once"",""modifier"":[{""ClearPoison"":1},{""HealPercent"":10}]},
+        {""id"":907,""type"":""support"",""condition"":{""HPUnder"":30},""modifier"":{""AttackUP"":100}},
+        {""id"":908,""type"":""support"",""source"":{""element"":""fire""},""condition"":{""row"":2},""modifier"":{""DefenceUP"":100}},
+        {""id"":909,""type"":""support"",""modifier"":{""SectionAddHP"":20}},
+        {""id"":910,""type"":""attack"",""modifier"":{""Stun"":1}},
+        {""id"":911,""type"":""support"",""modifier"":{""limitStateApply"":{""state"":[""poison""],""count"":1}}},
+        {""id"":912,""type"":""support"",""apply"":""once"",""modifier"":{""Barrier"":10}},
+        {""id"":913,""type"":""support"",""modifier"":{""HPDown"":50,""HPLossExchange"":{""HPLoss"":100,""Attack"":10}}}
+    ]}";
+    const string ITEMS = @"{""item"":[{""id"":31,""type"":""heal"",""apply"":""once"",""modifier"":{""HealFixed"":300}}]}";
+    const string TERRAIN = @"{""terrainState"":[{""id"":41,""turn"":1,""modifier"":{""RegenPercent"":10}}]}";
+
+    RuleBattleMain main;
+    string root = Path.Combine(Path.GetTempPath(), "battle-rules-" + System.Guid.NewGuid().ToString("N"));
+
+    public BattleRuleTests()
+    {
+        Directory.CreateDirectory(Path.Combine(root, "Data"));
+        File.WriteAllText(Path.Combine(root, "Data", "AS_Skill.json"), SKILLS);
+        File.WriteAllText(Path.Combine(root, "Data", "AS_ItemDefine.json"), ITEMS);
+        File.WriteAllText(Path.Combine(root, "Data", "AS_TerrainState.json"), TERRAIN);
+
+        Engine.Reset();
+        Application.streamingAssetsPath = root;
+        Application.persistentDataPath = Path.Combine(root, "persistent");
+        new GameObject().AddComponent<AS_GlobalData>();
+        new GameObject().AddComponent<AS_ItemDataDefine>();
+        Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_TerrainStateTable.Instance.loaded
+            && AS_ItemDataDefine.GetInstance().loaded, 200));
+        main = new GameObject().AddComponent<RuleBattleMain>();
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        Directory.Delete(root, true);
+    }
+
+    AS_BattleCharacterClass Fighter(AS_Side side = AS_Side.PLAYER_SIDE, int slot = 0, AS_Element element = AS_Element.ELE_WATER)
+    {
+        AS_BattleCharacterClass f = new GameObject().AddComponent<AS_BattleCharacterClass>();
+        f.battleMain = main;
+        f.selfSide = side;
+        f.selfSlotID = slot;
+        f.element1 = element;
+        f.baseAttr.MaxHP = 1000;
+        f.baseAttr.MaxSP = 100;
+        f.baseAttr.Atk = 200;
+        f.baseAttr.Def = 80;
+        f.baseAttr.Hel = 100;
+        f.EnterBattlefield();
+        return f;
+    }
+
+    static AS_SkillInstance Skill(AS_BattleCharacterBaseClass source, int id)
+    {
+        return new AS_SkillInstance(source, AS_SkillTable.Instance.GetSkillDefine(id));
+    }
+
+    [Fact]
+    public void AlwaysModifiersChangeTheRecomputedStatsUntilTheyExpire()
+    {
+        AS_BattleCharacterClass f = Fighter(), enemy = Fighter(AS_Side.ENEMY_SIDE);
+        Assert.True(f.AddSkillInstance(Skill(f, 901)));
+        Assert.True(f.AddSkillInstance(Skill(enemy, 902)));
+        f.UpdateStatus();
+        f.UpdateStatus();
+
+        Assert.Equal(300, f.Atk);
+        Assert.Equal(64, f.Def);
+        Assert.True(f.HaveAbnormalState(AS_Modifier.STR_UP | AS_Modifier.DEF_DOWN));
+
+        for (int i = 0; i < 3; i++)
+            f.ApplyTurn();
+        Assert.Equal(200, f.Atk);
+        Assert.Equal(80, f.Def);
+        Assert.Equal(0UL, f.buffState);
+    }
+
+    [Fact]
+    public void TurnModifiersActEachTurn()
+    {
+        AS_BattleCharacterClass f = Fighter(), enemy = Fighter(AS_Side.ENEMY_SIDE);
+        f.SubHP(500);
+        f.AddSkillInstance(Skill(enemy, 903));
+        f.AddSkillInstance(Skill(f, 904));
+        f.AddSkillInstance(new AS_TerrainStateInstance(41));
+
+        f.ApplyTurn();      // poison 200*10% = 20, regen 50, terrain regen 10% of 1000
+        Assert.Equal(630, f.HP);
+        f.ApplyTurn();      // the terrain state lasted one turn
+        Assert.Equal(660, f.HP);
+        f.ApplyTurn();      // the poison lasted two
+        Assert.Equal(710, f.HP);
+        Assert.False(f.HaveAbnormalState(AS_Modifier.POISON));
+    }
+
+    [Fact]
+    public void SectionModifiersActAtAStageAndStunEndsWithIt()
+    {
+        AS_BattleCharacterClass f = Fighter(), enemy = Fighter(AS_Side.ENEMY_SIDE);
+        f.SubHP(500);
+        f.AddSkillInstance(Skill(f, 909));
+        f.AddSkillInstance(Skill(enemy, 910));
+        Assert.False(f.CanInputAction());
+        f.ApplyTurn();
+        Assert.Equal(500, f.HP);
+
+        f.ApplySection();
+        Assert.Equal(700, f.HP);
+        Assert.True(f.CanInputAction());
+    }
+
+    [Fact]
+    public void OnceModifiersClearAStateAndHeal()
+    {
+        AS_BattleCharacterClass f = Fighter(), enemy = Fighter(AS_Side.ENEMY_SIDE);
+        f.SubHP(600);
+        f.AddSkillInstance(Skill(enemy, 903));
+        Assert.True(f.HaveAbnormalState(AS_Modifier.POISON));
+
+        Assert.True(f.AddSkillInstance(Skill(f, 906)));
+        Assert.False(f.HaveAbnormalState(AS_Modifier.POISON));
+        Assert.Equal(500, f.HP);
+        Assert.True(f.AddSkillInstance(new AS_ItemInstance(31)));
+        Assert.Equal(800, f.HP);
+        Assert.False(f.IsUsingItem(31));
+
+        f.ApplyTurn();
+        Assert.Equal(800, f.HP);
+    }
+
+    [Fact]
+    public void AResistedStateIsNotApplied()
+    {
+        AS_BattleCharacterClass f = Fighter(), enemy = Fighter(AS_Side.ENEMY_SIDE);
+        f.AddSkillInstance(Skill(f, 905));
+        Assert.False(f.AddSkillInstance(Skill(enemy, 903)));
+        f.ApplyTurn();
+        Assert.Equal(1000, f.HP);
+        Assert.False(f.HaveAbnormalState(AS_Modifier.POISON));
+        Assert.Equal(1, main.resistShown);
+    }
+
+    [Fact]
+    public void ConditionsDecideWhetherASkillFires()
+    {
+        AS_BattleCharacterClass f = Fighter();
+        f.AddSkillInstance(Skill(f, 907));
+        Assert.Equal(200, f.Atk);
+        f.SubHP(750);
+        f.UpdateStatus();
+        Assert.Equal(400, f.Atk);
+
+        AS_BattleCharacterClass fire = Fighter(AS_Side.PLAYER_SIDE, 0, AS_Element.ELE_FIRE);
+        AS_BattleCharacterClass row2 = Fighter(AS_Side.PLAYER_SIDE, 4), row1 = Fighter(AS_Side.PLAYER_SIDE, 3);
+        row2.AddSkillInstance(Skill(fire, 908));
+        row1.AddSkillInstance(Skill(fire, 908));
+        f.AddSkillInstance(Skill(row2, 908));
+        Assert.Equal(160, row2.Def);
+        Assert.Equal(80, row1.Def);
+        Assert.Equal(80, f.Def);
+    }
+
+    [Fact]
+    public void ALimitedStateIsAdmittedOnlyUpToItsCount()
+    {
+        AS_BattleCharacterClass f = Fighter(), enemy = Fighter(AS_Side.ENEMY_SIDE);
+        f.AddSkillInstance(Skill(f, 911));
+        Assert.True(f.AddSkillInstance(Skill(enemy, 903)));
+        f.ClearAbnormalState(AS_Modifier.POISON);
+        Assert.False(f.AddSkillInstance(Skill(enemy, 903)));
+        Assert.Equal(0, main.resistShown);
+    }
+
+    [Fact]
+    public void TheBarrierTakesHitsFirstAndDeathEndsAtRevive()
+    {
+        AS_BattleCharacterClass f = Fighter();
+        f.AddSkillInstance(Skill(f, 912));
+        Assert.Equal(100, f.barrier);
+        f.SubHP(150);
+        Assert.Equal(0, f.barrier);
+        Assert.Equal(950, f.HP);
+        f.AbnormalSubHP(2000, AS_Modifier.POISON);
+        Assert.Equal(AS_CharacterState.CHAR_DEAD, f.state);
+        f.AddHP(100);
+        Assert.Equal(0, f.HP);
+        f.Revive(false);
+        Assert.Equal(500, f.HP);
+        Assert.True(f.CanInputAction());
+    }
+
+    [Fact]
+    public void PostProcessReadsTheFinalMaxHPAndHPIsCappedToIt()
+    {
+        AS_BattleCharacterClass f = Fighter();
+        f.SubHP(200);
+        f.AddSkillInstance(Skill(f, 913));
+        Assert.Equal(500, f.MaxHP);
+        Assert.Equal(500, f.HP);
+        Assert.Equal(200, f.Atk);
+        f.SubHP(250);
+        f.UpdateStatus();
+        Assert.Equal(220, f.Atk);
+    }
+
+    [Fact]
+    public void SPFillsUpToMaxAndTellsTheButtonOnce()
+    {
+        AS_BattleCharacterClass f = Fighter();
+        f.AddSP(60);
+        f.AddSP(60);
+        f.AddSP(60);
+        Assert.Equal(100, f.SP);
+        Assert.Equal(1, main.spFull);
+    }
+}
+
+// Test-only battle screen until the concrete AS_BattleMainClass lands: it holds no leader or terrain
+// skills and shows nothing.
+class RuleBattleMain : AS_BattleMainBaseClass
+{
+    public int resistShown, spFull;
+    public override GameObject SpawnHitText(AS_HitTextType t, float x, float y, float z, bool r) { if (t == AS_HitTextType.RESIST) resistShown++; return null; }
+    public override void SetButtonSPFull(int iSlot) { spFull++; }
+    public override void SaveSnapshot(bool isDecode) {}
+    public override bool LoadSnapshot() { return false; }
+    public override void RemoveChar(int side, int slot) {}
+    public override void DoAttack(GameObject f, AS_ActionDefine a, int s, int t, AS_EnemySpawn e, GameObject g) {}
+    public override void AddDropEgg(int a, int b, int c, Vector3 p, bool o) {}
+    public override void AddDropItem(int a, int b, Vector3 p, bool o) {}
+    public override void AddDropPoint(int a, Vector3 p, bool o) {}
+    public override void AddDropExGachaTicket(int a, Vector3 p, bool o) {}
+    public override void AddOverkillSuccess(int a) {}
+    public override void AddDeadDropSuccess(int a) {}
+    public override GameObject SpawnEffect(AS_Side s, string f, int e, bool l) { return null; }
+    public override GameObject SpawnParticle(string f, bool l) { return null; }
+    public override GameObject SpawnBodyEffect(AS_Side s, string f, int e) { return null; }
+    public override GameObject SpawnBodyParticle(string f) { return null; }
+    public override void StartParticle(GameObject o, bool l) {}
+    public override void StartParticle(GameObject o, bool l, bool s) {}
+    public override GameObject SpawnHitNum(int n, float x, float y, float z, bool c) { return null; }
+    public override GameObject SpawnReflectHitNum(int n, float x, float y, float z) { return null; }
+    public override GameObject SpawnHealNum(int n, float x, float y, float z) { return null; }
+    public override GameObject SpawnPoisonNum(int n, float x, float y, float z) { return null; }
+    public override GameObject SpawnBleedNum(int n, float x, float y, float z) { return null; }
+    public override void PlayOverkillEffect() {}
+    public override void SpawnDrop(int a, int b, int c, Vector3 p) {}
+    public override void SpawnOverkillDrop(int a, int b, int c, Vector3 p) {}
+    public override void PlaySound(string n) {}
+    public override void PlayVoice(int c, AS_VoiceType t) {}
+    public override Object LoadSound(string n) { return null; }
+    public override void ApplyGlobalSkillAlwaysModifier(AS_BattleCharacterClass c, AS_ModifierProcessOrder o) {}
+    public override void ApplyGlobalSkillTurnModifier(AS_BattleCharacterClass c) {}
+    public override void ApplyGlobalSkillSectionModifier(AS_BattleCharacterClass c) {}
+    public override void ApplyTerrainStateAlwaysModifier(AS_BattleCharacterClass c, AS_ModifierProcessOrder o) {}
+    public override void ApplyTerrainStateTurnModifier(AS_BattleCharacterClass c) {}
+    public override void ApplyTerrainStateSectionModifier(AS_BattleCharacterClass c) {}
+    public override void ApplyTerrainStateBuffState(AS_BattleCharacterClass c) {}
+    public override void UpdateBuffIcon(AS_BattleCharacterClass c) {}
+    public override void StopBodyEffectObject(GameObject o) {}
+    public override void StopEffectObject(GameObject o) {}
+    public override void BuildMemberElementList() {}
+    public override bool HaveMemberElement(AS_Element e) { return false; }
+    public override void BuildMemberRaceList() {}
+    public override int GetMemberRaceCount() { return 0; }
+    public override void LaunchTerrainState(AS_Side s, int id) {}
+    public override void RemoveAllSkill(AS_Side s) {}
+    public override void RemoveTerrain(AS_Side s, int slot) {}
+    public override void RemoveAllTerrain(AS_Side s) {}
+    public override void RemoveAllNegativeTerrain(AS_Side s) {}
+    public override void SpawnChar(AS_Side s, int m, AS_EnemySpawn e) {}
+    public override void CheckMotherKillSpawn(AS_Side s, int m) {}
+    public override void EditorRestartBGM() {}
+}
