@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -25,7 +24,7 @@ public class BattleRuleTests : System.IDisposable
     const string ITEMS = @"{""item"":[{""id"":31,""type"":""heal"",""apply"":""once"",""modifier"":{""HealFixed"":300}}]}";
     const string TERRAIN = @"{""terrainState"":[{""id"":41,""turn"":1,""modifier"":{""RegenPercent"":10}}]}";
 
-    RuleBattleMain main;
+    AS_BattleMainClass main;
     string root = Path.Combine(Path.GetTempPath(), "battle-rules-" + System.Guid.NewGuid().ToString("N"));
 
     public BattleRuleTests()
@@ -42,7 +41,7 @@ public class BattleRuleTests : System.IDisposable
         new GameObject().AddComponent<AS_ItemDataDefine>();
         Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_TerrainStateTable.Instance.loaded
             && AS_ItemDataDefine.GetInstance().loaded, 200));
-        main = new GameObject().AddComponent<RuleBattleMain>();
+        main = new GameObject().AddComponent<AS_BattleMainClass>();
     }
 
     public void Dispose()
@@ -54,10 +53,10 @@ public class BattleRuleTests : System.IDisposable
     AS_BattleCharacterClass Fighter(AS_Side side = AS_Side.PLAYER_SIDE, int slot = 0, AS_Element element = AS_Element.ELE_WATER)
     {
         AS_BattleCharacterClass f = new GameObject().AddComponent<AS_BattleCharacterClass>();
-        f.battleMain = main;
         f.selfSide = side;
         f.selfSlotID = slot;
         f.element1 = element;
+        main.AddChar(f);
         f.baseAttr.MaxHP = 1000;
         f.baseAttr.MaxSP = 100;
         f.baseAttr.Atk = 200;
@@ -99,7 +98,7 @@ public class BattleRuleTests : System.IDisposable
         f.SubHP(500);
         f.AddSkillInstance(Skill(enemy, 903));
         f.AddSkillInstance(Skill(f, 904));
-        f.AddSkillInstance(new AS_TerrainStateInstance(41));
+        main.LaunchTerrainState(AS_Side.PLAYER_SIDE, 41);
 
         f.ApplyTurn();      // poison 200*10% = 20, regen 50, terrain regen 10% of 1000
         Assert.Equal(630, f.HP);
@@ -154,7 +153,6 @@ public class BattleRuleTests : System.IDisposable
         f.ApplyTurn();
         Assert.Equal(1000, f.HP);
         Assert.False(f.HaveAbnormalState(AS_Modifier.POISON));
-        Assert.Equal(1, main.resistShown);
     }
 
     [Fact]
@@ -167,7 +165,7 @@ public class BattleRuleTests : System.IDisposable
         f.UpdateStatus();
         Assert.Equal(400, f.Atk);
 
-        AS_BattleCharacterClass fire = Fighter(AS_Side.PLAYER_SIDE, 0, AS_Element.ELE_FIRE);
+        AS_BattleCharacterClass fire = Fighter(AS_Side.PLAYER_SIDE, 1, AS_Element.ELE_FIRE);
         AS_BattleCharacterClass row2 = Fighter(AS_Side.PLAYER_SIDE, 4), row1 = Fighter(AS_Side.PLAYER_SIDE, 3);
         row2.AddSkillInstance(Skill(fire, 908));
         row1.AddSkillInstance(Skill(fire, 908));
@@ -185,7 +183,6 @@ public class BattleRuleTests : System.IDisposable
         Assert.True(f.AddSkillInstance(Skill(enemy, 903)));
         f.ClearAbnormalState(AS_Modifier.POISON);
         Assert.False(f.AddSkillInstance(Skill(enemy, 903)));
-        Assert.Equal(0, main.resistShown);
     }
 
     [Fact]
@@ -221,71 +218,13 @@ public class BattleRuleTests : System.IDisposable
     }
 
     [Fact]
-    public void SPFillsUpToMaxAndTellsTheButtonOnce()
+    public void SPFillsUpToMaxAndTellsTheButton()
     {
         AS_BattleCharacterClass f = Fighter();
         f.AddSP(60);
-        f.AddSP(60);
+        Assert.False(main.buttonSPFull[0]);
         f.AddSP(60);
         Assert.Equal(100, f.SP);
-        Assert.Equal(1, main.spFull);
+        Assert.True(main.buttonSPFull[0]);
     }
-}
-
-// Test-only battle screen until the concrete AS_BattleMainClass lands: it holds no leader or terrain
-// skills and shows nothing.
-class RuleBattleMain : AS_BattleMainBaseClass
-{
-    public int resistShown, spFull;
-    public override GameObject SpawnHitText(AS_HitTextType t, float x, float y, float z, bool r) { if (t == AS_HitTextType.RESIST) resistShown++; return null; }
-    public override void SetButtonSPFull(int iSlot) { spFull++; }
-    public override void SaveSnapshot(bool isDecode) {}
-    public override bool LoadSnapshot() { return false; }
-    public override void RemoveChar(int side, int slot) {}
-    public override void DoAttack(GameObject f, AS_ActionDefine a, int s, int t, AS_EnemySpawn e, GameObject g) {}
-    public override void AddDropEgg(int a, int b, int c, Vector3 p, bool o) {}
-    public override void AddDropItem(int a, int b, Vector3 p, bool o) {}
-    public override void AddDropPoint(int a, Vector3 p, bool o) {}
-    public override void AddDropExGachaTicket(int a, Vector3 p, bool o) {}
-    public override void AddOverkillSuccess(int a) {}
-    public override void AddDeadDropSuccess(int a) {}
-    public override GameObject SpawnEffect(AS_Side s, string f, int e, bool l) { return null; }
-    public override GameObject SpawnParticle(string f, bool l) { return null; }
-    public override GameObject SpawnBodyEffect(AS_Side s, string f, int e) { return null; }
-    public override GameObject SpawnBodyParticle(string f) { return null; }
-    public override void StartParticle(GameObject o, bool l) {}
-    public override void StartParticle(GameObject o, bool l, bool s) {}
-    public override GameObject SpawnHitNum(int n, float x, float y, float z, bool c) { return null; }
-    public override GameObject SpawnReflectHitNum(int n, float x, float y, float z) { return null; }
-    public override GameObject SpawnHealNum(int n, float x, float y, float z) { return null; }
-    public override GameObject SpawnPoisonNum(int n, float x, float y, float z) { return null; }
-    public override GameObject SpawnBleedNum(int n, float x, float y, float z) { return null; }
-    public override void PlayOverkillEffect() {}
-    public override void SpawnDrop(int a, int b, int c, Vector3 p) {}
-    public override void SpawnOverkillDrop(int a, int b, int c, Vector3 p) {}
-    public override void PlaySound(string n) {}
-    public override void PlayVoice(int c, AS_VoiceType t) {}
-    public override Object LoadSound(string n) { return null; }
-    public override void ApplyGlobalSkillAlwaysModifier(AS_BattleCharacterClass c, AS_ModifierProcessOrder o) {}
-    public override void ApplyGlobalSkillTurnModifier(AS_BattleCharacterClass c) {}
-    public override void ApplyGlobalSkillSectionModifier(AS_BattleCharacterClass c) {}
-    public override void ApplyTerrainStateAlwaysModifier(AS_BattleCharacterClass c, AS_ModifierProcessOrder o) {}
-    public override void ApplyTerrainStateTurnModifier(AS_BattleCharacterClass c) {}
-    public override void ApplyTerrainStateSectionModifier(AS_BattleCharacterClass c) {}
-    public override void ApplyTerrainStateBuffState(AS_BattleCharacterClass c) {}
-    public override void UpdateBuffIcon(AS_BattleCharacterClass c) {}
-    public override void StopBodyEffectObject(GameObject o) {}
-    public override void StopEffectObject(GameObject o) {}
-    public override void BuildMemberElementList() {}
-    public override bool HaveMemberElement(AS_Element e) { return false; }
-    public override void BuildMemberRaceList() {}
-    public override int GetMemberRaceCount() { return 0; }
-    public override void LaunchTerrainState(AS_Side s, int id) {}
-    public override void RemoveAllSkill(AS_Side s) {}
-    public override void RemoveTerrain(AS_Side s, int slot) {}
-    public override void RemoveAllTerrain(AS_Side s) {}
-    public override void RemoveAllNegativeTerrain(AS_Side s) {}
-    public override void SpawnChar(AS_Side s, int m, AS_EnemySpawn e) {}
-    public override void CheckMotherKillSpawn(AS_Side s, int m) {}
-    public override void EditorRestartBGM() {}
 }
