@@ -2,11 +2,12 @@ using System.Collections.Generic;
 using Boomlagoon.JSON;
 
 /// <summary>
-/// Sets the player's title.
+/// Sets the player's title. Nothing changes locally; the caller sets playerTitle on success.
 /// </summary>
 public class AS_ClientSetPlayerTitle : AS_Client
 {
 	public bool result = false;
+	public int UID = 0;
 	public string promptMsg = string.Empty;
 
 	public AS_ClientSetPlayerTitle()
@@ -15,7 +16,14 @@ public class AS_ClientSetPlayerTitle : AS_Client
 
 	public void Execute(int titleID)
 	{
-		throw new System.NotImplementedException(); // TODO(shell)
+		url = AS_GlobalData.Instance.serverPath + "/as_set_player_title.php";
+		isWaiting = true;
+		result = false;
+		UID = 0;
+
+		BuildData();
+		AddField("titleID", titleID);
+		SendRequest_2();
 	}
 
 	public bool CheckReply()
@@ -25,6 +33,19 @@ public class AS_ClientSetPlayerTitle : AS_Client
 
 	protected override bool ParseReply(JSONObject jsonObject)
 	{
-		throw new System.NotImplementedException(); // TODO(shell)
+		foreach (KeyValuePair<string, JSONValue> pair in jsonObject)
+		{
+			if (string.Compare(pair.Key, "result", true) == 0)
+				result = (int)pair.Value.Number != 0;
+			else if (string.Compare(pair.Key, "serverParseError", true) == 0)
+				serverParseError = (int)pair.Value.Number != 0;
+			else if (string.Compare(pair.Key, "versionFail", true) == 0)
+				versionFail = (int)pair.Value.Number != 0;
+			else if (string.Compare(pair.Key, "promptMsg", true) == 0)
+				promptMsg = pair.Value.Str;
+			else if (string.Compare(pair.Key, "UID", true) == 0)
+				UID = (int)pair.Value.Number;
+		}
+		return result;
 	}
 }
