@@ -11,6 +11,8 @@ public class AS_ConnectingMsgClass : MonoBehaviour {
 	public static AS_ConnectingMsgClass instance;
 
 	private bool connecting = false;
+	private Action retryCallback;
+	private Action cancelCallback;
 
 	void Awake()
 	{
@@ -39,6 +41,7 @@ public class AS_ConnectingMsgClass : MonoBehaviour {
 		CreateUI();
 		instance.connecting = true;
 		instance.gameObject.SetActive(true);
+		instance.transform.Find("ReConnect").gameObject.SetActive(false);
 	}
 
 	public static void hide()
@@ -52,10 +55,37 @@ public class AS_ConnectingMsgClass : MonoBehaviour {
 
 	/// <summary>
 	/// Asks the player to retry; retry runs the request again, cancel (may be null) gives up.
+	/// The overlay stays up (IsConnection true) until one of them is chosen.
 	/// </summary>
 	public static void ReConnecting(Action retry, Action cancel = null)
 	{
-		throw new NotImplementedException(); // TODO(shell)
+		Show();
+		instance.retryCallback = retry;
+		instance.cancelCallback = cancel;
+		Transform prompt = instance.transform.Find("ReConnect");
+		prompt.Find("CancelButton").gameObject.SetActive(cancel != null);
+		prompt.gameObject.SetActive(true);
+	}
+
+	// Retry button of the prompt: the same request is sent again, under the same sequence number.
+	public void RetryButton()
+	{
+		Action retry = retryCallback;
+		retryCallback = null;
+		cancelCallback = null;
+		transform.Find("ReConnect").gameObject.SetActive(false);
+		if (retry != null)
+			retry();
+	}
+
+	public void CancelButton()
+	{
+		Action cancel = cancelCallback;
+		retryCallback = null;
+		cancelCallback = null;
+		hide();
+		if (cancel != null)
+			cancel();
 	}
 
 	public bool IsConnection()

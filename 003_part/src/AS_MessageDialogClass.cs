@@ -34,19 +34,24 @@ public class AS_MessageDialogClass : MonoBehaviour {
 		}
 	}
 
-	public static void Show(string msg, Action yes = null, Action no = null, bool b = true)
+	/// <summary>
+	/// okOnly true shows one OK button (a notice); false shows Yes and No (a question).
+	/// </summary>
+	public static void Show(string msg, Action yes = null, Action no = null, bool okOnly = true)
 	{
-		// TODO(shell): what b switches (callers pass false for yes/no questions) is not known yet.
 		CreateUI();
+		instance.transform.Find("OKButton").gameObject.SetActive(okOnly);
+		instance.transform.Find("YesButton").gameObject.SetActive(!okOnly);
+		instance.transform.Find("NoButton").gameObject.SetActive(!okOnly);
 		instance.yesCallback = yes;
 		instance.noCallback = no;
 		instance.transform.Find("Text").GetComponent<tk2dTextMesh>().text = msg;
 		instance.gameObject.SetActive(true);
 	}
 
-	public static void Show(string msg, Vector3 pos, Action yes = null, Action no = null, bool b = true)
+	public static void Show(string msg, Vector3 pos, Action yes = null, Action no = null, bool okOnly = true)
 	{
-		Show(msg, yes, no, b);
+		Show(msg, yes, no, okOnly);
 		instance.transform.localPosition = pos;
 	}
 
@@ -55,7 +60,7 @@ public class AS_MessageDialogClass : MonoBehaviour {
 		return gameObject.activeSelf;
 	}
 
-	// Button targets (wired in the prefab).
+	// Button targets (wired in the prefab; the OK button is wired to YesButton).
 	public void YesButton()
 	{
 		gameObject.SetActive(false);

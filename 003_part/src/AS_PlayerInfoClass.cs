@@ -20,10 +20,10 @@ public class AS_PlayerInfoClass : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Shows the player's current title again after it changed.
+	/// Shows the player's current title (its name, string 2500000 + title) again after it changed.
 	/// </summary>
 	public void ReflechTitle()
 	{
-		throw new NotImplementedException(); // TODO(shell)
+		transform.Find("Title").GetComponent<TextMesh>().text = ST.s(2500000 + AS_GlobalData.Instance.playerData.playerTitle);
 	}
 }

@@ -3,6 +3,8 @@ using System.Collections;
 
 /// <summary>
 /// A toggle button; sendMessageTarget and SendMessageOnClickMethodName name its click handler.
+/// The selected look is the child "ButtonGraphic/Select" (a check mark) plus full colour; an
+/// unselected button is greyed.
 /// </summary>
 public class ButtonBaseClass : MonoBehaviour {
 
@@ -11,9 +13,17 @@ public class ButtonBaseClass : MonoBehaviour {
 
 	public bool isSelect = false;
 
-	public void SetSelect(bool select, bool b)
+	/// <summary>
+	/// Sets the state; with show false only the state changes and the graphic is left as it is.
+	/// </summary>
+	public void SetSelect(bool select, bool show)
 	{
 		isSelect = select;
-		// TODO(shell): the selected look of the button graphic (and what b switches) is not done.
+		if (!show)
+			return;
+		Transform graphic = transform.Find("ButtonGraphic");
+		graphic.Find("Select").gameObject.SetActive(select);
+		float v = select ? 1f : 0.4f;
+		graphic.GetComponent<tk2dSprite>().color = new Color(v, v, v, 1f);
 	}
 }
