@@ -356,7 +356,9 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(t, true);
 			c.AttachTo(this);
 			components.Add(c);
-			c.Awaken();
+			// As in Unity, a prefab asset's scripts do not wake; their copies do when instantiated.
+			if (!isAsset)
+				c.Awaken();
 			return c;
 		}
 
