@@ -341,6 +341,12 @@ public class AS_AchievementsTable : MonoBehaviour {
 						data.alwayDisplay = keyValue.Value.Number != 0;
 					} else if (string.Compare(keyValue.Key, "hide", true) == 0) {
 						data.hide = keyValue.Value.Number != 0;
+					} else if (string.Compare(keyValue.Key, "freeGacha", true) == 0) {
+						data.freeGacha = (int)keyValue.Value.Number;
+					} else if (string.Compare(keyValue.Key, "random", true) == 0) {
+						data.random = keyValue.Value.Number != 0;
+					} else if (string.Compare(keyValue.Key, "bingo", true) == 0) {
+						data.bingo = keyValue.Value.Number != 0;
 					}
 				}
 				dataList.table.Add(data);

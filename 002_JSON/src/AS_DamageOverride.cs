@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using Boomlagoon.JSON;
 
 /// <summary>
@@ -5,9 +7,25 @@ using Boomlagoon.JSON;
 /// </summary>
 public class AS_DamageOverride
 {
+    /// <summary>
+    /// The entry's numbers by key (keys ignore case), e.g. { "element": 2, "power": 1.5 }; a key
+    /// that is absent is not overridden.
+    /// </summary>
+    public Dictionary<string, float> values = new Dictionary<string, float>(StringComparer.OrdinalIgnoreCase);
+
+    /// <summary>
+    /// A later key of the same name replaces the earlier one; a null entry leaves target as it is.
+    /// </summary>
     public static void ParseDamageOverrideJSONObject(AS_DamageOverride target, JSONObject jsonObject)
     {
-        // TODO(shell): read the override entry; called while the skill and ability tables load, so it must not throw.
-        return;
+        if (target == null || jsonObject == null)
+        {
+            return;
+        }
+
+        foreach (KeyValuePair<string, JSONValue> pair in jsonObject)
+        {
+            target.values[pair.Key] = (float)pair.Value.Number;
+        }
     }
 }

@@ -1,4 +1,6 @@
 using UnityEngine;
+using System.Collections.Generic;
+using Boomlagoon.JSON;
 
 /// <summary>
 /// Singleton parameters of the upgrade formulas in AS_CharacterUpgrade: c1-c4 for the experience, b1-b4 for the cost.
@@ -15,6 +17,10 @@ public class AS_FormulaPara : MonoBehaviour
 	public float b2;
 	public float b3;
 	public float b4;
+
+	private readonly string NAME = "AS_FormulaPara";
+
+	public bool loaded = false;
 
 	public static AS_FormulaPara Instance
 	{
@@ -50,7 +56,42 @@ public class AS_FormulaPara : MonoBehaviour
 
 	void Start()
 	{
-		// TODO(shell): load the formula parameters; runs at start, so it must not throw.
-		return;
+		LoadData();
+	}
+
+	public void LoadData()
+	{
+		loaded = false;
+		StartCoroutine(AS_DataFile.Read(NAME, ParseFormulaPara));
+	}
+
+	/// <summary>
+	/// { "c1": n, ..., "b4": n }, keys matched ignoring case; a parameter missing from the file keeps
+	/// its current (inspector) value.
+	/// </summary>
+	void ParseFormulaPara(string dataText)
+	{
+		JSONObject jsonObject = JSONObject.Parse(dataText);
+		if (jsonObject == null)
+		{
+			AS_Log.Error("ERROR: Fail to parse JSON file:" + NAME);
+		}
+		else
+		{
+			foreach (KeyValuePair<string, JSONValue> pair in jsonObject)
+			{
+				float value = (float)pair.Value.Number;
+				if (string.Compare(pair.Key, "c1", true) == 0) c1 = value;
+				else if (string.Compare(pair.Key, "c2", true) == 0) c2 = value;
+				else if (string.Compare(pair.Key, "c3", true) == 0) c3 = value;
+				else if (string.Compare(pair.Key, "c4", true) == 0) c4 = value;
+				else if (string.Compare(pair.Key, "b1", true) == 0) b1 = value;
+				else if (string.Compare(pair.Key, "b2", true) == 0) b2 = value;
+				else if (string.Compare(pair.Key, "b3", true) == 0) b3 = value;
+				else if (string.Compare(pair.Key, "b4", true) == 0) b4 = value;
+			}
+		}
+
+		loaded = true;
 	}
 }

@@ -1039,6 +1039,7 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
         // -- 玩家数据 --
         saveObject["name"] = playerData.playerName;
         saveObject["rank"] = playerData.playerRank;
+        saveObject["playerTitle"] = playerData.playerTitle;
         saveObject["exp"] = playerData.playerExp;
         saveObject["money"] = playerData.playerMoney;
         saveObject["soul"] = playerData.soul;
@@ -1115,6 +1116,7 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
                 charObject2.Add("addHel", charData[i].addHel);
                 charObject2.Add("terrainSkillID", charData[i].terrainSkillID);
                 charObject2.Add("terrainSkillLevel", charData[i].terrainSkillLevel);
+                charObject2.Add("heart", charData[i].heart);
                 charArray2.Add(charObject2);
             }
         }
@@ -1394,6 +1396,8 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
                 data.terrainSkillID = (int)enumerator.Value.Number;
             } else if (string.Compare(enumerator.Key, "terrainSkillLevel", true) == 0) {
                 data.terrainSkillLevel = (int)enumerator.Value.Number;
+            } else if (string.Compare(enumerator.Key, "heart", true) == 0) {
+                data.heart = (int)enumerator.Value.Number;
             }
         }
         return data;
@@ -1414,6 +1418,7 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
             charObject.Add("addHel", data.addHel);
             charObject.Add("terrainSkillID", data.terrainSkillID);
             charObject.Add("terrainSkillLevel", data.terrainSkillLevel);
+            charObject.Add("heart", data.heart);
         }
         return charObject;
     }
@@ -1613,6 +1618,8 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
                 playerData.playerName = enumerator.Value.Str;
             } else if (string.Compare(enumerator.Key, "rank", true) == 0) {
                 playerData.playerRank = (int)enumerator.Value.Number;
+            } else if (string.Compare(enumerator.Key, "playerTitle", true) == 0) {
+                playerData.playerTitle = (int)enumerator.Value.Number;
             } else if (string.Compare(enumerator.Key, "exp", true) == 0) {
                 playerData.playerExp = (int)enumerator.Value.Number;
             } else if (string.Compare(enumerator.Key, "money", true) == 0) {

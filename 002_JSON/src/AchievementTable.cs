@@ -42,7 +42,7 @@ public class AS_AchievementType
     public static readonly int DUNGOEN_MONEY = 0x14;
     public static readonly int OVERKILL = 0x15;
     public static readonly int CHAR_LEVEL = 0x19;
-    // TODO(shell): codes not confirmed; they must match the type codes of the achievement data.
+    // Gift exchange counts (exchanges, money paid, souls paid); the achievement data uses the same codes.
     public static readonly int GIFT_EXCHANGE = 0x1A;
     public static readonly int GIFT_EXCHANGE_MONEY = 0x1B;
     public static readonly int GIFT_EXCHANGE_SOUL = 0x1C;
