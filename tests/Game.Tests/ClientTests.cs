@@ -146,4 +146,183 @@ public class ClientTests : IDisposable
 		Assert.Equal(1234, fields.GetNumber("UID"));
 		Assert.Equal(4321, fields.GetNumber("checksum"));
 	}
+
+	[Fact]
+	public void EnterGameFillsTheGlobalDataFromTheReply()
+	{
+		AS_ClientEnterGame cmd = new AS_ClientEnterGame();
+
+		Assert.True(Run(cmd, () => cmd.Execute(1234)));
+
+		Assert.False(cmd.ParseError());
+		Assert.True(cmd.result);
+		AS_GlobalData g = AS_GlobalData.Instance;
+		Assert.Equal("Tester", g.playerData.playerName);
+		Assert.Equal(12, g.playerData.playerRank);
+		Assert.Equal(5000, g.playerData.playerMoney);
+		Assert.Equal(30, g.playerData.magicStone);
+		Assert.Equal(new[] { 101, 102, 103 }, g.questClearData.Keys.OrderBy(k => k));
+		Assert.Equal(5, g.itemData.Single(i => i.itemID == 9).count);
+		Assert.Equal(4, g.GetExGachaTicketData(3001).count);
+		Assert.Equal(77u, g.contentTS);
+		Assert.True(g.loaded);
+		// The body went protected under tag1/tag2 with the account fields and the action's sequence number.
+		JSONObject fields = JSONObject.Parse(server.Received.Single().Value);
+		Assert.Equal(AS_Define.CLIENT_VERSION, fields.GetValue("clientVersion").Str);
+		Assert.True(fields.ContainsKey("seqNo") && fields.ContainsKey("pad"));
+	}
+
+	static AS_ClientCharSell Sell(params int[] uids)
+	{
+		foreach (int uid in new[] { 11, 12, 13 })
+			AS_GlobalData.Instance.StoreNewCharacter(new AS_CharData { UID = uid, ID = 100 + uid });
+		int[] sell = new int[AS_Define.MAX_SELL_CHAR];
+		uids.CopyTo(sell, 0);
+		AS_ClientCharSell cmd = new AS_ClientCharSell();
+		Assert.True(Run(cmd, () => cmd.Execute(sell)));
+		Assert.False(cmd.ParseError());
+		return cmd;
+	}
+
+	static int[] CharUIDs()
+	{
+		return AS_GlobalData.Instance.charData.Select(c => c.UID).ToArray();
+	}
+
+	[Fact]
+	public void SellingCharactersRemovesExactlyTheUIDsTheReplyLists()
+	{
+		AS_ClientCharSell cmd = Sell(11, 12, 13);
+
+		Assert.True(cmd.result);
+		Assert.Equal(new[] { 12 }, CharUIDs());
+		Assert.Equal(900, AS_GlobalData.Instance.playerData.playerMoney);
+		JSONObject fields = JSONObject.Parse(server.Received.Single().Value);
+		Assert.Equal("12", fields.GetValue("sellCharUID1").Str);
+	}
+
+	[Fact]
+	public void ARefusedReplyKeepsTheCharactersAndGivesThePrompt()
+	{
+		Reply("as_sell_char", "{\"result\": 0, \"promptMsg\": \"Locked character\", \"deletedCharUID\": [11]}");
+
+		AS_ClientCharSell cmd = Sell(11);
+
+		Assert.False(cmd.result);
+		Assert.Equal("Locked character", cmd.promptMsg);
+		Assert.Equal(new[] { 11, 12, 13 }, CharUIDs());
+		Assert.True(AS_GlobalData.Instance.isDirty);
+	}
+
+	[Fact]
+	public void ParseErrorWhenTheReplyIsNotJsonOrTheServerCouldNotReadTheRequest()
+	{
+		// A reply that is not JSON, protected (SendRequest_2) and plain (SendRequest).
+		Reply("as_get_gift_count", "<b>Fatal error</b>");
+		Reply("as_check_server", "<b>Fatal error</b>");
+		AS_ClientGetGiftCount giftCount = new AS_ClientGetGiftCount();
+		AS_ClientCheckServer checkServer = new AS_ClientCheckServer();
+		Assert.True(Run(giftCount, giftCount.Execute));
+		Assert.True(Run(checkServer, checkServer.Execute));
+		Assert.True(giftCount.ParseError());
+		Assert.True(checkServer.ParseError());
+
+		// The server's serverParseError, here because the body was protected under another key.
+		Reply("as_get_gift_count", "{\"result\": 1}");
+		AS_Client.tag1 = "AnotherRequestKeyOf32BytesLong..";
+		giftCount = new AS_ClientGetGiftCount();
+		Assert.True(Run(giftCount, giftCount.Execute));
+		Assert.True(giftCount.ParseError());
+		Assert.False(giftCount.result);
+	}
+
+	[Fact]
+	public void NoServerGivesIsTimeoutAfterTheReadTimeout()
+	{
+		server.Stop();
+		AS_ClientGetGiftCount cmd = new AS_ClientGetGiftCount();
+
+		Assert.False(Run(cmd, cmd.Execute));
+
+		Assert.True(cmd.IsTimeout());
+		Assert.True(Time.time > AS_Define.DEFAULT_READ_TIMEOUT);
+	}
+
+	[Fact]
+	public void GiftExchangeListAndRefreshFillTheShopData()
+	{
+		Reply("ms_get_gift_exchange_list", "{\"result\": 1, \"giftExchangeTimeStamp\": 500, \"serverTimeZoneOffset\": 28800, " +
+			"\"giftExchangeList\": [{\"id\": 1, \"giftList\": [101, 102], \"resetCount\": 0, \"nextResetTime\": 1700086400}, {\"id\": 2, \"giftList\": [201]}]}");
+		AS_GlobalData g = AS_GlobalData.Instance;
+		MS_ClientGetGiftExchangeList list = new MS_ClientGetGiftExchangeList();
+		Assert.True(Run(list, () => list.Execute(g.giftExchangeTimeStamp)));
+		Assert.True(list.result);
+		Assert.Equal(500, g.giftExchangeTimeStamp);
+		Assert.Equal(28800, g.serverTimeZoneOffset);
+		Assert.Equal(new[] { 101, 102 }, g.giftExchangeDataList[1].giftList);
+		Assert.Equal(1700086400, g.giftExchangeDataList[1].NextResetTime);
+
+		// An unchanged list is left out of the reply and the held one stays.
+		Reply("ms_get_gift_exchange_list", "{\"result\": 1, \"giftExchangeTimeStamp\": 500}");
+		list = new MS_ClientGetGiftExchangeList();
+		Assert.True(Run(list, () => list.Execute(g.giftExchangeTimeStamp)));
+		Assert.Equal(2, g.giftExchangeDataList.Count);
+		Assert.Equal(500, JSONObject.Parse(server.Received.Last().Value).GetNumber("timeStamp"));
+
+		Reply("ms_gift_exchange_refresh", "{\"result\": 1, \"newExchangePoint\": 70, \"shop\": {\"id\": 1, \"giftList\": [103], \"resetCount\": 1}}");
+		MS_ClientGiftExchangeResfresh refresh = new MS_ClientGiftExchangeResfresh();
+		Assert.True(Run(refresh, () => refresh.Execute(1, false)));
+		Assert.True(refresh.result);
+		Assert.Equal(new[] { 103 }, g.giftExchangeDataList[1].giftList);
+		Assert.Equal(1, g.giftExchangeDataList[1].ResetCount);
+		Assert.Equal(new[] { 201 }, g.giftExchangeDataList[2].giftList);
+		Assert.Equal(70, g.systemItem.exchangePoint);
+	}
+
+	[Fact]
+	public void ExchangeGiftAppliesBalancesAndWhatWasReceived()
+	{
+		Reply("ms_exchange_gift", "{\"result\": 1, \"newMoney\": 100, \"exGachaTicket\": {\"3001\": 2}, \"item\": 7, \"newItemCount\": 3, " +
+			"\"newCharacter\": [{\"UID\": 55, \"ID\": 1001}]}");
+		MS_ClientExchangeGift cmd = new MS_ClientExchangeGift();
+
+		Assert.True(Run(cmd, () => cmd.Execute(1, 101, 0)));
+
+		AS_GlobalData g = AS_GlobalData.Instance;
+		Assert.True(cmd.result);
+		Assert.Equal(100, g.playerData.playerMoney);
+		Assert.Equal(2, g.GetExGachaTicketData(3001).count);
+		Assert.Equal(3, g.itemData.Single(i => i.itemID == 7).count);
+		Assert.Equal(1001, g.FindCharByUID(55).ID);
+		Assert.Equal(101, JSONObject.Parse(server.Received.Single().Value).GetNumber("giftID"));
+	}
+
+	[Fact]
+	public void AddCharHeartTakesTheServersHeartTotalAndGifts()
+	{
+		AS_GlobalData g = AS_GlobalData.Instance;
+		g.StoreNewCharacter(new AS_CharData { UID = 21, ID = 1001, heart = 60 });
+		Reply("ms_add_char_heart", "{\"result\": 1, \"heart\": 50, \"newItemCount\": 1, \"giftList\": [{\"giftUID\": 8, \"m\": 300}]}");
+		MS_ClientAddCharHeart cmd = new MS_ClientAddCharHeart();
+
+		Assert.True(Run(cmd, () => cmd.Execute(21, 3005, 2)));
+
+		Assert.True(cmd.result);
+		Assert.Equal(50, g.FindCharByUID(21).heart);
+		Assert.Equal(1, g.GetExGachaTicketData(3005).count);
+		Assert.Equal(300, Assert.Single(cmd.giftList).money);
+	}
+
+	[Fact]
+	public void DailyAchievementListFillsTheAchievementsTable()
+	{
+		Reply("as_get_achievement_daily_list", "{\"result\": 1, \"dailyList\": [40000001, 40000002], \"dailyEndTime\": 1700092800}");
+		AS_ClientGetAchievementDailyList cmd = new AS_ClientGetAchievementDailyList();
+
+		Assert.True(Run(cmd, cmd.Execute));
+
+		Assert.True(cmd.result);
+		Assert.Equal(new[] { 40000001, 40000002 }, AS_AchievementsTable.Instance.DailyList);
+		Assert.Equal(1700092800, AS_AchievementsTable.Instance.DailyEndTime);
+	}
 }
