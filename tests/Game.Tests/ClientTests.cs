@@ -51,7 +51,22 @@ public class ClientTests : IDisposable
 			File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
 		server = GameServer.Start(0, replies);
 		server.Log = TextWriter.Null;
+		WarmUp();
 		Boot("http://127.0.0.1:" + server.Port + "/asserver");
+	}
+
+	// The first exchange of the process is slow (code compiled on first use); request timeouts count
+	// frames, which run fast here, so it is made once outside them.
+	static bool warm;
+	void WarmUp()
+	{
+		if (warm)
+			return;
+		WWW www = new WWW("http://127.0.0.1:" + server.Port + "/asserver/warm_up.php", new byte[] { (byte)'{', (byte)'}' });
+		for (int i = 0; i < 1000 && !www.isDone; i++)
+			System.Threading.Thread.Sleep(10);
+		warm = true;
+		server.Received.Clear();
 	}
 
 	public void Dispose()
