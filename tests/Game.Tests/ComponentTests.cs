@@ -192,10 +192,11 @@ public class ComponentTests : IDisposable
 		Assert.False(staff.StaffLayer.activeSelf);
 		staff.Show();
 		Transform list = staff.StaffLayer.transform.Find("TextList");
-		// Rows from the table: a line starting with '@' is a heading, any other a name.
-		string[] lines = AS_StaffTable.Instance.Stuff.Split('\n');
-		Assert.Equal(lines.First(l => l.StartsWith("@")).Substring(1), list.Find("TextT(Clone)").GetComponent<TextMesh>().text);
-		Assert.Equal(lines.First(l => l.Length > 0 && !l.StartsWith("@")), list.Find("Text(Clone)").GetComponent<TextMesh>().text);
+		// A row from the table's first line: a heading when it starts with '@', else a name.
+		string first = AS_StaffTable.Instance.Stuff.Split('\n')[0];
+		Transform row = list.Find(first.StartsWith("@") ? "TextT(Clone)" : "Text(Clone)");
+		Assert.Equal(first.Replace("@", string.Empty), row.GetComponent<TextMesh>().text);
+		Assert.Equal(0f, row.localPosition.y);
 
 		// 100 units a second; 500 while Skip is held; 150 after it is released.
 		foreach (float speed in new[] { 100f, 500f, 150f })
