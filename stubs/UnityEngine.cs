@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): only the types and members the game's scripts call.
-// It runs the scripts' life cycle (Awake/OnEnable on AddComponent, Start on the next frame, Update
+// It runs the scripts' life cycle (Awake/OnEnable on AddComponent or when first active, Start on the next frame, Update
 // each frame, coroutines), keeps a scene of GameObjects with a Transform hierarchy, reads files and
 // http addresses through WWW, and gives blank placeholder objects for scene objects, prefab
 // children and assets that are not in the tree. Engine (at the end) runs frames for the host and
@@ -343,7 +343,9 @@ namespace UnityEngine
 			active = value;
 			if (!wasActive && activeInHierarchy)
 				foreach (Behaviour b in cachedTransform.SelfAndDescendants().SelectMany(t => t.gameObject.components).OfType<Behaviour>().ToList())
-					if (b.enabled && b.gameObject.activeInHierarchy)
+					if (b is MonoBehaviour mb && !mb.awoken)
+						mb.Awaken();
+					else if (b.enabled && b.gameObject.activeInHierarchy)
 						b.Call("OnEnable");
 			if (wasActive && !value)
 				foreach (Behaviour b in cachedTransform.SelfAndDescendants().SelectMany(t => t.gameObject.components).OfType<Behaviour>().ToList())
@@ -618,15 +620,20 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool started;
+		internal bool awoken;
 
+		// As in Unity, Awake waits until the object is active: a scene's values go in before it.
 		internal override void Awaken()
 		{
+			if (awoken || !gameObject.activeInHierarchy)
+				return;
+			awoken = true;
 			Call("Awake");
 			if (enabled)
 				Call("OnEnable");
 		}
 
-		internal override void ResetForClone() { started = false; }
+		internal override void ResetForClone() { started = false; awoken = false; }
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{

@@ -61,7 +61,7 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
     public int assistLeaderSelect;
 
     // -- Save Data --
-    public System.Collections.Generic.List<AS_PartyData> partyData;
+    public System.Collections.Generic.List<AS_PartyData> partyData = new System.Collections.Generic.List<AS_PartyData>();
 
     public string DeviceID { get { return deviceID; } }
 
