@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Text.Json;
 using Boomlagoon.JSON;
 using UnityEngine;
 using UTNotifications;
@@ -29,33 +27,12 @@ public class ComponentTests : IDisposable
 		Directory.Delete(dir, true);
 	}
 
-	// The first scene's Data object from a plain-JSON save; serverPath (when given) is its debugServerPath.
+	// The host's first scene; serverPath (when given) is the save's debugServerPath.
 	void Boot(string serverPath = null)
 	{
-		Engine.Reset();
-		string root = RepoRoot();
-		Application.dataPath = Path.Combine(root, "Assets");
-		Application.streamingAssetsPath = Path.Combine(root, "Assets", "StreamingAssets");
-		Application.persistentDataPath = dir;
-		File.WriteAllText(dir + "/AS_SaveData.dat", serverPath == null ? "{}" : "{\"debugServerPath\": \"" + serverPath + "\"}");
-		GameObject data = new GameObject();
-		data.name = "Data";
-		data.AddComponent<AS_ProjectSetting>();
-		AS_GlobalData global = data.AddComponent<AS_GlobalData>();
-		global.debug1 = global.debug3 = "SaveKeyForTheComponentTests32By";
-		global.debug2 = global.debug4 = "SaveIVForTests16";
-		using (JsonDocument settings = JsonDocument.Parse(File.ReadAllText(GameServer.DefaultSettingsPath)))
-		{
-			AS_Client.tag1 = settings.RootElement.GetProperty("e1").GetString();
-			AS_Client.tag2 = settings.RootElement.GetProperty("e2").GetString();
-		}
-		global.Load();
-	}
-
-	// The folder holding Game.csproj (the build output may lie elsewhere).
-	static string RepoRoot([CallerFilePath] string source = null)
-	{
-		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", ".."));
+		if (serverPath != null)
+			File.WriteAllText(dir + "/AS_SaveData.dat", "{\"debugServerPath\": \"" + serverPath + "\"}");
+		GameHost.Boot(dir);
 	}
 
 	static void Call(object target, string method)
@@ -73,7 +50,7 @@ public class ComponentTests : IDisposable
 	{
 		string replies = Directory.CreateDirectory(Path.Combine(dir, "replies")).FullName;
 		File.WriteAllText(replies + "/as_set_push_token.json", "{\"result\": 1}");
-		server = GameServer.Start(0, replies);
+		server = GameServer.Start(0, replies, Path.Combine(GameHost.RepoRoot, "host", "settings.json"));
 		server.Log = TextWriter.Null;
 		Boot("http://127.0.0.1:" + server.Port + "/asserver");
 
@@ -152,37 +129,31 @@ public class ComponentTests : IDisposable
 	[Fact]
 	public void TitleBackgroundLoadsFromTheDownloadedBundle()
 	{
-		Boot();
 		string bundle = Path.Combine(dir, "Other", "TitleBG.unity3d");
-		Texture sceneArt = new Texture();
+		// The title screen's background, from the start of the host's first scene.
 		Func<Texture> start = () =>
 		{
-			GameObject obj = new GameObject();
-			AS_TitleBGClass title = obj.AddComponent<AS_TitleBGClass>();
-			title.meshTitleBG = obj.AddComponent<MeshRenderer>();
-			title.meshTitleBG.material.mainTexture = sceneArt;
+			Boot();
 			Engine.RunFrames(1);
-			return title.meshTitleBG.material.mainTexture;
+			return GameObject.Find("TitleBG").GetComponent<AS_TitleBGClass>().meshTitleBG.material.mainTexture;
 		};
 
-		// No bundle downloaded: the scene's own (blank placeholder) art stays.
-		Assert.Same(sceneArt, start());
+		// No bundle downloaded: the scene's blank placeholder stays.
+		Assert.Null(start());
 		// A Unity 4 bundle is not read.
 		Directory.CreateDirectory(Path.GetDirectoryName(bundle));
 		File.WriteAllText(bundle, "UnityWeb\0old");
-		Assert.Same(sceneArt, start());
+		Assert.Null(start());
 		// A downloaded bundle gives the texture.
 		File.WriteAllText(bundle, "UnityFS\0new");
-		Texture loaded = start();
-		Assert.NotNull(loaded);
-		Assert.NotSame(sceneArt, loaded);
+		Assert.NotNull(start());
 	}
 
 	[Fact]
 	public void CreditsRollSkipAndExit()
 	{
 		Boot();
-		Assert.True(Engine.RunUntil(() => AS_StaffTable.Instance.loaded, 100));
+		Assert.True(GameHost.RunUntilLoaded(300));
 		// The StaffLayer prefab holds the script, which drives the layer itself.
 		GameObject prefab = (GameObject)Resources.Load("UIPrefabs/StaffLayer", typeof(GameObject));
 		prefab.AddComponent<AS_StaffClass>().StaffLayer = prefab;
