@@ -316,11 +316,10 @@ public class TableTests : IDisposable
 			break;
 		case "pointEvent":
 			Boot();
-			ready = () => AS_GlobalData.Instance != null;
+			AS_GlobalData.Instance.pointEventID = 1;
+			AS_PointEventTableClass.Instance.LoadData();
+			ready = () => AS_PointEventTableClass.Instance.loaded;
 			check = () => {
-				AS_GlobalData.Instance.pointEventID = 1;
-				AS_PointEventTableClass.Instance.LoadData();
-				Assert.True(Engine.RunUntil(() => AS_PointEventTableClass.Instance.loaded, 100));
 				Assert.False(AS_PointEventTableClass.Instance.notExist);
 				Assert.Equal("EventBG1", AS_PointEventTableClass.Instance.EventBG);
 				Assert.Equal(1.5f, AS_PointEventTableClass.Instance.CharList[1]);
@@ -333,11 +332,10 @@ public class TableTests : IDisposable
 			break;
 		case "raidEvent":
 			Boot();
-			ready = () => AS_GlobalData.Instance != null;
+			AS_GlobalData.Instance.raidEventID = 1;
+			AS_RaidEventTableClass.Instance.LoadData();
+			ready = () => AS_RaidEventTableClass.Instance.loaded;
 			check = () => {
-				AS_GlobalData.Instance.raidEventID = 1;
-				AS_RaidEventTableClass.Instance.LoadData();
-				Assert.True(Engine.RunUntil(() => AS_RaidEventTableClass.Instance.loaded, 100));
 				Assert.Equal("Raid 1", AS_RaidEventTableClass.Instance.EventName);
 				Assert.Equal(2f, AS_RaidEventTableClass.Instance.CharList[2]);
 				Assert.Equal(10, AS_RaidEventTableClass.Instance.GiftList[0].Condition);
