@@ -41,6 +41,14 @@ public static class GameHost
 		("AS_PointEventTableClass", () => AS_PointEventTableClass.Instance.loaded || AS_PointEventTableClass.Instance.notExist, () => AS_PointEventTableClass.Instance.CharList.Count),
 		("AS_RaidEventTableClass", () => AS_RaidEventTableClass.Instance.loaded || AS_RaidEventTableClass.Instance.notExist, () => AS_RaidEventTableClass.Instance.CharList.Count),
 		("AS_PatchListClass", () => AS_PatchListClass.Instance.loaded, () => AS_PatchListClass.Instance.GameDataTableLocal.Count),
+		("AS_CharacterExpTable", () => AS_CharacterExpTable.Instance.loaded, () => AS_CharacterExpTable.Instance.loaded ? 1 : 0),
+		("AS_SyncRateTable", () => AS_SyncRateTable.Instance.loaded, () => AS_SyncRateTable.Instance.loaded ? 1 : 0),
+		("AS_FormulaPara", () => AS_FormulaPara.Instance.loaded, () => AS_FormulaPara.Instance.loaded ? 1 : 0),
+		("MS_GiftExchangeTable", () => MS_GiftExchangeTable.Instance.loaded, () => MS_GiftExchangeTable.Instance.ShopList.Count),
+		("AS_BannerTable", () => AS_BannerTable.instance.loaded || AS_BannerTable.instance.notExist, () => AS_BannerTable.instance.BannerList.Count),
+		("AS_EntertainBannerTable", () => AS_EntertainBannerTable.instance.loaded || AS_EntertainBannerTable.instance.notExist, () => AS_EntertainBannerTable.instance.BannerList.Count),
+		("AS_GachaBannerDefine", () => AS_GachaBannerDefine.instance.loaded || AS_GachaBannerDefine.instance.notExist, () => AS_GachaBannerDefine.instance.BannerList.Count),
+		("AS_ShopBannerDefine", () => AS_ShopBannerDefine.instance.loaded || AS_ShopBannerDefine.instance.notExist, () => AS_ShopBannerDefine.instance.BannerList.Count),
 	};
 
 	/// <summary>
@@ -79,6 +87,13 @@ public static class GameHost
 		GameObject title = new GameObject { name = "TitleBG" };
 		title.AddComponent<AS_TitleBGClass>().meshTitleBG = title.AddComponent<MeshRenderer>();
 		new GameObject { name = "ItemDataDefine" }.AddComponent<AS_ItemDataDefine>();
+		// The banner tables too (no Instance of their own); they load their cache files in Awake.
+		new GameObject { name = "BannerTable" }.AddComponent<AS_BannerTable>();
+		new GameObject { name = "EntertainBannerTable" }.AddComponent<AS_EntertainBannerTable>();
+		new GameObject { name = "GachaBanner" }.AddComponent<AS_GachaBannerDefine>();
+		new GameObject { name = "ShopBanner" }.AddComponent<AS_ShopBannerDefine>();
+		// The drama loader, which the screens reach through its static instance field.
+		new GameObject { name = "DramaTable" }.AddComponent<MS_DramaTableClass>();
 
 		// The tables: Instance creates them and most load in Start; the ones that nothing in the
 		// tree starts load through their own LoadData.

@@ -14,34 +14,15 @@ public class TableTests : IDisposable
 		Directory.Delete(persistent, true);
 	}
 
-	static string RepoRoot([System.Runtime.CompilerServices.CallerFilePath] string file = "")
-	{
-		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
-	}
-
-	// The start as the host makes it: paths, the "Data" object with the project setting and the
-	// global data; no frame run yet. Cache files (written by server replies) go in first.
+	// The start as the host makes it, with the cache files that server replies would have
+	// written put in first; no frame run yet.
 	void Boot(Dictionary<string, string> cacheFiles = null)
 	{
 		Directory.CreateDirectory(Path.Combine(persistent, "Data"));
 		if (cacheFiles != null)
 			foreach (KeyValuePair<string, string> file in cacheFiles)
 				File.WriteAllText(Path.Combine(persistent, file.Key), file.Value);
-		Engine.Reset();
-		Application.dataPath = Path.Combine(RepoRoot(), "Assets");
-		Application.streamingAssetsPath = Path.Combine(Application.dataPath, "StreamingAssets");
-		Application.persistentDataPath = persistent;
-		GameObject data = new GameObject();
-		data.name = "Data";
-		data.AddComponent<AS_ProjectSetting>();
-		data.AddComponent<AS_GlobalData>();
-	}
-
-	static T Scene<T>(string name) where T : MonoBehaviour
-	{
-		GameObject go = new GameObject();
-		go.name = name;
-		return go.AddComponent<T>();
+		GameHost.Boot(persistent);
 	}
 
 	const string Banner = "[ { \"type\": 1, \"title\": \"Banner 1\", \"value\": 3 } ]";
@@ -100,7 +81,6 @@ public class TableTests : IDisposable
 			break;
 		case "enemy":
 			Boot();
-			AS_EnemyTable.Instance.LoadData();
 			ready = () => AS_EnemyTable.Instance.loaded;
 			check = () => {
 				AS_EnemyDefine enemy = AS_EnemyTable.Instance.GetEnemyDefine(1001, 2);
@@ -112,7 +92,6 @@ public class TableTests : IDisposable
 			break;
 		case "action":
 			Boot();
-			AS_ActionTable.Instance.LoadData();
 			ready = () => AS_ActionTable.Instance.loaded;
 			check = () => {
 				AS_ActionDefine action = AS_ActionTable.Instance.GetAction(1, 1);
@@ -124,7 +103,6 @@ public class TableTests : IDisposable
 			break;
 		case "bodyEffect":
 			Boot();
-			AS_BattleBodyEffectTable.Instance.LoadData();
 			ready = () => AS_BattleBodyEffectTable.Instance.loaded;
 			check = () => {
 				AS_BattleBodyEffectList list = AS_BattleBodyEffectTable.Instance.GetEffectTable(1);
@@ -157,7 +135,6 @@ public class TableTests : IDisposable
 			break;
 		case "ability":
 			Boot();
-			AS_AbilityTable.Instance.LoadData();
 			ready = () => AS_AbilityTable.Instance.loaded;
 			check = () => {
 				AS_AbilityDefine ability = AS_AbilityTable.Instance.GetAbilityDefine(1);
@@ -168,7 +145,6 @@ public class TableTests : IDisposable
 			break;
 		case "item":
 			Boot();
-			Scene<AS_ItemDataDefine>("ItemDataDefine");
 			ready = () => AS_ItemDataDefine.GetInstance().loaded;
 			check = () => {
 				Assert.Equal("Item 1", AS_ItemDataDefine.GetInstance().Find(1).name);
@@ -195,7 +171,6 @@ public class TableTests : IDisposable
 			break;
 		case "quest":
 			Boot();
-			AS_EnemyTable.Instance.LoadData();
 			ready = () => AS_QuestInfoTable.Instance.loaded && AS_EnemyTable.Instance.loaded;
 			check = () => {
 				Assert.Equal("Quest 1", AS_QuestInfoTable.Instance.questMap[1].name);
@@ -232,27 +207,23 @@ public class TableTests : IDisposable
 			break;
 		case "banner":
 			Boot(new Dictionary<string, string> { { "Data/AS_BannerDefine.json", "{ \"Banner\": " + Banner + " }" } });
-			AS_BannerTable banner = Scene<AS_BannerTable>("BannerTable");
-			ready = () => banner.loaded;
-			check = () => Assert.Equal("Banner 1", banner.BannerList[0].title);
+			ready = () => AS_BannerTable.instance.loaded;
+			check = () => Assert.Equal("Banner 1", AS_BannerTable.instance.BannerList[0].title);
 			break;
 		case "entertainBanner":
 			Boot(new Dictionary<string, string> { { "Data/AS_EntertainBannerDefine.json", "{ \"Banner\": " + Banner + " }" } });
-			AS_EntertainBannerTable entertain = Scene<AS_EntertainBannerTable>("EntertainBannerTable");
-			ready = () => entertain.loaded;
-			check = () => Assert.Equal("Banner 1", entertain.BannerList[0].title);
+			ready = () => AS_EntertainBannerTable.instance.loaded;
+			check = () => Assert.Equal("Banner 1", AS_EntertainBannerTable.instance.BannerList[0].title);
 			break;
 		case "gachaBanner":
 			Boot(new Dictionary<string, string> { { "Data/AS_GachaBannerDefine.json", "{ \"Gacha\": " + Banner + " }" } });
-			AS_GachaBannerDefine gacha = Scene<AS_GachaBannerDefine>("GachaBanner");
-			ready = () => gacha.loaded;
-			check = () => Assert.Equal("Banner 1", gacha.BannerList[0].title);
+			ready = () => AS_GachaBannerDefine.instance.loaded;
+			check = () => Assert.Equal("Banner 1", AS_GachaBannerDefine.instance.BannerList[0].title);
 			break;
 		case "shopBanner":
 			Boot(new Dictionary<string, string> { { "Data/AS_ShopBannerDefine.json", "{ \"Shop\": " + Banner + " }" } });
-			AS_ShopBannerDefine shop = Scene<AS_ShopBannerDefine>("ShopBanner");
-			ready = () => shop.loaded;
-			check = () => Assert.Equal("Banner 1", shop.BannerList[0].title);
+			ready = () => AS_ShopBannerDefine.instance.loaded;
+			check = () => Assert.Equal("Banner 1", AS_ShopBannerDefine.instance.BannerList[0].title);
 			break;
 		case "notice":
 			Boot(new Dictionary<string, string> { { "Data/AS_NoticeTable.json", "{ \"notice\": [ { \"id\": 1, \"title\": \"Notice 1\" } ] }" } });
