@@ -352,6 +352,22 @@ public class TableTests : IDisposable
 	}
 
 	[Fact]
+	public void WithoutTheirFilesTheTablesReportLoadedEmptyAndTheirWaitersGoOn()
+	{
+		Boot();
+		Application.streamingAssetsPath = Path.Combine(persistent, "none");
+		Application.dataPath = Path.Combine(persistent, "none");
+		Assert.True(Engine.RunUntil(() => AS_LevelTable.Instance.loaded && AS_ActionTable.Instance.loaded && AS_CharacterExpTable.Instance.loaded
+			&& AS_SyncRateTable.Instance.loaded && AS_FormulaPara.Instance.loaded && MS_GiftExchangeTable.Instance.loaded, 500));
+		Assert.Empty(AS_CharacterTable.Instance.GetCharacterTable());
+		Assert.Null(AS_ActionTable.Instance.GetAction(1, 1));
+		Assert.Equal(0, AS_CharacterExpTable.instance.GetExp(1, 3));
+		Assert.Empty(AS_SyncRateTable.instance.Find(1).breakSkill);
+		Assert.Equal(0f, AS_FormulaPara.instance.c1);
+		Assert.Empty(MS_GiftExchangeTable.instance.ShopList);
+	}
+
+	[Fact]
 	public void UpgradeExperienceAndCostUseTheLoadedFormulaParametersAndCharacters()
 	{
 		Boot();
