@@ -18,7 +18,10 @@ public static class GameHost
 	// The tables the start waits for: a table is done when loaded, or when it reports its file missing.
 	static readonly (string name, Func<bool> done, Func<int> rows)[] tables = {
 		("AS_CharacterTable", () => AS_CharacterTable.Instance.loaded, () => AS_CharacterTable.Instance.GetCharacterTable().Count),
-		("AS_LevelTable", () => AS_LevelTable.Instance.loaded, () => AS_CharacterTable.Instance.GetCharacterTable().Keys.Count(id => AS_LevelTable.Instance.GetLevelTable(id).stat[1].HP > 0)),
+		("AS_LevelTable", () => AS_LevelTable.Instance.loaded, () => Count(AS_LevelTable.Instance, "levelTable")),
+		("AS_CharacterExpTable", () => AS_CharacterExpTable.Instance.loaded, () => Count(AS_CharacterExpTable.Instance, "expMap")),
+		("AS_SyncRateTable", () => AS_SyncRateTable.Instance.loaded, () => Count(AS_SyncRateTable.Instance, "syncRateMap")),
+		("AS_FormulaPara", () => AS_FormulaPara.Instance.loaded, () => 1),
 		("AS_SkillTable", () => AS_SkillTable.Instance.loaded, () => AS_SkillTable.Instance.skillMap.Count),
 		("AS_AbilityTable", () => AS_AbilityTable.Instance.loaded, () => AS_AbilityTable.Instance.abilityMap.Count),
 		("AS_ActionTable", () => AS_ActionTable.Instance.loaded, () => AS_ActionTable.Instance.actionMap.Count),
@@ -36,6 +39,7 @@ public static class GameHost
 		("AS_StaffTable", () => AS_StaffTable.Instance.loaded, () => string.IsNullOrEmpty(AS_StaffTable.Instance.Stuff) ? 0 : AS_StaffTable.Instance.Stuff.Split('\n').Length),
 		("AS_AchievementsTable", () => AS_AchievementsTable.Instance.loaded || AS_AchievementsTable.Instance.notExist, () => AS_AchievementsTable.Instance.normal.table.Count + AS_AchievementsTable.Instance.timeLimit.table.Count + AS_AchievementsTable.Instance.achEvent.table.Count),
 		("AS_GiftExchangeTable", () => AS_GiftExchangeTable.Instance.loaded, () => AS_GiftExchangeTable.Instance.dataList == null ? 0 : AS_GiftExchangeTable.Instance.dataList.Count),
+		("MS_GiftExchangeTable", () => MS_GiftExchangeTable.Instance.loaded, () => MS_GiftExchangeTable.Instance.ShopList.Count),
 		("AS_CharacterFullPosTable", () => AS_CharacterFullPosTable.Instance.loaded || AS_CharacterFullPosTable.Instance.notExist, () => AS_CharacterFullPosTable.Instance.PosTable.Count),
 		("AS_AlchemyDefine", () => AS_AlchemyDefine.Instance.loaded, () => AS_AlchemyDefine.Instance.FormulaList == null ? 0 : AS_AlchemyDefine.Instance.FormulaList.Length),
 		("AS_PointEventTableClass", () => AS_PointEventTableClass.Instance.loaded || AS_PointEventTableClass.Instance.notExist, () => AS_PointEventTableClass.Instance.CharList.Count),
@@ -116,7 +120,16 @@ public static class GameHost
 		AS_PlayerData player = AS_GlobalData.Instance.playerData;
 		output.WriteLine("player UID " + player.UID + ", rank " + player.playerRank + (AS_GlobalData.Instance.loaded ? "" : " (no save loaded)"));
 		foreach (var table in tables)
-			output.WriteLine(table.name + ": " + (table.done() ? table.rows() + " rows" : "not loaded"));
+		{
+			int rows = table.done() ? table.rows() : -1;
+			output.WriteLine(table.name + ": " + (rows < 0 ? "not loaded" : rows == 1 ? "1 row" : rows + " rows"));
+		}
+	}
+
+	// Rows of a table that keeps them in a private map.
+	static int Count(MonoBehaviour table, string field)
+	{
+		return ((System.Collections.ICollection)table.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(table)).Count;
 	}
 
 	static string FindRepoRoot()

@@ -66,7 +66,9 @@ public class StartTests : IDisposable
 	[Fact]
 	public void FirstStartWithNoSaveGivesFreshDataAndMakesTheDataFolders()
 	{
-		AS_GlobalData data = Start();
+		GameHost.Boot(dir);
+		Assert.True(GameHost.RunUntilLoaded());
+		AS_GlobalData data = AS_GlobalData.Instance;
 
 		Assert.False(data.loaded);
 		Assert.Equal(0, data.playerData.UID);
