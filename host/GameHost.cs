@@ -84,8 +84,8 @@ public static class GameHost
 		title.AddComponent<AS_TitleBGClass>().meshTitleBG = title.AddComponent<MeshRenderer>();
 		new GameObject { name = "ItemDataDefine" }.AddComponent<AS_ItemDataDefine>();
 
-		// The tables: Instance creates them and most load in Start; the ones that nothing in the
-		// tree starts load through their own LoadData.
+		// The tables: reading a table's flags goes through its Instance, which creates it; most load
+		// in Start, and the ones that nothing in the tree starts load through their own LoadData.
 		foreach (var table in tables)
 			table.done();
 		AS_AbilityTable.Instance.LoadData();
