@@ -432,6 +432,8 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 		else {
 			enemySuperSkillInstanceList.Add(skillInstance);
 		}
+		UpdateSideStatus(AS_Side.PLAYER_SIDE);
+		UpdateSideStatus(AS_Side.ENEMY_SIDE);
 	}
 
 	/// <summary>
@@ -444,18 +446,12 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 		else {
 			enemySuperSkillInstanceList.Clear();
 		}
+		UpdateSideStatus(AS_Side.PLAYER_SIDE);
+		UpdateSideStatus(AS_Side.ENEMY_SIDE);
 	}
 
 	//-------------------------------------------------------------
 	// terrain states
-
-	private bool IsTerrainStateActing(AS_SupportInstance terrain, AS_BattleCharacterClass battleChar) {
-		AS_TerrainStateInstance terrainState = terrain as AS_TerrainStateInstance;
-		if(terrainState != null && terrainState.terrainStateDefine.InResistCharList(battleChar.charID)) {
-			return false;
-		}
-		return !battleChar.IsResistTerrainState(terrain);
-	}
 
 	/// <summary>
 	/// Lays the terrain state on the side's slots: the define's slots when it names some, else a
@@ -490,34 +486,51 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 		foreach(int slot in slotList) {
 			AS_TerrainStateInstance terrain = new AS_TerrainStateInstance(terrainStateID);
 			AS_BattleCharacterClass battleChar = charArray[(int)side, slot];
-			if(battleChar != null && IsTerrainStateActing(terrain, battleChar) && terrain.FirstCheckValid(battleChar)) {
+			if(battleChar != null && !battleChar.IsResistTerrainState(terrain) && terrain.FirstCheckValid(battleChar)) {
 				terrain.ApplyOnce(battleChar);
 			}
 			if(terrain.GetApplyType() != AS_SkillApplyType.ONCE) {
 				terrainStateArray[(int)side, slot].Add(terrain);
 			}
 		}
+		UpdateSideStatus(side);
+	}
+
+	/// <summary>
+	/// The fighters of the side take the change of their terrain or skills into their stats.
+	/// </summary>
+	private void UpdateSideStatus(AS_Side side) {
+		for(int slot = 0; slot < AS_BattleDefine.MAX_BATTLE_SLOT; slot++) {
+			if(charArray[(int)side, slot] != null) {
+				charArray[(int)side, slot].UpdateStatus();
+			}
+		}
 	}
 
 	public override void RemoveTerrain(AS_Side side, int slot) {
 		terrainStateArray[(int)side, slot].Clear();
+		if(charArray[(int)side, slot] != null) {
+			charArray[(int)side, slot].UpdateStatus();
+		}
 	}
 
 	public override void RemoveAllTerrain(AS_Side side) {
 		for(int slot = 0; slot < AS_BattleDefine.MAX_BATTLE_SLOT; slot++) {
-			RemoveTerrain(side, slot);
+			terrainStateArray[(int)side, slot].Clear();
 		}
+		UpdateSideStatus(side);
 	}
 
 	public override void RemoveAllNegativeTerrain(AS_Side side) {
 		for(int slot = 0; slot < AS_BattleDefine.MAX_BATTLE_SLOT; slot++) {
 			terrainStateArray[(int)side, slot].RemoveAll(x => (x.GetBuffStateType() & AS_Modifier.ALL_NEGATIVE_STATE) != 0);
 		}
+		UpdateSideStatus(side);
 	}
 
 	public override void ApplyTerrainStateAlwaysModifier(AS_BattleCharacterClass battleChar, AS_ModifierProcessOrder processOrder) {
 		foreach(AS_SupportInstance terrain in terrainStateArray[(int)battleChar.selfSide, battleChar.selfSlotID]) {
-			if(IsTerrainStateActing(terrain, battleChar)) {
+			if(!battleChar.IsResistTerrainState(terrain)) {
 				terrain.ApplyAlways(battleChar, processOrder);
 			}
 		}
@@ -530,7 +543,7 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 	public override void ApplyTerrainStateTurnModifier(AS_BattleCharacterClass battleChar) {
 		List<AS_SupportInstance> terrainList = terrainStateArray[(int)battleChar.selfSide, battleChar.selfSlotID];
 		foreach(AS_SupportInstance terrain in terrainList) {
-			if(IsTerrainStateActing(terrain, battleChar)) {
+			if(!battleChar.IsResistTerrainState(terrain)) {
 				terrain.ApplyTurn(battleChar);
 			}
 			terrain.AddTurn(1);
@@ -545,7 +558,7 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 		List<AS_SupportInstance> terrainList = terrainStateArray[(int)battleChar.selfSide, battleChar.selfSlotID];
 		terrainList.RemoveAll(x => x.IsSectionExpired());
 		foreach(AS_SupportInstance terrain in terrainList) {
-			if(IsTerrainStateActing(terrain, battleChar)) {
+			if(!battleChar.IsResistTerrainState(terrain)) {
 				terrain.ApplySection(battleChar);
 			}
 		}
@@ -553,7 +566,7 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 
 	public override void ApplyTerrainStateBuffState(AS_BattleCharacterClass battleChar) {
 		foreach(AS_SupportInstance terrain in terrainStateArray[(int)battleChar.selfSide, battleChar.selfSlotID]) {
-			if(IsTerrainStateActing(terrain, battleChar) && terrain.ConditionValid(battleChar)) {
+			if(!battleChar.IsResistTerrainState(terrain) && terrain.ConditionValid(battleChar)) {
 				battleChar.buffState |= terrain.GetBuffStateType();
 			}
 		}

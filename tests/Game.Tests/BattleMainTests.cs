@@ -5,18 +5,34 @@ using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
 
+// The battle screen AS_BattleMainClass as the rules and the quest code call it: skills and terrain
+// states from table rows acting on the fighters it holds, team conditions, quest plans, achievements.
 public class BattleMainTests : IDisposable
 {
-	readonly string persistent = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
+	const string SKILLS = @"{""skill"":[
+		{""id"":801,""type"":""terrain"",""target"":""team"",""modifier"":[{""ResistPoison"":1},{""AttackUP"":10},{""HPLossExchange"":{""HPLoss"":100,""Attack"":10}}]},
+		{""id"":802,""type"":""support"",""apply"":""once"",""modifier"":{""ClearAllNegativeTerrain"":1}},
+		{""id"":803,""type"":""support"",""apply"":""once"",""modifier"":{""ClearTerrain"":1}},
+		{""id"":804,""type"":""support"",""apply"":""once"",""modifier"":{""ClearAllTerrain"":1}}
+	]}";
+	const string TERRAIN = @"{""terrainState"":[
+		{""id"":41,""turn"":3,""modifier"":{""DefenceDown"":50}},
+		{""id"":42,""pos"":[0,1],""modifier"":{""DefenceUP"":50}}
+	]}";
+
+	readonly string root = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
 	readonly AS_BattleMainClass battleMain;
 
 	public BattleMainTests()
 	{
-		Directory.CreateDirectory(persistent);
+		Directory.CreateDirectory(Path.Combine(root, "Data"));
+		Directory.CreateDirectory(Path.Combine(root, "persistent"));
+		File.WriteAllText(Path.Combine(root, "Data", "AS_Skill.json"), SKILLS);
+		File.WriteAllText(Path.Combine(root, "Data", "AS_TerrainState.json"), TERRAIN);
 		Engine.Reset();
 		Application.dataPath = Path.Combine(RepoRoot(), "Assets");
-		Application.streamingAssetsPath = Path.Combine(Application.dataPath, "StreamingAssets");
-		Application.persistentDataPath = persistent;
+		Application.streamingAssetsPath = root;
+		Application.persistentDataPath = Path.Combine(root, "persistent");
 		GameObject data = new GameObject();
 		data.name = "Data";
 		data.AddComponent<AS_GlobalData>();
@@ -33,7 +49,7 @@ public class BattleMainTests : IDisposable
 	public void Dispose()
 	{
 		Engine.Reset();
-		Directory.Delete(persistent, true);
+		Directory.Delete(root, true);
 	}
 
 	AS_BattleCharacterClass AddChar(AS_Side side, int slot, AS_Element element, int race)
@@ -45,8 +61,24 @@ public class BattleMainTests : IDisposable
 		battleChar.selfSlotID = slot;
 		battleChar.element1 = element;
 		battleChar.race = race;
+		battleChar.baseAttr.MaxHP = 1000;
+		battleChar.baseAttr.MaxSP = 100;
+		battleChar.baseAttr.Atk = 200;
+		battleChar.baseAttr.Def = 80;
+		battleChar.baseAttr.Hel = 100;
 		battleMain.AddChar(battleChar);
+		battleChar.EnterBattlefield();
 		return battleChar;
+	}
+
+	static void LoadTables()
+	{
+		Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_TerrainStateTable.Instance.loaded, 200));
+	}
+
+	static AS_SkillInstance Skill(AS_BattleCharacterBaseClass source, int id)
+	{
+		return new AS_SkillInstance(source, AS_SkillTable.Instance.GetSkillDefine(id));
 	}
 
 	static List<AS_SkillCondition> Conditions(string json)
@@ -54,6 +86,79 @@ public class BattleMainTests : IDisposable
 		List<AS_SkillCondition> list = new List<AS_SkillCondition>();
 		AS_SkillCondition.ParseConditionJSONObject(list, JSONObject.Parse(json));
 		return list;
+	}
+
+	[Fact]
+	public void TerrainSkillActsOnTheOwnersTeamInEachPass()
+	{
+		LoadTables();
+		AS_BattleCharacterClass ally = AddChar(AS_Side.PLAYER_SIDE, 1, AS_Element.ELE_WATER, 1);
+		AS_BattleCharacterClass enemy = AddChar(AS_Side.ENEMY_SIDE, 0, AS_Element.ELE_FIRE, 1);
+		GameObject go = new GameObject();
+		AS_BattleCharacterClass owner = go.AddComponent<AS_BattleCharacterClass>();
+		owner.terrainSkillID = 801;
+		owner.terrainSkillLevel = 5;
+		owner.baseAttr.MaxHP = 1000;
+		owner.baseAttr.Atk = 100;
+		battleMain.AddChar(owner);
+		owner.EnterBattlefield();
+
+		ally.SubHP(300);
+		ally.UpdateStatus();
+		enemy.UpdateStatus();
+
+		Assert.Equal(AS_Modifier.POISON, ally.resistState);            // PRE_PROCESS
+		Assert.Equal(200 * 115 / 100 + 3 * 10, ally.Atk);               // NORMAL (10% + level 5), POST_PROCESS (300 HP lost)
+		Assert.Equal(100 * 115 / 100, owner.Atk);
+		Assert.Equal(200, enemy.Atk);
+		Assert.Equal(0UL, enemy.resistState);
+	}
+
+	[Fact]
+	public void ClearTerrainSkillsRemoveTheTerrainTheEnemyLaidOnTheirSide()
+	{
+		LoadTables();
+		AS_BattleCharacterClass front = AddChar(AS_Side.PLAYER_SIDE, 0, AS_Element.ELE_FIRE, 1);
+		AS_BattleCharacterClass back = AddChar(AS_Side.PLAYER_SIDE, 1, AS_Element.ELE_FIRE, 1);
+		AS_BattleCharacterClass side = AddChar(AS_Side.PLAYER_SIDE, 2, AS_Element.ELE_FIRE, 1);
+		AS_BattleCharacterClass enemy = AddChar(AS_Side.ENEMY_SIDE, 0, AS_Element.ELE_FIRE, 1);
+		battleMain.LaunchTerrainState(AS_Side.PLAYER_SIDE, 41);
+		battleMain.LaunchTerrainState(AS_Side.PLAYER_SIDE, 42);
+		battleMain.LaunchTerrainState(AS_Side.ENEMY_SIDE, 41);
+
+		Assert.Equal(60, front.Def);                                    // 80 halved, then raised by half
+		Assert.Equal(40, side.Def);                                     // slot 2 is not in terrain 42's slots
+		Assert.Equal(new[] { "bufficon_DefDown", "bufficon_DefUp" }, battleMain.buffIconArray[0, 0]);
+
+		Assert.True(front.AddSkillInstance(Skill(front, 802)));
+		Assert.Equal(120, front.Def);
+		Assert.Equal(80, side.Def);
+		Assert.Equal(40, enemy.Def);
+		Assert.Equal(new[] { "bufficon_DefUp" }, battleMain.buffIconArray[0, 0]);
+
+		Assert.True(front.AddSkillInstance(Skill(front, 803)));
+		Assert.Equal(80, front.Def);
+		Assert.Equal(120, back.Def);
+
+		Assert.True(back.AddSkillInstance(Skill(back, 804)));
+		Assert.Equal(80, back.Def);
+		Assert.Empty(battleMain.GetTerrainStateList(AS_Side.PLAYER_SIDE, 1));
+		Assert.Single(battleMain.GetTerrainStateList(AS_Side.ENEMY_SIDE, 0));
+	}
+
+	[Fact]
+	public void TerrainStatesCountTheirTurnsOnTheSlot()
+	{
+		LoadTables();
+		AS_BattleCharacterClass front = AddChar(AS_Side.PLAYER_SIDE, 0, AS_Element.ELE_FIRE, 1);
+		battleMain.LaunchTerrainState(AS_Side.PLAYER_SIDE, 41);
+		front.ApplyTurn();
+		front.ApplyTurn();
+		Assert.Equal(40, front.Def);
+		front.ApplyTurn();
+		Assert.Equal(80, front.Def);
+		Assert.Empty(battleMain.GetTerrainStateList(AS_Side.PLAYER_SIDE, 0));
+		Assert.Single(battleMain.GetTerrainStateList(AS_Side.PLAYER_SIDE, 1));
 	}
 
 	[Fact]
