@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
@@ -20,6 +21,11 @@ public class BattleMainTests : IDisposable
 		{""id"":42,""pos"":[0,1],""modifier"":{""DefenceUP"":50}}
 	]}";
 
+	const string ENTER_QUEST = @"{""result"":1,""newStamina"":12,""id"":1,""timestamp"":1700000000,""checkNumber1"":777,
+		""BGM"":""BGM_Battle01"",""maxSection"":2,""drop"":{""money"":100},""section"":[
+		{""enemy"":[{""id"":1001,""level"":3,""pos"":4,""deadDrop"":{""eggID"":2001,""eggLevel"":1,""deadDropID"":9}}],""terrainState"":[{""id"":41,""startTurn"":1}]},
+		{""enemy"":[{""id"":1003,""level"":5,""pos"":4,""overkillDrop"":{""itemID"":7,""itemCount"":1,""overkillID"":5}}]}]}";
+
 	readonly string root = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
 	readonly AS_BattleMainClass battleMain;
 
@@ -33,12 +39,20 @@ public class BattleMainTests : IDisposable
 		Application.dataPath = Path.Combine(RepoRoot(), "Assets");
 		Application.streamingAssetsPath = root;
 		Application.persistentDataPath = Path.Combine(root, "persistent");
-		GameObject data = new GameObject();
-		data.name = "Data";
-		data.AddComponent<AS_GlobalData>();
+		NewData();
 		GameObject screen = new GameObject();
 		screen.name = "BattleMain";
 		battleMain = screen.AddComponent<AS_BattleMainClass>();
+	}
+
+	// The first scene's Data object with its inspector key pairs.
+	static void NewData()
+	{
+		GameObject data = new GameObject();
+		data.name = "Data";
+		AS_GlobalData global = data.AddComponent<AS_GlobalData>();
+		global.debug1 = global.debug3 = "SaveKeyForTheBattleMainTests32By";
+		global.debug2 = global.debug4 = "SaveIVForTests16";
 	}
 
 	static string RepoRoot([System.Runtime.CompilerServices.CallerFilePath] string file = "")
@@ -159,6 +173,89 @@ public class BattleMainTests : IDisposable
 		Assert.Equal(80, front.Def);
 		Assert.Empty(battleMain.GetTerrainStateList(AS_Side.PLAYER_SIDE, 0));
 		Assert.Single(battleMain.GetTerrainStateList(AS_Side.PLAYER_SIDE, 1));
+	}
+
+	// Enters quest 1 at the game server stand-in, as the quest menu does; the reply is the plan.
+	void EnterQuest(GameServer server)
+	{
+		string persistent = Application.persistentDataPath;
+		File.WriteAllText(persistent + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\"}");
+		using (JsonDocument settings = JsonDocument.Parse(File.ReadAllText(GameServer.DefaultSettingsPath)))
+		{
+			AS_Client.tag1 = settings.RootElement.GetProperty("e1").GetString();
+			AS_Client.tag2 = settings.RootElement.GetProperty("e2").GetString();
+		}
+		AS_GlobalData.Instance.Load();
+		AS_ClientEnterQuest enterQuest = new AS_ClientEnterQuest();
+		AS_Client.NewSeqNo();
+		enterQuest.Execute(1, 0, 0, 0, 0, 0);
+		Assert.True(Engine.RunUntil(() => !enterQuest.IsTimeout() && enterQuest.CheckReply()));
+		Assert.True(enterQuest.result);
+	}
+
+	[Fact]
+	public void QuestPlanFromTheEnterQuestReplyIsSavedAndResumedWithTheBattle()
+	{
+		LoadTables();
+		string replies = Path.Combine(root, "replies");
+		Directory.CreateDirectory(replies);
+		File.WriteAllText(Path.Combine(replies, "as_enter_quest.json"), ENTER_QUEST);
+		GameServer server = GameServer.Start(0, replies);
+		server.Log = TextWriter.Null;
+		try
+		{
+			EnterQuest(server);
+		}
+		finally
+		{
+			server.Stop();
+		}
+		AS_QuestPrediction prediction = AS_QuestPrediction.Instance;
+		Assert.Equal(777, AS_GlobalData.Instance.checkNumber1);
+		string planFile = Application.persistentDataPath + AS_QuestPrediction.PREDICTION_SAVE;
+		Assert.Null(JSONObject.Parse(File.ReadAllText(planFile)));     // written under SAVE_KEY/SAVE_IV
+
+		battleMain.LaunchTerrainState(AS_Side.PLAYER_SIDE, prediction.sectionList[0].terrainStateLauncher[0].ID);
+		battleMain.AddDeadDropSuccess(prediction.sectionList[0].enemyList[0].deadDrop.deadDropID);
+		battleMain.AddOverkillSuccess(prediction.sectionList[1].enemyList[0].overkillDrop.overkillID);
+		battleMain.SaveSnapshot(AS_GlobalData.Instance.snapshotDecoded);
+
+		Engine.Reset();
+		NewData();
+		LoadTables();
+		AS_BattleMainClass resumed = new GameObject().AddComponent<AS_BattleMainClass>();
+		Assert.True(resumed.LoadSnapshot());
+
+		prediction = AS_QuestPrediction.Instance;
+		Assert.True(prediction.isSnapshot);
+		Assert.Equal(1, prediction.ID);
+		Assert.Equal(777, prediction.checkNumber1);
+		Assert.Equal(2, prediction.sectionList.Count);
+		Assert.Equal(2001, prediction.sectionList[0].enemyList[0].deadDrop.eggID);
+		Assert.Equal(41, prediction.sectionList[0].terrainStateLauncher[0].ID);
+		Assert.Equal(new[] { 9 }, resumed.deadDropSuccessList);
+		Assert.Equal(new[] { 5 }, resumed.overkillSuccessList);
+		Assert.Equal(41, Assert.Single(resumed.GetTerrainStateList(AS_Side.PLAYER_SIDE, 8)).ID);
+	}
+
+	[Fact]
+	public void SnapshotsArePlainWhenDecodedAndOnlyResumeTheirOwnQuestEntry()
+	{
+		AS_GlobalData.Instance.snapshotDecoded = true;
+		AS_GlobalData.Instance.battleSnapshotEnabled = true;
+		string planFile = Application.persistentDataPath + AS_QuestPrediction.PREDICTION_SAVE;
+		Assert.False(battleMain.LoadSnapshot());                        // no plan saved yet
+
+		File.WriteAllText(planFile, ENTER_QUEST);
+		battleMain.AddOverkillSuccess(5);
+		battleMain.SaveSnapshot(true);
+		Assert.Equal(5, (int)JSONObject.Parse(File.ReadAllText(Application.persistentDataPath + AS_BattleMainClass.SNAPSHOT_SAVE)).GetValue("overkillSuccess").Array[0].Number);
+
+		File.WriteAllText(planFile, ENTER_QUEST.Replace("1700000000", "1700000100"));
+		AS_BattleMainClass next = new GameObject().AddComponent<AS_BattleMainClass>();
+		Assert.True(next.LoadSnapshot());
+		Assert.Equal(1700000100, AS_QuestPrediction.Instance.timestamp);
+		Assert.Empty(next.overkillSuccessList);
 	}
 
 	[Fact]
