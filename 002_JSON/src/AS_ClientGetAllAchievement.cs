@@ -107,5 +107,6 @@ public class AS_ClientGetAllAchievement : AS_Client
 		
 		// Runs once after all records are set, not after each record.
 		AS_AchievementsTable.instance.valiOldData();
+		AS_AchievementsTable.instance.downLoadState = true;
 	}
 }

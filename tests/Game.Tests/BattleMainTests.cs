@@ -175,41 +175,41 @@ public class BattleMainTests : IDisposable
 		Assert.Single(battleMain.GetTerrainStateList(AS_Side.PLAYER_SIDE, 1));
 	}
 
-	// Enters quest 1 at the game server stand-in, as the quest menu does; the reply is the plan.
-	void EnterQuest(GameServer server)
+	// The game server stand-in on a free loopback port with one reply; the save names it.
+	GameServer StartServer(string endpoint, string reply)
 	{
-		string persistent = Application.persistentDataPath;
-		File.WriteAllText(persistent + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\"}");
+		string replies = Path.Combine(root, "replies");
+		Directory.CreateDirectory(replies);
+		File.WriteAllText(Path.Combine(replies, endpoint + ".json"), reply);
+		GameServer server = GameServer.Start(0, replies);
+		server.Log = TextWriter.Null;
+		File.WriteAllText(Application.persistentDataPath + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\"}");
 		using (JsonDocument settings = JsonDocument.Parse(File.ReadAllText(GameServer.DefaultSettingsPath)))
 		{
 			AS_Client.tag1 = settings.RootElement.GetProperty("e1").GetString();
 			AS_Client.tag2 = settings.RootElement.GetProperty("e2").GetString();
 		}
 		AS_GlobalData.Instance.Load();
-		AS_ClientEnterQuest enterQuest = new AS_ClientEnterQuest();
+		return server;
+	}
+
+	// Runs a request as its caller does: CheckReply polled once a frame until the reply or the timeout.
+	static void Run(AS_Client cmd, Action execute, Func<bool> checkReply)
+	{
 		AS_Client.NewSeqNo();
-		enterQuest.Execute(1, 0, 0, 0, 0, 0);
-		Assert.True(Engine.RunUntil(() => !enterQuest.IsTimeout() && enterQuest.CheckReply()));
-		Assert.True(enterQuest.result);
+		execute();
+		Assert.True(Engine.RunUntil(() => !cmd.IsTimeout() && checkReply()));
 	}
 
 	[Fact]
 	public void QuestPlanFromTheEnterQuestReplyIsSavedAndResumedWithTheBattle()
 	{
 		LoadTables();
-		string replies = Path.Combine(root, "replies");
-		Directory.CreateDirectory(replies);
-		File.WriteAllText(Path.Combine(replies, "as_enter_quest.json"), ENTER_QUEST);
-		GameServer server = GameServer.Start(0, replies);
-		server.Log = TextWriter.Null;
-		try
-		{
-			EnterQuest(server);
-		}
-		finally
-		{
-			server.Stop();
-		}
+		GameServer server = StartServer("as_enter_quest", ENTER_QUEST);
+		AS_ClientEnterQuest enterQuest = new AS_ClientEnterQuest();
+		Run(enterQuest, () => enterQuest.Execute(1, 0, 0, 0, 0, 0), enterQuest.CheckReply);
+		server.Stop();
+		Assert.True(enterQuest.result);
 		AS_QuestPrediction prediction = AS_QuestPrediction.Instance;
 		Assert.Equal(777, AS_GlobalData.Instance.checkNumber1);
 		string planFile = Application.persistentDataPath + AS_QuestPrediction.PREDICTION_SAVE;
@@ -256,6 +256,38 @@ public class BattleMainTests : IDisposable
 		Assert.True(next.LoadSnapshot());
 		Assert.Equal(1700000100, AS_QuestPrediction.Instance.timestamp);
 		Assert.Empty(next.overkillSuccessList);
+	}
+
+	[Fact]
+	public void QuestAchievementsCountTheClearedQuestsOnceTheServerStateIsIn()
+	{
+		File.WriteAllText(Path.Combine(root, "Data", "AS_AchievementsDefine.json"), @"{""data"":[
+			{""id"":10000001,""type"":11,""cd"":{""id"":[1,2],""count"":2}},
+			{""id"":10000002,""type"":4,""cd"":{""count"":10}},
+			{""id"":10000003,""type"":11,""depend"":10000001,""cd"":{""id"":[3],""count"":1}}],""week"":7}");
+		File.WriteAllText(Path.Combine(root, "Data", "AS_AchievementsTimeLimit.json"),
+			@"{""schedule"":[{""data"":[{""id"":20000001,""type"":11,""cd"":{""id"":[1],""count"":1}}],""week"":7}]}");
+		Application.dataPath = root;
+		Assert.True(Engine.RunUntil(() => AS_AchievementsTable.Instance.loaded, 200));
+		AS_GlobalData.Instance.AddClearQuest(1);
+		Assert.Empty(AS_AchievementsCheck.getUpdateQuestComplete());    // the player's state is not in yet
+
+		GameServer server = StartServer("as_get_all_achievements", @"{""result"":1,""achievements"":[{""id"":10000002,""v"":0,""count"":9}]}");
+		AS_ClientGetAllAchievement getAll = new AS_ClientGetAllAchievement();
+		Run(getAll, getAll.Execute, getAll.CheckReply);
+		server.Stop();
+
+		List<AS_AchievementDefine> update = AS_AchievementsCheck.getUpdateQuestComplete();
+		Assert.Equal(new[] { "10000001:1", "20000001:1" }, update.ConvertAll(a => a.id + ":" + a.curCount));
+		AS_AchievementDefine quests = Assert.Single(AS_AchievementsCheck.getUpdateByAdd(AS_AchievementType.GROUP_N, AS_AchievementType.QUEST));
+		Assert.Equal(10, quests.curCount);
+
+		AS_GlobalData.Instance.AddClearQuest(2);
+		AS_GlobalData.Instance.AddClearQuest(3);
+		update = AS_AchievementsCheck.getUpdateQuestComplete();
+		Assert.Equal(new[] { "10000001:2", "20000001:1" }, update.ConvertAll(a => a.id + ":" + a.curCount));
+		AS_AchievementsTable.Instance.SetState(10000001, 0, 2, 1700000000, false);
+		Assert.Contains("10000003:1", AS_AchievementsCheck.getUpdateQuestComplete().ConvertAll(a => a.id + ":" + a.curCount));
 	}
 
 	[Fact]
