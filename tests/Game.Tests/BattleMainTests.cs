@@ -14,8 +14,10 @@ public class BattleMainTests : IDisposable
 		{""id"":801,""type"":""terrain"",""target"":""team"",""modifier"":[{""ResistPoison"":1},{""AttackUP"":10},{""HPLossExchange"":{""HPLoss"":100,""Attack"":10}}]},
 		{""id"":802,""type"":""support"",""apply"":""once"",""modifier"":{""ClearAllNegativeTerrain"":1}},
 		{""id"":803,""type"":""support"",""apply"":""once"",""modifier"":{""ClearTerrain"":1}},
-		{""id"":804,""type"":""support"",""apply"":""once"",""modifier"":{""ClearAllTerrain"":1}}
+		{""id"":804,""type"":""support"",""apply"":""once"",""modifier"":{""ClearAllTerrain"":1}},
+		{""id"":805,""type"":""leader"",""target"":""team"",""condition"":{""memberFireWaterWood"":1},""modifier"":{""DefenceUP"":50}}
 	]}";
+	const string CHARS = @"{""char"":[{""id"":5,""element"":""fire"",""leaderSkill"":805}]}";
 	const string TERRAIN = @"{""terrainState"":[
 		{""id"":41,""turn"":3,""modifier"":{""DefenceDown"":50}},
 		{""id"":42,""pos"":[0,1],""modifier"":{""DefenceUP"":50}}
@@ -35,6 +37,7 @@ public class BattleMainTests : IDisposable
 		Directory.CreateDirectory(Path.Combine(root, "persistent"));
 		File.WriteAllText(Path.Combine(root, "Data", "AS_Skill.json"), SKILLS);
 		File.WriteAllText(Path.Combine(root, "Data", "AS_TerrainState.json"), TERRAIN);
+		File.WriteAllText(Path.Combine(root, "Data", "AS_CharacterDefine.json"), CHARS);
 		Engine.Reset();
 		Application.dataPath = Path.Combine(RepoRoot(), "Assets");
 		Application.streamingAssetsPath = root;
@@ -87,7 +90,7 @@ public class BattleMainTests : IDisposable
 
 	static void LoadTables()
 	{
-		Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_TerrainStateTable.Instance.loaded, 200));
+		Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_TerrainStateTable.Instance.loaded && AS_CharacterTable.Instance.loaded, 200));
 	}
 
 	static AS_SkillInstance Skill(AS_BattleCharacterBaseClass source, int id)
@@ -291,25 +294,37 @@ public class BattleMainTests : IDisposable
 	}
 
 	[Fact]
-	public void TeamElementConditionsAskTheScreenForThePlayersSide()
+	public void LeaderSkillOnTheTeamsElementsActsWhileTheTeamHasThem()
 	{
-		AS_BattleCharacterClass fire = AddChar(AS_Side.PLAYER_SIDE, 0, AS_Element.ELE_FIRE, 1);
-		AddChar(AS_Side.PLAYER_SIDE, 1, AS_Element.ELE_WATER, 2);
-		AddChar(AS_Side.PLAYER_SIDE, 2, AS_Element.ELE_WOOD, 2);
-		AS_BattleCharacterClass enemy = AddChar(AS_Side.ENEMY_SIDE, 0, AS_Element.ELE_LIGHT, 3);
-		AS_SkillCondition fireWaterWood = Conditions("{\"memberFireWaterWood\": 1}")[0];
-		AS_SkillCondition lightDark = Conditions("{\"memberLightDark\": 1}")[0];
+		LoadTables();
+		GameObject go = new GameObject();
+		AS_BattleCharacterClass leader = go.AddComponent<AS_BattleCharacterClass>();
+		leader.charID = 5;
+		leader.isLeader = true;
+		leader.element1 = AS_Element.ELE_FIRE;
+		leader.race = 1;
+		leader.baseAttr.MaxHP = 1000;
+		leader.baseAttr.Def = 80;
+		battleMain.AddChar(leader);
+		AS_BattleCharacterClass water = AddChar(AS_Side.PLAYER_SIDE, 1, AS_Element.ELE_WATER, 2);
+		AS_BattleCharacterClass wood = AddChar(AS_Side.PLAYER_SIDE, 2, AS_Element.ELE_WOOD, 2);
+		AS_BattleCharacterClass enemy = AddChar(AS_Side.ENEMY_SIDE, 0, AS_Element.ELE_WOOD, 3);
+		leader.EnterBattlefield();
+		water.UpdateStatus();
+		wood.UpdateStatus();
 
-		Assert.True(fireWaterWood.IsValid(fire));
-		Assert.True(fireWaterWood.IsValid(enemy));
-		Assert.False(lightDark.IsValid(fire));
-		Assert.True(Conditions("{\"memberRaceCount\": 2}")[0].IsValid(fire));
-		Assert.False(Conditions("{\"memberRaceCount\": 3}")[0].IsValid(fire));
+		Assert.Equal(120, leader.Def);
+		Assert.Equal(120, water.Def);
+		Assert.Equal(120, wood.Def);
+		Assert.Equal(80, enemy.Def);
+		Assert.True(Conditions("{\"memberRaceCount\": 2}")[0].IsValid(enemy));
+		Assert.False(Conditions("{\"memberRaceCount\": 3}")[0].IsValid(enemy));
 
 		AddChar(AS_Side.PLAYER_SIDE, 3, AS_Element.ELE_DARK, 3);
-		Assert.False(fireWaterWood.IsValid(fire));
-		Assert.False(Conditions("{\"memberElementAll\": 1}")[0].IsValid(fire));
-		Assert.True(Conditions("{\"memberRaceCount\": 3}")[0].IsValid(fire));
+		water.UpdateStatus();
+		Assert.Equal(80, water.Def);
+		Assert.False(Conditions("{\"memberLightDark\": 1}")[0].IsValid(water));
+		Assert.True(Conditions("{\"memberRaceCount\": 3}")[0].IsValid(water));
 	}
 
 	[Fact]
