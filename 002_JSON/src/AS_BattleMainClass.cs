@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.Collections.Generic;
 using System.IO;
 using Boomlagoon.JSON;
@@ -67,17 +66,8 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 		}
 	}
 
-	public AS_BattleCharacterClass GetChar(AS_Side side, int slot) {
-		return charArray[(int)side, slot];
-	}
-
 	public List<AS_SupportInstance> GetTerrainStateList(AS_Side side, int slot) {
 		return terrainStateArray[(int)side, slot];
-	}
-
-	public override GameObject GetCharObject(int side, int slot) {
-		AS_BattleCharacterClass battleChar = charArray[side, slot];
-		return battleChar != null ? battleChar.gameObject : null;
 	}
 
 	//-------------------------------------------------------------
