@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text.Json;
 using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
@@ -34,33 +33,18 @@ public class BattleMainTests : IDisposable
 	public BattleMainTests()
 	{
 		Directory.CreateDirectory(Path.Combine(root, "Data"));
-		Directory.CreateDirectory(Path.Combine(root, "persistent"));
 		File.WriteAllText(Path.Combine(root, "Data", "AS_Skill.json"), SKILLS);
 		File.WriteAllText(Path.Combine(root, "Data", "AS_TerrainState.json"), TERRAIN);
 		File.WriteAllText(Path.Combine(root, "Data", "AS_CharacterDefine.json"), CHARS);
-		Engine.Reset();
-		Application.dataPath = Path.Combine(RepoRoot(), "Assets");
+		Boot();
+		battleMain = new GameObject().AddComponent<AS_BattleMainClass>();
+	}
+
+	// The start, with the tables reading this test's rows.
+	void Boot()
+	{
+		GameHost.Boot(Path.Combine(root, "persistent"));
 		Application.streamingAssetsPath = root;
-		Application.persistentDataPath = Path.Combine(root, "persistent");
-		NewData();
-		GameObject screen = new GameObject();
-		screen.name = "BattleMain";
-		battleMain = screen.AddComponent<AS_BattleMainClass>();
-	}
-
-	// The first scene's Data object with its inspector key pairs.
-	static void NewData()
-	{
-		GameObject data = new GameObject();
-		data.name = "Data";
-		AS_GlobalData global = data.AddComponent<AS_GlobalData>();
-		global.debug1 = global.debug3 = "SaveKeyForTheBattleMainTests32By";
-		global.debug2 = global.debug4 = "SaveIVForTests16";
-	}
-
-	static string RepoRoot([System.Runtime.CompilerServices.CallerFilePath] string file = "")
-	{
-		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
 	}
 
 	public void Dispose()
@@ -184,14 +168,9 @@ public class BattleMainTests : IDisposable
 		string replies = Path.Combine(root, "replies");
 		Directory.CreateDirectory(replies);
 		File.WriteAllText(Path.Combine(replies, endpoint + ".json"), reply);
-		GameServer server = GameServer.Start(0, replies);
+		GameServer server = GameServer.Start(0, replies, Path.Combine(GameHost.RepoRoot, "host", "settings.json"));
 		server.Log = TextWriter.Null;
 		File.WriteAllText(Application.persistentDataPath + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\"}");
-		using (JsonDocument settings = JsonDocument.Parse(File.ReadAllText(GameServer.DefaultSettingsPath)))
-		{
-			AS_Client.tag1 = settings.RootElement.GetProperty("e1").GetString();
-			AS_Client.tag2 = settings.RootElement.GetProperty("e2").GetString();
-		}
 		AS_GlobalData.Instance.Load();
 		return server;
 	}
@@ -223,8 +202,7 @@ public class BattleMainTests : IDisposable
 		battleMain.AddOverkillSuccess(prediction.sectionList[1].enemyList[0].overkillDrop.overkillID);
 		battleMain.SaveSnapshot(AS_GlobalData.Instance.snapshotDecoded);
 
-		Engine.Reset();
-		NewData();
+		Boot();
 		LoadTables();
 		AS_BattleMainClass resumed = new GameObject().AddComponent<AS_BattleMainClass>();
 		Assert.True(resumed.LoadSnapshot());
