@@ -1,0 +1,332 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Boomlagoon.JSON;
+using UnityEngine;
+using Xunit;
+
+// The battle screen AS_BattleMainClass as the rules and the quest code call it: skills and terrain
+// states from table rows acting on the fighters it holds, team conditions, quest plans, achievements.
+public class BattleMainTests : IDisposable
+{
+	const string SKILLS = @"{""skill"":[
+		{""id"":801,""type"":""terrain"",""target"":""team"",""modifier"":[{""ResistPoison"":1},{""AttackUP"":10},{""HPLossExchange"":{""HPLoss"":100,""Attack"":10}}]},
+		{""id"":802,""type"":""support"",""apply"":""once"",""modifier"":{""ClearAllNegativeTerrain"":1}},
+		{""id"":803,""type"":""support"",""apply"":""once"",""modifier"":{""ClearTerrain"":1}},
+		{""id"":804,""type"":""support"",""apply"":""once"",""modifier"":{""ClearAllTerrain"":1}},
+		{""id"":805,""type"":""leader"",""target"":""team"",""condition"":{""memberFireWaterWood"":1},""modifier"":{""DefenceUP"":50}}
+	]}";
+	const string CHARS = @"{""char"":[{""id"":5,""element"":""fire"",""leaderSkill"":805}]}";
+	const string TERRAIN = @"{""terrainState"":[
+		{""id"":41,""turn"":3,""modifier"":{""DefenceDown"":50}},
+		{""id"":42,""pos"":[0,1],""modifier"":{""DefenceUP"":50}}
+	]}";
+
+	const string ENTER_QUEST = @"{""result"":1,""newStamina"":12,""id"":1,""timestamp"":1700000000,""checkNumber1"":777,
+		""BGM"":""BGM_Battle01"",""maxSection"":2,""drop"":{""money"":100},""section"":[
+		{""enemy"":[{""id"":1001,""level"":3,""pos"":4,""deadDrop"":{""eggID"":2001,""eggLevel"":1,""deadDropID"":9}}],""terrainState"":[{""id"":41,""startTurn"":1}]},
+		{""enemy"":[{""id"":1003,""level"":5,""pos"":4,""overkillDrop"":{""itemID"":7,""itemCount"":1,""overkillID"":5}}]}]}";
+
+	readonly string root = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
+	readonly AS_BattleMainClass battleMain;
+
+	public BattleMainTests()
+	{
+		Directory.CreateDirectory(Path.Combine(root, "Data"));
+		File.WriteAllText(Path.Combine(root, "Data", "AS_Skill.json"), SKILLS);
+		File.WriteAllText(Path.Combine(root, "Data", "AS_TerrainState.json"), TERRAIN);
+		File.WriteAllText(Path.Combine(root, "Data", "AS_CharacterDefine.json"), CHARS);
+		Boot();
+		battleMain = new GameObject().AddComponent<AS_BattleMainClass>();
+	}
+
+	// The start, with the tables reading this test's rows.
+	void Boot()
+	{
+		GameHost.Boot(Path.Combine(root, "persistent"));
+		Application.streamingAssetsPath = root;
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Directory.Delete(root, true);
+	}
+
+	AS_BattleCharacterClass AddChar(AS_Side side, int slot, AS_Element element, int race)
+	{
+		GameObject go = new GameObject();
+		AS_BattleCharacterClass battleChar = go.AddComponent<AS_BattleCharacterClass>();
+		battleChar.selfSide = side;
+		battleChar.oppSide = side == AS_Side.PLAYER_SIDE ? AS_Side.ENEMY_SIDE : AS_Side.PLAYER_SIDE;
+		battleChar.selfSlotID = slot;
+		battleChar.element1 = element;
+		battleChar.race = race;
+		battleChar.baseAttr.MaxHP = 1000;
+		battleChar.baseAttr.MaxSP = 100;
+		battleChar.baseAttr.Atk = 200;
+		battleChar.baseAttr.Def = 80;
+		battleChar.baseAttr.Hel = 100;
+		battleMain.AddChar(battleChar);
+		battleChar.EnterBattlefield();
+		return battleChar;
+	}
+
+	static void LoadTables()
+	{
+		Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_TerrainStateTable.Instance.loaded && AS_CharacterTable.Instance.loaded, 200));
+	}
+
+	static AS_SkillInstance Skill(AS_BattleCharacterBaseClass source, int id)
+	{
+		return new AS_SkillInstance(source, AS_SkillTable.Instance.GetSkillDefine(id));
+	}
+
+	static List<AS_SkillCondition> Conditions(string json)
+	{
+		List<AS_SkillCondition> list = new List<AS_SkillCondition>();
+		AS_SkillCondition.ParseConditionJSONObject(list, JSONObject.Parse(json));
+		return list;
+	}
+
+	[Fact]
+	public void TerrainSkillActsOnTheOwnersTeamInEachPass()
+	{
+		LoadTables();
+		AS_BattleCharacterClass ally = AddChar(AS_Side.PLAYER_SIDE, 1, AS_Element.ELE_WATER, 1);
+		AS_BattleCharacterClass enemy = AddChar(AS_Side.ENEMY_SIDE, 0, AS_Element.ELE_FIRE, 1);
+		GameObject go = new GameObject();
+		AS_BattleCharacterClass owner = go.AddComponent<AS_BattleCharacterClass>();
+		owner.terrainSkillID = 801;
+		owner.terrainSkillLevel = 5;
+		owner.baseAttr.MaxHP = 1000;
+		owner.baseAttr.Atk = 100;
+		battleMain.AddChar(owner);
+		owner.EnterBattlefield();
+
+		ally.SubHP(300);
+		ally.UpdateStatus();
+		enemy.UpdateStatus();
+
+		Assert.Equal(AS_Modifier.POISON, ally.resistState);            // PRE_PROCESS
+		Assert.Equal(200 * 115 / 100 + 3 * 10, ally.Atk);               // NORMAL (10% + level 5), POST_PROCESS (300 HP lost)
+		Assert.Equal(100 * 115 / 100, owner.Atk);
+		Assert.Equal(200, enemy.Atk);
+		Assert.Equal(0UL, enemy.resistState);
+	}
+
+	[Fact]
+	public void ClearTerrainSkillsRemoveTheTerrainTheEnemyLaidOnTheirSide()
+	{
+		LoadTables();
+		AS_BattleCharacterClass front = AddChar(AS_Side.PLAYER_SIDE, 0, AS_Element.ELE_FIRE, 1);
+		AS_BattleCharacterClass back = AddChar(AS_Side.PLAYER_SIDE, 1, AS_Element.ELE_FIRE, 1);
+		AS_BattleCharacterClass side = AddChar(AS_Side.PLAYER_SIDE, 2, AS_Element.ELE_FIRE, 1);
+		AS_BattleCharacterClass enemy = AddChar(AS_Side.ENEMY_SIDE, 0, AS_Element.ELE_FIRE, 1);
+		battleMain.LaunchTerrainState(AS_Side.PLAYER_SIDE, 41);
+		battleMain.LaunchTerrainState(AS_Side.PLAYER_SIDE, 42);
+		battleMain.LaunchTerrainState(AS_Side.ENEMY_SIDE, 41);
+
+		Assert.Equal(60, front.Def);                                    // 80 halved, then raised by half
+		Assert.Equal(40, side.Def);                                     // slot 2 is not in terrain 42's slots
+		Assert.Equal(new[] { "bufficon_DefDown", "bufficon_DefUp" }, battleMain.buffIconArray[0, 0]);
+
+		Assert.True(front.AddSkillInstance(Skill(front, 802)));
+		Assert.Equal(120, front.Def);
+		Assert.Equal(80, side.Def);
+		Assert.Equal(40, enemy.Def);
+		Assert.Equal(new[] { "bufficon_DefUp" }, battleMain.buffIconArray[0, 0]);
+
+		Assert.True(front.AddSkillInstance(Skill(front, 803)));
+		Assert.Equal(80, front.Def);
+		Assert.Equal(120, back.Def);
+
+		Assert.True(back.AddSkillInstance(Skill(back, 804)));
+		Assert.Equal(80, back.Def);
+		Assert.Empty(battleMain.GetTerrainStateList(AS_Side.PLAYER_SIDE, 1));
+		Assert.Single(battleMain.GetTerrainStateList(AS_Side.ENEMY_SIDE, 0));
+	}
+
+	[Fact]
+	public void TerrainStatesCountTheirTurnsOnTheSlot()
+	{
+		LoadTables();
+		AS_BattleCharacterClass front = AddChar(AS_Side.PLAYER_SIDE, 0, AS_Element.ELE_FIRE, 1);
+		battleMain.LaunchTerrainState(AS_Side.PLAYER_SIDE, 41);
+		front.ApplyTurn();
+		front.ApplyTurn();
+		Assert.Equal(40, front.Def);
+		front.ApplyTurn();
+		Assert.Equal(80, front.Def);
+		Assert.Empty(battleMain.GetTerrainStateList(AS_Side.PLAYER_SIDE, 0));
+		Assert.Single(battleMain.GetTerrainStateList(AS_Side.PLAYER_SIDE, 1));
+	}
+
+	// The game server stand-in on a free loopback port with one reply; the save names it.
+	GameServer StartServer(string endpoint, string reply)
+	{
+		string replies = Path.Combine(root, "replies");
+		Directory.CreateDirectory(replies);
+		File.WriteAllText(Path.Combine(replies, endpoint + ".json"), reply);
+		GameServer server = GameServer.Start(0, replies, Path.Combine(GameHost.RepoRoot, "host", "settings.json"));
+		server.Log = TextWriter.Null;
+		File.WriteAllText(Application.persistentDataPath + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\"}");
+		AS_GlobalData.Instance.Load();
+		return server;
+	}
+
+	// Runs a request as its caller does: CheckReply polled once a frame until the reply or the timeout.
+	static void Run(AS_Client cmd, Action execute, Func<bool> checkReply)
+	{
+		AS_Client.NewSeqNo();
+		execute();
+		Assert.True(Engine.RunUntil(() => !cmd.IsTimeout() && checkReply()));
+	}
+
+	[Fact]
+	public void QuestPlanFromTheEnterQuestReplyIsSavedAndResumedWithTheBattle()
+	{
+		LoadTables();
+		GameServer server = StartServer("as_enter_quest", ENTER_QUEST);
+		AS_ClientEnterQuest enterQuest = new AS_ClientEnterQuest();
+		Run(enterQuest, () => enterQuest.Execute(1, 0, 0, 0, 0, 0), enterQuest.CheckReply);
+		server.Stop();
+		Assert.True(enterQuest.result);
+		AS_QuestPrediction prediction = AS_QuestPrediction.Instance;
+		Assert.Equal(777, AS_GlobalData.Instance.checkNumber1);
+		string planFile = Application.persistentDataPath + AS_QuestPrediction.PREDICTION_SAVE;
+		Assert.Null(JSONObject.Parse(File.ReadAllText(planFile)));     // written under SAVE_KEY/SAVE_IV
+
+		battleMain.LaunchTerrainState(AS_Side.PLAYER_SIDE, prediction.sectionList[0].terrainStateLauncher[0].ID);
+		battleMain.AddDeadDropSuccess(prediction.sectionList[0].enemyList[0].deadDrop.deadDropID);
+		battleMain.AddOverkillSuccess(prediction.sectionList[1].enemyList[0].overkillDrop.overkillID);
+		battleMain.SaveSnapshot(AS_GlobalData.Instance.snapshotDecoded);
+
+		Boot();
+		LoadTables();
+		AS_BattleMainClass resumed = new GameObject().AddComponent<AS_BattleMainClass>();
+		Assert.True(resumed.LoadSnapshot());
+
+		prediction = AS_QuestPrediction.Instance;
+		Assert.True(prediction.isSnapshot);
+		Assert.Equal(1, prediction.ID);
+		Assert.Equal(777, prediction.checkNumber1);
+		Assert.Equal(2, prediction.sectionList.Count);
+		Assert.Equal(2001, prediction.sectionList[0].enemyList[0].deadDrop.eggID);
+		Assert.Equal(41, prediction.sectionList[0].terrainStateLauncher[0].ID);
+		Assert.Equal(new[] { 9 }, resumed.deadDropSuccessList);
+		Assert.Equal(new[] { 5 }, resumed.overkillSuccessList);
+		Assert.Equal(41, Assert.Single(resumed.GetTerrainStateList(AS_Side.PLAYER_SIDE, 8)).ID);
+	}
+
+	[Fact]
+	public void SnapshotsArePlainWhenDecodedAndOnlyResumeTheirOwnQuestEntry()
+	{
+		AS_GlobalData.Instance.snapshotDecoded = true;
+		AS_GlobalData.Instance.battleSnapshotEnabled = true;
+		string planFile = Application.persistentDataPath + AS_QuestPrediction.PREDICTION_SAVE;
+		Assert.False(battleMain.LoadSnapshot());                        // no plan saved yet
+
+		File.WriteAllText(planFile, ENTER_QUEST);
+		battleMain.AddOverkillSuccess(5);
+		battleMain.SaveSnapshot(true);
+		Assert.Equal(5, (int)JSONObject.Parse(File.ReadAllText(Application.persistentDataPath + AS_BattleMainClass.SNAPSHOT_SAVE)).GetValue("overkillSuccess").Array[0].Number);
+
+		File.WriteAllText(planFile, ENTER_QUEST.Replace("1700000000", "1700000100"));
+		AS_BattleMainClass next = new GameObject().AddComponent<AS_BattleMainClass>();
+		Assert.True(next.LoadSnapshot());
+		Assert.Equal(1700000100, AS_QuestPrediction.Instance.timestamp);
+		Assert.Empty(next.overkillSuccessList);
+	}
+
+	[Fact]
+	public void QuestAchievementsCountTheClearedQuestsOnceTheServerStateIsIn()
+	{
+		File.WriteAllText(Path.Combine(root, "Data", "AS_AchievementsDefine.json"), @"{""data"":[
+			{""id"":10000001,""type"":11,""cd"":{""id"":[1,2],""count"":2}},
+			{""id"":10000002,""type"":4,""cd"":{""count"":10}},
+			{""id"":10000003,""type"":11,""depend"":10000001,""cd"":{""id"":[3],""count"":1}}],""week"":7}");
+		File.WriteAllText(Path.Combine(root, "Data", "AS_AchievementsTimeLimit.json"),
+			@"{""schedule"":[{""data"":[{""id"":20000001,""type"":11,""cd"":{""id"":[1],""count"":1}}],""week"":7}]}");
+		Application.dataPath = root;
+		Assert.True(Engine.RunUntil(() => AS_AchievementsTable.Instance.loaded, 200));
+		AS_GlobalData.Instance.AddClearQuest(1);
+		Assert.Empty(AS_AchievementsCheck.getUpdateQuestComplete());    // the player's state is not in yet
+
+		GameServer server = StartServer("as_get_all_achievements", @"{""result"":1,""achievements"":[{""id"":10000002,""v"":0,""count"":9}]}");
+		AS_ClientGetAllAchievement getAll = new AS_ClientGetAllAchievement();
+		Run(getAll, getAll.Execute, getAll.CheckReply);
+		server.Stop();
+
+		List<AS_AchievementDefine> update = AS_AchievementsCheck.getUpdateQuestComplete();
+		Assert.Equal(new[] { "10000001:1", "20000001:1" }, update.ConvertAll(a => a.id + ":" + a.curCount));
+		AS_AchievementDefine quests = Assert.Single(AS_AchievementsCheck.getUpdateByAdd(AS_AchievementType.GROUP_N, AS_AchievementType.QUEST));
+		Assert.Equal(10, quests.curCount);
+
+		AS_GlobalData.Instance.AddClearQuest(2);
+		AS_GlobalData.Instance.AddClearQuest(3);
+		update = AS_AchievementsCheck.getUpdateQuestComplete();
+		Assert.Equal(new[] { "10000001:2", "20000001:1" }, update.ConvertAll(a => a.id + ":" + a.curCount));
+		AS_AchievementsTable.Instance.SetState(10000001, 0, 2, 1700000000, false);
+		Assert.Contains("10000003:1", AS_AchievementsCheck.getUpdateQuestComplete().ConvertAll(a => a.id + ":" + a.curCount));
+	}
+
+	[Fact]
+	public void LeaderSkillOnTheTeamsElementsActsWhileTheTeamHasThem()
+	{
+		LoadTables();
+		GameObject go = new GameObject();
+		AS_BattleCharacterClass leader = go.AddComponent<AS_BattleCharacterClass>();
+		leader.charID = 5;
+		leader.isLeader = true;
+		leader.element1 = AS_Element.ELE_FIRE;
+		leader.race = 1;
+		leader.baseAttr.MaxHP = 1000;
+		leader.baseAttr.Def = 80;
+		battleMain.AddChar(leader);
+		AS_BattleCharacterClass water = AddChar(AS_Side.PLAYER_SIDE, 1, AS_Element.ELE_WATER, 2);
+		AS_BattleCharacterClass wood = AddChar(AS_Side.PLAYER_SIDE, 2, AS_Element.ELE_WOOD, 2);
+		AS_BattleCharacterClass enemy = AddChar(AS_Side.ENEMY_SIDE, 0, AS_Element.ELE_WOOD, 3);
+		leader.EnterBattlefield();
+		water.UpdateStatus();
+		wood.UpdateStatus();
+
+		Assert.Equal(120, leader.Def);
+		Assert.Equal(120, water.Def);
+		Assert.Equal(120, wood.Def);
+		Assert.Equal(80, enemy.Def);
+		Assert.True(Conditions("{\"memberRaceCount\": 2}")[0].IsValid(enemy));
+		Assert.False(Conditions("{\"memberRaceCount\": 3}")[0].IsValid(enemy));
+
+		AddChar(AS_Side.PLAYER_SIDE, 3, AS_Element.ELE_DARK, 3);
+		water.UpdateStatus();
+		Assert.Equal(80, water.Def);
+		Assert.False(Conditions("{\"memberLightDark\": 1}")[0].IsValid(water));
+		Assert.True(Conditions("{\"memberRaceCount\": 3}")[0].IsValid(water));
+	}
+
+	[Fact]
+	public void QuestFileGeneratesAPlanAndStartsItsMusic()
+	{
+		AS_QuestDefineTable.Instance.GenerateQuestPrediction(1, battleMain);
+		AS_QuestPrediction prediction = AS_QuestPrediction.Instance;
+		Assert.True(Engine.RunUntil(() => prediction.loaded, 200));
+
+		Assert.True(prediction.IsValid());
+		Assert.Equal(1, prediction.ID);
+		Assert.Equal("BGM_Battle01", prediction.BGM);
+		Assert.Equal(100, prediction.drop.money);
+		Assert.Equal(3, prediction.sectionList.Count);
+		Assert.InRange(prediction.sectionList[0].enemyList.Count, 2, 3);
+		Assert.All(prediction.sectionList[0].enemyList, e => Assert.Equal(1001, e.ID));
+		Assert.Equal(2, prediction.sectionList[1].enemyList.Count);
+		Assert.All(prediction.sectionList[1].enemyList, e => Assert.Equal(2, e.level));
+		AS_EnemyConfig boss = Assert.Single(prediction.sectionList[2].enemyList);
+		Assert.Equal(1003, boss.ID);
+		Assert.Equal(4, boss.pos);
+		AS_TerrainStateLauncher launcher = Assert.Single(prediction.sectionList[2].terrainStateLauncher);
+		Assert.Equal(2, launcher.startTurn);
+		Assert.True(launcher.isRepeat);
+		Assert.NotNull(battleMain.transform.Find("BGM").GetComponent<AudioSource>().lastPlayedClip);
+	}
+}
