@@ -1,11 +1,21 @@
 using UnityEngine;
+using System.IO;
+using System.Collections;
+using System.Collections.Generic;
+using Boomlagoon.JSON;
 
 /// <summary>
 /// Singleton table of the dramas (story scenes) of each character.
 /// </summary>
 public class MS_CharDramaTable : MonoBehaviour
 {
+	readonly string NAME = "MS_CharDramaDefine";
 	private static MS_CharDramaTable instance;
+
+	// key: character (sync group)
+	public Dictionary<int, MS_CharDramaDefine> dramaMap = new Dictionary<int, MS_CharDramaDefine>();
+	public bool loaded = false;
+	public bool notExist = false;
 
 	public static MS_CharDramaTable Instance
 	{
@@ -41,8 +51,37 @@ public class MS_CharDramaTable : MonoBehaviour
 
 	void Start()
 	{
-		// TODO(shell): load the character dramas; runs at start, so it must not throw.
-		return;
+		StartCoroutine(GetJSONUpdate());
+	}
+
+	// Reads Data/<NAME>.json: {"CharDrama":[{"id":g,"drama":["name", ...]}]}.
+	IEnumerator GetJSONUpdate()
+	{
+		yield return null;
+		string path = Application.streamingAssetsPath + "/Data/" + NAME + ".json";
+		JSONObject JObj = File.Exists(path) ? JSONObject.Parse(File.ReadAllText(path)) : null;
+		JSONValue val = (JObj != null) ? JObj.GetValue("CharDrama") : null;
+		if (val != null && val.Type == JSONValueType.Array)
+		{
+			dramaMap.Clear();
+			foreach (JSONValue v in val.Array)
+			{
+				MS_CharDramaDefine def = new MS_CharDramaDefine();
+				JSONValue list = v.Obj.GetValue("drama");
+				if (list != null && list.Type == JSONValueType.Array)
+				{
+					foreach (JSONValue d in list.Array)
+						def.drama.Add(new MS_CharDramaItem() { drama = d.Str });
+				}
+				dramaMap[(int)v.Obj.GetNumber("id")] = def;
+			}
+		}
+		else
+		{
+			notExist = true;
+			AS_Log.Error("ERROR: Fail to parse JSON file:" + NAME);
+		}
+		loaded = true;
 	}
 
 	/// <summary>
@@ -50,6 +89,8 @@ public class MS_CharDramaTable : MonoBehaviour
 	/// </summary>
 	public MS_CharDramaDefine Find(int charID)
 	{
-		throw new System.NotImplementedException(); // TODO(shell)
+		MS_CharDramaDefine def = null;
+		dramaMap.TryGetValue(charID, out def);
+		return def;
 	}
 }

@@ -1,12 +1,21 @@
 using UnityEngine;
+using System.IO;
+using System.Collections;
 using System.Collections.Generic;
+using Boomlagoon.JSON;
 
 /// <summary>
 /// Singleton settings of character hearts: heart items and their points, level thresholds and limits.
 /// </summary>
 public class MS_CharHeartSettingTable : MonoBehaviour
 {
+	readonly string NAME = "MS_CharHeartSettingDefine";
 	private static MS_CharHeartSettingTable instance;
+
+	// heart points needed for each level, by level (level 0 needs 0)
+	public List<int> heartExp = new List<int>();
+	public bool loaded = false;
+	public bool notExist = false;
 
 	// key: item ID, value: heart points the item gives
 	public Dictionary<int, int> heartItem = new Dictionary<int, int>();
@@ -49,16 +58,72 @@ public class MS_CharHeartSettingTable : MonoBehaviour
 
 	void Start()
 	{
-		// TODO(shell): load the heart settings; runs at start, so it must not throw.
-		return;
+		StartCoroutine(GetJSONUpdate());
+	}
+
+	// Reads Data/<NAME>.json from the streaming assets (the editor's path of its sibling tables).
+	IEnumerator GetJSONUpdate()
+	{
+		yield return null;
+		string path = Application.streamingAssetsPath + "/Data/" + NAME + ".json";
+		JSONObject JObj = File.Exists(path) ? JSONObject.Parse(File.ReadAllText(path)) : null;
+		if (JObj != null)
+		{
+			ParseJson(JObj);
+		}
+		else
+		{
+			notExist = true;
+			AS_Log.Error("ERROR: Fail to parse JSON file:" + NAME);
+		}
+		loaded = true;
+	}
+
+	// {"levelLimit":n, "overLimit":n, "heartExp":[0, ...], "heartItem":[{"id":i,"heart":p}],
+	//  "charHeartItem":[{"syncGroup":g,"item":[i, ...]}]}
+	void ParseJson(JSONObject JObj)
+	{
+		levelLimit = (int)JObj.GetNumber("levelLimit");
+		overLimit = (int)JObj.GetNumber("overLimit");
+		heartExp.Clear();
+		heartItem.Clear();
+		charHeartItem.Clear();
+		JSONValue val = JObj.GetValue("heartExp");
+		if (val != null && val.Type == JSONValueType.Array)
+		{
+			foreach (JSONValue v in val.Array)
+				heartExp.Add((int)v.Number);
+		}
+		val = JObj.GetValue("heartItem");
+		if (val != null && val.Type == JSONValueType.Array)
+		{
+			foreach (JSONValue v in val.Array)
+				heartItem[(int)v.Obj.GetNumber("id")] = (int)v.Obj.GetNumber("heart");
+		}
+		val = JObj.GetValue("charHeartItem");
+		if (val != null && val.Type == JSONValueType.Array)
+		{
+			foreach (JSONValue v in val.Array)
+			{
+				List<int> items = new List<int>();
+				JSONValue list = v.Obj.GetValue("item");
+				if (list != null && list.Type == JSONValueType.Array)
+				{
+					foreach (JSONValue i in list.Array)
+						items.Add((int)i.Number);
+				}
+				charHeartItem[(int)v.Obj.GetNumber("syncGroup")] = items;
+			}
+		}
 	}
 
 	/// <summary>
-	/// Heart points needed to reach level.
+	/// Heart points needed to reach level; 0 past the last level (so the next level of the top one
+	/// gives 0).
 	/// </summary>
 	public int GetExp(int level)
 	{
-		throw new System.NotImplementedException(); // TODO(shell)
+		return (level >= 0 && level < heartExp.Count) ? heartExp[level] : 0;
 	}
 
 	/// <summary>
@@ -66,6 +131,13 @@ public class MS_CharHeartSettingTable : MonoBehaviour
 	/// </summary>
 	public int GetHeartLevel(int heart)
 	{
-		throw new System.NotImplementedException(); // TODO(shell)
+		int level = 0;
+		for (int i = 1; i < heartExp.Count; i++)
+		{
+			if (heart < heartExp[i])
+				break;
+			level = i;
+		}
+		return level;
 	}
 }

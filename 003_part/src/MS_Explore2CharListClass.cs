@@ -3,12 +3,18 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Character picker of the exploration screen.
+/// Character picker of the exploration screen; it keeps the character picked last.
 /// </summary>
 public class MS_Explore2CharListClass : MonoBehaviour {
 
+	public int SelectUID;
+	public int SelectID;
+	public int SelectLevel;
+
 	public void SelectChar(int charUID, int charID, int level)
 	{
-		throw new NotImplementedException(); // TODO(shell)
+		SelectUID = charUID;
+		SelectID = charID;
+		SelectLevel = level;
 	}
 }
