@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using Boomlagoon.JSON;
 
 /// <summary>
-/// Uses heart items on a character. On success the reply's heart value and item count replace
-/// the local ones; the reply carries the gifts earned by a heart level up.
+/// Adds heart items to a character; the reply carries the character's heart total, the items
+/// left and the gifts earned by a level up.
 /// </summary>
 public class MS_ClientAddCharHeart : AS_Client
 {
@@ -14,8 +14,6 @@ public class MS_ClientAddCharHeart : AS_Client
 
 	private int charUID;
 	private int itemID;
-	private int heart = -1;
-	private int newItemCount = -1;
 
 	public MS_ClientAddCharHeart()
 	{
@@ -30,8 +28,6 @@ public class MS_ClientAddCharHeart : AS_Client
 		giftList.Clear();
 		this.charUID = charUID;
 		this.itemID = itemID;
-		heart = -1;
-		newItemCount = -1;
 
 		BuildData();
 		AddField("charUID", charUID);
@@ -45,68 +41,43 @@ public class MS_ClientAddCharHeart : AS_Client
 		return InternalCheckReply(false);
 	}
 
+	/// <summary>
+	/// heart is the server's total for the character and replaces the one counted up on screen;
+	/// newItemCount is what is left of the heart item given.
+	/// </summary>
 	protected override bool ParseReply(JSONObject jsonObject)
 	{
 		foreach (KeyValuePair<string, JSONValue> pair in jsonObject)
 		{
 			if (string.Compare(pair.Key, "result", true) == 0)
-			{
-				result = ((int)pair.Value.Number == 0) ? false : true;
-			}
+				result = (int)pair.Value.Number != 0;
 			else if (string.Compare(pair.Key, "serverParseError", true) == 0)
-			{
-				serverParseError = ((int)pair.Value.Number == 0) ? false : true;
-			}
+				serverParseError = (int)pair.Value.Number != 0;
 			else if (string.Compare(pair.Key, "versionFail", true) == 0)
-			{
-				versionFail = ((int)pair.Value.Number == 0) ? false : true;
-			}
+				versionFail = (int)pair.Value.Number != 0;
 			else if (string.Compare(pair.Key, "promptMsg", true) == 0)
-			{
 				promptMsg = pair.Value.Str;
-			}
 			else if (string.Compare(pair.Key, "UID", true) == 0)
-			{
 				UID = (int)pair.Value.Number;
-			}
 			else if (string.Compare(pair.Key, "heart", true) == 0)
 			{
-				heart = (int)pair.Value.Number;
+				AS_CharData charData = AS_GlobalData.Instance.FindCharByUID(charUID);
+				if (charData != null)
+					charData.heart = (int)pair.Value.Number;
 			}
 			else if (string.Compare(pair.Key, "newItemCount", true) == 0)
+				AS_GlobalData.Instance.UpdateExGachaTicketCount(itemID, (int)pair.Value.Number);
+			else if (string.Compare(pair.Key, "giftList", true) == 0 && pair.Value.Type == JSONValueType.Array)
 			{
-				newItemCount = (int)pair.Value.Number;
-			}
-			else if (string.Compare(pair.Key, "giftList", true) == 0)
-			{
-				if (pair.Value.Type == JSONValueType.Array)
+				foreach (JSONValue gift in pair.Value.Array)
 				{
-					foreach (JSONValue j in pair.Value.Array)
-					{
-						if (j.Type == JSONValueType.Object)
-						{
-							giftList.Add(AS_GlobalData.Instance.ParseGiftJSONObject(j.Obj, new AS_Gift()));
-						}
-					}
+					if (gift.Type == JSONValueType.Object)
+						giftList.Add(AS_GlobalData.Instance.ParseGiftJSONObject(gift.Obj, new AS_Gift()));
 				}
 			}
 		}
 
-		// The local values change only on success; the item count the buttons show comes from here.
-		if (result)
-		{
-			AS_CharData charData = AS_GlobalData.Instance.FindCharByUID(charUID);
-			if (charData != null && heart >= 0)
-			{
-				charData.heart = heart;
-			}
-			if (newItemCount >= 0)
-			{
-				AS_GlobalData.Instance.UpdateExGachaTicketCount(itemID, newItemCount);
-			}
-		}
 		AS_GlobalData.Instance.isDirty = true;
-
 		return result;
 	}
 }
