@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
@@ -51,15 +50,13 @@ public class MS_CharDramaTable : MonoBehaviour
 
 	void Start()
 	{
-		StartCoroutine(GetJSONUpdate());
+		StartCoroutine(AS_DataFile.Read(NAME, ParseText));
 	}
 
-	// Reads Data/<NAME>.json: {"CharDrama":[{"id":g,"drama":["name", ...]}]}.
-	IEnumerator GetJSONUpdate()
+	// {"CharDrama":[{"id":g,"drama":["name", ...]}]}
+	void ParseText(string dataText)
 	{
-		yield return null;
-		string path = Application.streamingAssetsPath + "/Data/" + NAME + ".json";
-		JSONObject JObj = File.Exists(path) ? JSONObject.Parse(File.ReadAllText(path)) : null;
+		JSONObject JObj = JSONObject.Parse(dataText);
 		JSONValue val = (JObj != null) ? JObj.GetValue("CharDrama") : null;
 		if (val != null && val.Type == JSONValueType.Array)
 		{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
@@ -58,15 +57,12 @@ public class MS_CharHeartSettingTable : MonoBehaviour
 
 	void Start()
 	{
-		StartCoroutine(GetJSONUpdate());
+		StartCoroutine(AS_DataFile.Read(NAME, ParseText));
 	}
 
-	// Reads Data/<NAME>.json from the streaming assets (the editor's path of its sibling tables).
-	IEnumerator GetJSONUpdate()
+	void ParseText(string dataText)
 	{
-		yield return null;
-		string path = Application.streamingAssetsPath + "/Data/" + NAME + ".json";
-		JSONObject JObj = File.Exists(path) ? JSONObject.Parse(File.ReadAllText(path)) : null;
+		JSONObject JObj = JSONObject.Parse(dataText);
 		if (JObj != null)
 		{
 			ParseJson(JObj);
