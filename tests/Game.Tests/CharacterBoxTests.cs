@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
@@ -12,7 +11,8 @@ using Xunit;
 // of a list (SetInfo, ButtonDown/ButtonUp/ButtonClick), the detail card, the heart items, the sort
 // menu and the lock upload. Tables load from Assets/; the game server stand-in runs on a loopback
 // port that the save's debugServerPath names. Prefabs are not in the tree: where a screen needs
-// its inspector references, the test sets them on the blank placeholder prefab as the editor would.
+// its inspector references, the test sets them on the blank placeholder prefab as the editor would
+// (kept inactive, so that Awake runs on the copies only).
 public class CharacterBoxTests : IDisposable
 {
 	readonly string dir = Path.Combine(Path.GetTempPath(), "CharacterBoxTests-" + Guid.NewGuid().ToString("N"));
@@ -24,7 +24,7 @@ public class CharacterBoxTests : IDisposable
 	{
 		replies = Path.Combine(dir, "replies");
 		Directory.CreateDirectory(replies);
-		server = GameServer.Start(0, replies);
+		server = GameServer.Start(0, replies, Path.Combine(GameHost.RepoRoot, "host", "settings.json"));
 		server.Log = TextWriter.Null;
 		Boot();
 	}
@@ -36,44 +36,19 @@ public class CharacterBoxTests : IDisposable
 		Directory.Delete(dir, true);
 	}
 
+	// The start as the host makes it, from a plain-JSON save naming the server, plus what the
+	// character screens reach beside it: the heart settings and the scene's icon loader.
 	void Boot()
 	{
-		Engine.Reset();
-		string root = RepoRoot();
-		Application.dataPath = Path.Combine(root, "Assets");
-		Application.streamingAssetsPath = Path.Combine(root, "Assets", "StreamingAssets");
 		string save = Path.Combine(dir, "save");
 		Directory.CreateDirectory(save);
-		Application.persistentDataPath = save;
 		File.WriteAllText(save + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\"}");
 		File.WriteAllText(save + "/AS_BaseData.dat", "{\"UID\": 1234, \"creationTime\": 1600000000, \"checksum\": 4321}");
-
-		GameObject data = new GameObject();
-		data.name = "Data";
-		data.AddComponent<AS_ProjectSetting>();
-		g = data.AddComponent<AS_GlobalData>();
-		g.debug1 = g.debug3 = "SaveKeyForTheClientTests32Bytes.";
-		g.debug2 = g.debug4 = "SaveIVForTests16";
-		using (JsonDocument settings = JsonDocument.Parse(File.ReadAllText(GameServer.DefaultSettingsPath)))
-		{
-			AS_Client.tag1 = settings.RootElement.GetProperty("e1").GetString();
-			AS_Client.tag2 = settings.RootElement.GetProperty("e2").GetString();
-		}
-		g.Load();
-
-		// The table singletons and the scene's icon loader, as the first scene holds them.
-		new GameObject().AddComponent<AS_AssetsBundleManageClass>();
-		AS_PointEventTableClass points = AS_PointEventTableClass.Instance;
-		AS_RaidEventTableClass raids = AS_RaidEventTableClass.Instance;
-		Assert.True(Engine.RunUntil(() => AS_CharacterTable.Instance.loaded && AS_LevelTable.Instance.loaded
-			&& AS_StringTable.Instance.loaded && AS_SkillTable.Instance.loaded && AS_CharacterExpTable.Instance.loaded
-			&& MS_CharHeartSettingTable.Instance.loaded && AS_CharacterFullPosTable.Instance.loaded));
-	}
-
-	// The folder holding Game.csproj: this file is in tests/Game.Tests/ under it.
-	static string RepoRoot([CallerFilePath] string file = "")
-	{
-		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
+		GameHost.Boot(save);
+		g = AS_GlobalData.Instance;
+		new GameObject { name = "AssetsBundleManage" }.AddComponent<AS_AssetsBundleManageClass>();
+		Assert.True(GameHost.RunUntilLoaded());
+		Assert.True(Engine.RunUntil(() => MS_CharHeartSettingTable.Instance.loaded && AS_CharacterExpTable.Instance.loaded));
 	}
 
 	void Reply(string endpoint, string text)
@@ -120,6 +95,50 @@ public class CharacterBoxTests : IDisposable
 	static GameObject Overlay(AS_CharacterBoxButtonClass tile, string name)
 	{
 		return tile.ButtonGraphic.transform.Find(name + "(Clone)").gameObject;
+	}
+
+	// The heart item layer's prefab with the references its inspector holds; one item button.
+	static void HeartItemPrefab()
+	{
+		GameObject prefab = (GameObject)Resources.Load("UIPrefabs/HeartItemLayer", typeof(GameObject));
+		prefab.SetActive(false);
+		AS_CharHeartItemClass layer = prefab.GetComponent<AS_CharHeartItemClass>();
+		layer.scrollAreaClass = prefab.transform.Find("ScrollableArea").GetComponent<tk2dUIScrollableArea>();
+		layer.EmptyText = prefab.transform.Find("EmptyText").gameObject;
+		layer.DummyButton = prefab.transform.Find("ScrollableArea/Content/Button").gameObject;
+		layer.DummyButton.SetActive(false);
+		AS_CharHeartItemButtonClass button = layer.DummyButton.GetComponent<AS_CharHeartItemButtonClass>();
+		button.SlotIcon = layer.DummyButton.transform.Find("SlotIcon").GetComponent<MS_SlotIconClass>();
+		button.Heart = layer.DummyButton.transform.Find("Heart").gameObject;
+		button.tmCount = layer.DummyButton.transform.Find("Count").GetComponent<tk2dTextMesh>();
+		button.tmHeart = layer.DummyButton.transform.Find("HeartPoint").GetComponent<tk2dTextMesh>();
+		for (int i = 0; i < layer.HeartEffect.Length; i++)
+		{
+			layer.HeartIconEffect[i] = prefab.transform.Find("Effect/Icon" + i).gameObject;
+			layer.HeartEffect[i] = prefab.transform.Find("Effect/Particle" + i).gameObject;
+			layer.HeartPointEffect[i] = prefab.transform.Find("Effect/Point" + i).GetComponent<tk2dTextMesh>();
+		}
+	}
+
+	// Opens the heart items of the card's character; the first item button once the list is built.
+	static AS_CharHeartItemButtonClass OpenHeartItems(AS_CharStatusClass card)
+	{
+		Send(card, "HeartButton");
+		Engine.RunFrames(30);
+		AS_CharHeartItemClass layer = card.CharStatusLayer.transform.Find("HeartItemLayer(Clone)").GetComponent<AS_CharHeartItemClass>();
+		return layer.DummyButton.transform.parent.Find("Button(Clone)").GetComponent<AS_CharHeartItemButtonClass>();
+	}
+
+	// The sort menu from its prefab, with the references its inspector holds.
+	static AS_SortMenuClass SortMenu()
+	{
+		GameObject prefab = (GameObject)Resources.Load("UIPrefabs/SortMenu", typeof(GameObject));
+		prefab.SetActive(false);
+		AS_SortMenuClass menu = prefab.GetComponent<AS_SortMenuClass>();
+		menu.ButtonTextAll = prefab.transform.Find("ButtonAll/Text").GetComponent<TextMesh>();
+		menu.ButtonElementAll = prefab.transform.Find("ScrollableArea/Content/ButtonElementAll").gameObject;
+		menu.ButtonElementClear = prefab.transform.Find("ScrollableArea/Content/ButtonElementClear").gameObject;
+		return ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<AS_SortMenuClass>();
 	}
 
 	static AS_CharStatusClass Hold(AS_CharacterBoxButtonClass tile)
@@ -196,6 +215,9 @@ public class CharacterBoxTests : IDisposable
 		// While the card is open a tap on a tile selects nothing.
 		tile.ButtonClick();
 		Assert.Equal(0, list.SelectedID);
+
+		// Back closes the card once its picture has loaded (a blank one: the art is not there).
+		Assert.True(Engine.RunUntil(() => { card.BackButton(); return AS_CharStatusClass.instance == null; }, 600));
 	}
 
 	[Fact]
@@ -237,5 +259,158 @@ public class CharacterBoxTests : IDisposable
 
 		Assert.Equal(4, Received("as_update_char_lock_list").Count);
 		Assert.Equal(new[] { 11 }, g.charLockDirty);
+	}
+
+	[Fact]
+	public void GivingAHeartItemRaisesTheHeartAndSendsTheUse()
+	{
+		g.charHeartEnabled = true;
+		AS_CharData c = Own(11, 1, 2);
+		c.heart = 5;
+		g.UpdateExGachaTicketCount(501, 3);
+		Reply("ms_add_char_heart", "{\"result\": 1, \"heart\": 15, \"newItemCount\": 2}");
+		HeartItemPrefab();
+		AS_CharStatusClass card = Hold(Tile(OpenList(), 11));
+		AS_CharHeartItemButtonClass button = OpenHeartItems(card);
+		Assert.Equal("3", button.tmCount.text);
+		Assert.Equal("+10", button.tmHeart.text);
+		Assert.False(button.Heart.activeSelf);	// item 501 is not one char 1's sync group loves
+
+		button.ButtonClick();
+
+		// Raised at once (level 1 needs 10, level 2 needs 30: 25% of the way), then sent.
+		Assert.Equal(15, c.heart);
+		Assert.Equal("25%", card.CharStatusLayer.transform.Find("Status/HeartLayer").GetComponent<tk2dTextMesh>().text);
+		Assert.True(Engine.RunUntil(() => !AS_ConnectingMsgClass.instance.IsConnection(), 600));
+		JsonElement sent = Received("ms_add_char_heart").Single();
+		Assert.Equal(11, sent.GetProperty("charUID").GetInt32());
+		Assert.Equal(501, sent.GetProperty("itemID").GetInt32());
+		Assert.Equal(1, sent.GetProperty("count").GetInt32());
+		Assert.Equal(2, g.GetExGachaTicketData(501).count);
+		Assert.Equal("2", button.tmCount.text);
+		Assert.True(AS_MessageClass.instance.gameObject.activeSelf);	// heart level 0 -> 1
+	}
+
+	[Fact]
+	public void HoldingAHeartItemGivesOneEach075SecondsAndSendsThemOnce()
+	{
+		g.charHeartEnabled = true;
+		AS_CharData c = Own(11, 1, 2);
+		g.UpdateExGachaTicketCount(501, 3);
+		Reply("ms_add_char_heart", "{\"result\": 1, \"heart\": 20, \"newItemCount\": 1}");
+		HeartItemPrefab();
+		AS_CharHeartItemButtonClass button = OpenHeartItems(Hold(Tile(OpenList(), 11)));
+
+		button.ButtonDown();
+		Engine.RunFrames(40);	// 0.3 s to the hold, a give, 0.75 s, a second give
+		button.ButtonUp();
+		button.ButtonClick();	// the release after a hold gives nothing more
+
+		Assert.Equal(20, c.heart);
+		Assert.True(Engine.RunUntil(() => Received("ms_add_char_heart").Count == 1, 600));
+		Engine.RunFrames(30);
+		Assert.Equal(2, Received("ms_add_char_heart").Single().GetProperty("count").GetInt32());
+	}
+
+	[Fact]
+	public void HeartItemsStopAtTheTopLevelAndRetryAfterATimeout()
+	{
+		g.charHeartEnabled = true;
+		AS_CharData c = Own(11, 1, 2);
+		c.heart = 140;
+		g.UpdateExGachaTicketCount(502, 5);
+		HeartItemPrefab();
+		AS_CharStatusClass card = Hold(Tile(OpenList(), 11));
+		AS_CharHeartItemButtonClass button = OpenHeartItems(card);
+		Assert.True(button.Heart.activeSelf);	// char 1's sync group loves item 502
+
+		// No reply: the request times out and the reconnect prompt asks to retry.
+		button.ButtonClick();
+		Assert.Equal(150, c.heart);	// 140 + 25, capped at the exp of levelLimit + overLimit
+		Assert.True(Engine.RunUntil(() => AS_ConnectingMsgClass.instance.transform.Find("ReConnect").gameObject.activeSelf, 600));
+		Reply("ms_add_char_heart", "{\"result\": 1, \"heart\": 150, \"newItemCount\": 4}");
+		AS_ConnectingMsgClass.instance.RetryButton();
+		Assert.True(Engine.RunUntil(() => !AS_ConnectingMsgClass.instance.IsConnection(), 600));
+		Assert.Equal(4, g.GetExGachaTicketData(502).count);
+
+		// At the top level nothing more is given or sent.
+		button.ButtonClick();
+		Engine.RunFrames(30);
+		Assert.Equal("Heart level max", AS_MessageClass.instance.transform.Find("Text").GetComponent<tk2dTextMesh>().text);
+		Assert.Single(Received("ms_add_char_heart"));
+		Assert.Equal("4", button.tmCount.text);
+	}
+
+	[Fact]
+	public void SortAndFilterReorderTheBoxAndAreKeptAfterClose()
+	{
+		Own(11, 1001, 1);	// rare 1, wood
+		Own(12, 1, 2);		// rare 3, fire
+		Own(13, 2, 1);		// rare 2, water
+		Own(14, 1002, 1);	// rare 1, fire
+		AS_CharacterListMainClass list = OpenList();
+		Assert.Equal(new[] { 11, 12, 13, 14 }, list.CharList.Select(x => x.UID));
+		AS_SortMenuClass menu = SortMenu();
+		menu.Show(list.gameObject);
+
+		menu.Sort02ButtonClick();			// rarity
+		menu.FilterElement1ButtonClick();	// fire off
+		menu.CloseButtonClick();
+
+		Assert.Equal(AS_Define.SORT_RARE, g.charSortType);
+		Assert.False(g.charFilterElement[1]);
+		Assert.Equal(new[] { 13, 11 }, list.CharList.Select(x => x.UID));
+		Assert.Equal(2, list.BoxList.Count(b => b.gameObject.activeSelf));
+		Assert.Equal("2", Overlay(Tile(list, 13), "Info_Rare").GetComponent<tk2dTextMesh>().text);
+		Engine.RunFrames(10);
+		Assert.False(menu.gameObject.activeSelf);
+
+		menu.Show(list.gameObject);
+		Transform content = menu.transform.Find("ScrollableArea/Content");
+		Assert.False(content.Find("ButtonElement1").GetComponent<ButtonBaseClass>().isSelect);
+		Assert.True(content.Find("ButtonElement2").GetComponent<ButtonBaseClass>().isSelect);
+		Assert.Equal("bu_raregacha_blue", content.Find("Button02/ButtonGraphic").GetComponent<tk2dSlicedSprite>().CurrentSprite.name);
+		Assert.Equal("bu_shop-ye", content.Find("Button00/ButtonGraphic").GetComponent<tk2dSlicedSprite>().CurrentSprite.name);
+
+		// A toggle flipped back changes nothing: the box is not rebuilt.
+		menu.FilterElement3ButtonClick();
+		menu.FilterElement3ButtonClick();
+		list.CharList.Clear();
+		menu.CloseButtonClick();
+		Assert.Empty(list.CharList);
+	}
+
+	[Fact]
+	public void AnUnknownUidOpensACardWithNothingLoadedThatBackDoesNotClose()
+	{
+		Own(11, 1, 2);
+
+		AS_CharStatusClass.Show(999);
+		Engine.RunFrames(30);
+
+		AS_CharStatusClass card = AS_CharStatusClass.instance;
+		Assert.True(card != null);
+		Assert.Equal(string.Empty, card.CharStatusLayer.transform.Find("Header/Name").GetComponent<TextMesh>().text);
+		Assert.True(card.CharStatusLayer.transform.Find("Status/LockButton").gameObject.activeSelf);
+		card.BackButton();
+		Assert.True(AS_CharStatusClass.instance != null);
+	}
+
+	[Fact]
+	public void HeartLevelsFollowTheThresholdsOfTheTable()
+	{
+		MS_CharHeartSettingTable t = MS_CharHeartSettingTable.Instance;
+		Assert.Equal(new[] { 0, 0, 1, 1, 4, 5, 5 }, new[] { 0, 9, 10, 29, 149, 150, 999 }.Select(t.GetHeartLevel));
+		Assert.Equal(150, t.GetExp(t.levelLimit + t.overLimit));
+		Assert.Equal(0, t.GetExp(6));
+	}
+
+	[Fact]
+	public void LinesBreakAtTheLimitCountingFullWidthAsTwoAndTagsAsNothing()
+	{
+		Assert.Equal("\u3042\u3044\u3046\u3048\n\u304a\u304b", StringCommand.LimitMultiLine("\u3042\u3044\u3046\u3048\u304a\u304b", 4));
+		Assert.Equal("one two\nthree", StringCommand.LimitMultiLine("one two three", 4));
+		Assert.Equal(new List<string> { "ab", "cd" }, StringCommand.LimitMultiLineArray("ab\ncd", 4));
+		Assert.Equal(3, StringCommand.GetLimit("<color=#00F000FF>a\u3042</color>"));
 	}
 }
