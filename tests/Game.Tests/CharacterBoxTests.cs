@@ -381,6 +381,32 @@ public class CharacterBoxTests : IDisposable
 	}
 
 	[Fact]
+	public void AHeartDramaTileShowsTheHeartLevelAndPlaysTheDramaOnATap()
+	{
+		g.charHeartList[1] = 40;	// sync group 1: level 2 (needs 30; level 3 needs 60)
+		MS_DramaTableClass dramas = MS_DramaTableClass.Instance;
+		Assert.True(Engine.RunUntil(() => MS_CharDramaTable.Instance.loaded));
+		AS_CharacterListMainClass list = OpenList();
+		GameObject obj = (GameObject)UnityEngine.Object.Instantiate(list.DummyBox);
+		obj.SetActive(true);
+		AS_CharacterBoxButtonClass tile = obj.GetComponent<AS_CharacterBoxButtonClass>();
+
+		tile.SetInfo(AS_CharacterTable.Instance.GetCharDefine(1), list.gameObject);
+		GameObject heart = Overlay(tile, "Info_Heart");
+		Assert.Equal("2", heart.GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("33%", heart.transform.Find("HeartPresent").GetComponent<tk2dTextMesh>().text);
+
+		tile.ButtonClick();
+		AS_MessageDialogClass.instance.YesButton();
+		Engine.RunFrames(2);
+		Assert.Equal("Line 1", MS_DramaClass.instance.transform.Find("Text").GetComponent<TextMesh>().text);
+		MS_DramaClass.instance.NextButton();
+		Assert.Equal("Line 2", MS_DramaClass.instance.transform.Find("Text").GetComponent<TextMesh>().text);
+		MS_DramaClass.instance.NextButton();
+		Assert.True(MS_DramaClass.instance == null);
+	}
+
+	[Fact]
 	public void AnUnknownUidOpensACardWithNothingLoadedThatBackDoesNotClose()
 	{
 		Own(11, 1, 2);
