@@ -64,7 +64,8 @@ public class MS_GiftExchangeTable : MonoBehaviour
 
 	/// <summary>
 	/// { "PVPID": n, "GuildID": n, "shop": [ shop ] }; a shop holds its define's fields (flags as
-	/// 0/1) and "goods": [ { id, startTime, endTime, money, magicStone, exchangePoint } ].
+	/// 0/1) and "goods": [ { id, name, item, startTime, endTime, money, magicStone, friendPoint,
+	/// exchangePoint, exTicket } ].
 	/// </summary>
 	void ParseJson(string dataText)
 	{
@@ -130,11 +131,15 @@ public class MS_GiftExchangeTable : MonoBehaviour
 					foreach (KeyValuePair<string, JSONValue> g in v.Obj)
 					{
 						if (string.Compare(g.Key, "id", true) == 0) goods.id = (int)g.Value.Number;
+						else if (string.Compare(g.Key, "name", true) == 0) goods.name = g.Value.Str;
+						else if (string.Compare(g.Key, "item", true) == 0) goods.item = (int)g.Value.Number;
 						else if (string.Compare(g.Key, "startTime", true) == 0) goods.startTime = g.Value.Str;
 						else if (string.Compare(g.Key, "endTime", true) == 0) goods.endTime = g.Value.Str;
 						else if (string.Compare(g.Key, "money", true) == 0) goods.money = (int)g.Value.Number;
 						else if (string.Compare(g.Key, "magicStone", true) == 0) goods.magicStone = (int)g.Value.Number;
+						else if (string.Compare(g.Key, "friendPoint", true) == 0) goods.friendPoint = (int)g.Value.Number;
 						else if (string.Compare(g.Key, "exchangePoint", true) == 0) goods.exchangePoint = (int)g.Value.Number;
+						else if (string.Compare(g.Key, "exTicket", true) == 0) goods.exTicket = (int)g.Value.Number;
 					}
 					def.goodsList.Add(goods);
 				}
