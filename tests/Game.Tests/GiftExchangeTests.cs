@@ -24,7 +24,9 @@ public class GiftExchangeTests : IDisposable
 		table.ShopList.Clear();
 		table.ShopList.Add(new MS_GiftExchangeDefine { id = 1, name = "Stone Shop", icon = 9991, magicStone = true, canReset = true, resetPrice = new List<int> { 10, 20 },
 			goodsList = new List<MS_GiftExchangeGoodsDefine> { Goods(101, "Potion", 1, 5), Goods(102, "Ticket", 2, 30), Goods(103, "Old", 3, 1, "31-12-2020 0:0:0"), Goods(104, "Ore", 4, 12) } });
-		table.ShopList.Add(new MS_GiftExchangeDefine { id = 2, name = "PVP Shop", icon = 9993, exchangePoint = true });
+		table.ShopList.Add(new MS_GiftExchangeDefine { id = 2, name = "PVP Shop", icon = 9993, exchangePoint = true,
+			goodsList = new List<MS_GiftExchangeGoodsDefine> { new MS_GiftExchangeGoodsDefine { id = 201, name = "Sword", item = 5, exchangePoint = 100 } } });
+		table.PVPID = 2;
 		AS_GlobalData g = AS_GlobalData.Instance;
 		g.playerData.magicStone = 1000;
 		g.playerData.freeMagicStone = 0;
@@ -134,6 +136,23 @@ public class GiftExchangeTests : IDisposable
 		Assert.Equal("Item9991", shop.ShopPriceIcon.transform.Find("Icon").GetComponent<tk2dSprite>().CurrentSprite.name);
 		Assert.True(shop.RefleshButton.activeSelf);
 		Assert.False(main.ScrollableArea.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ThePvpShopOpensAloneWithItsCurrency()
+	{
+		AS_GlobalData.Instance.systemItem.exchangePoint = 250;
+		rig.Reply("ms_get_gift_exchange_list", "{\"result\": 1, \"giftExchangeList\": [{\"id\": 1, \"giftList\": [101]}, {\"id\": 2, \"giftList\": [201]}]}");
+
+		main.ShowPVPShop();
+		Assert.True(rig.Frames(() => main.ExchangeLayer.activeSelf));
+
+		Assert.Equal(new[] { "Sword" }, GoodsRows().Select(x => x.transform.Find("Name").GetComponent<TextMesh>().text));
+		Assert.Equal(new[] { "100" }, GoodsRows().Select(x => Text(x, "Price")));
+		Assert.Equal("250", shop.ShopPrice.text);
+		Assert.False(shop.RefleshButton.activeSelf);
+		// Single-shop mode: the shop list stays parked off screen.
+		Assert.Equal(1000f, main.ScrollableArea.transform.localPosition.x);
 	}
 
 	[Fact]
