@@ -36,6 +36,7 @@ public static class GameHost
 		("AS_StaffTable", () => AS_StaffTable.Instance.loaded, () => string.IsNullOrEmpty(AS_StaffTable.Instance.Stuff) ? 0 : AS_StaffTable.Instance.Stuff.Split('\n').Length),
 		("AS_AchievementsTable", () => AS_AchievementsTable.Instance.loaded || AS_AchievementsTable.Instance.notExist, () => AS_AchievementsTable.Instance.normal.table.Count + AS_AchievementsTable.Instance.timeLimit.table.Count + AS_AchievementsTable.Instance.achEvent.table.Count),
 		("AS_GiftExchangeTable", () => AS_GiftExchangeTable.Instance.loaded, () => AS_GiftExchangeTable.Instance.dataList == null ? 0 : AS_GiftExchangeTable.Instance.dataList.Count),
+		("MS_GiftExchangeTable", () => MS_GiftExchangeTable.Instance.loaded, () => MS_GiftExchangeTable.Instance.ShopList.Count),
 		("AS_CharacterFullPosTable", () => AS_CharacterFullPosTable.Instance.loaded || AS_CharacterFullPosTable.Instance.notExist, () => AS_CharacterFullPosTable.Instance.PosTable.Count),
 		("AS_AlchemyDefine", () => AS_AlchemyDefine.Instance.loaded, () => AS_AlchemyDefine.Instance.FormulaList == null ? 0 : AS_AlchemyDefine.Instance.FormulaList.Length),
 		("AS_PointEventTableClass", () => AS_PointEventTableClass.Instance.loaded || AS_PointEventTableClass.Instance.notExist, () => AS_PointEventTableClass.Instance.CharList.Count),

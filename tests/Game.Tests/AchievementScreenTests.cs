@@ -112,8 +112,6 @@ public class AchievementScreenTests : IDisposable
 	[Fact]
 	public void APointEventsBonusCharactersAreShownWithTheirBonus()
 	{
-		AS_CharacterTable chars = AS_CharacterTable.Instance;
-		Assert.True(rig.Frames(() => chars.loaded, 100));
 		ScreenRig.Make("AssetsBundleManage").AddComponent<AS_AssetsBundleManageClass>();
 		GameObject popup = ScreenRig.Make("PointEventCharLayer");
 		popup.AddComponent<UIFadeInOut>();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.Json;
 using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
@@ -19,7 +18,6 @@ public class GiftExchangeTests : IDisposable
 	public GiftExchangeTests()
 	{
 		MS_GiftExchangeTable table = MS_GiftExchangeTable.Instance;
-		rig.Frames(() => table.loaded);
 		// Shop 1 sells for magic stone, shop 2 for exchange points; goods 103 ended in 2020.
 		table.ShopList.Clear();
 		table.ShopList.Add(new MS_GiftExchangeDefine { id = 1, name = "Stone Shop", icon = 9991, magicStone = true, canReset = true, resetPrice = new List<int> { 10, 20 },
@@ -48,8 +46,8 @@ public class GiftExchangeTests : IDisposable
 		return new MS_GiftExchangeGoodsDefine { id = id, name = name, item = item, magicStone = stone, endTime = end };
 	}
 
-	// The GiftExchange2Layer prefab: its script references are set as the prefab sets them (after
-	// Awake here, which runs at AddComponent), row templates inactive.
+	// The GiftExchange2Layer prefab as CreateUI leaves it (inactive): its script references set as
+	// the prefab sets them, row templates inactive.
 	void BuildScreen()
 	{
 		GameObject layer = ScreenRig.Make("GiftExchange2Layer");
@@ -239,36 +237,13 @@ public class ScreenRig : IDisposable
 		string save = Path.Combine(dir, "save");
 		Directory.CreateDirectory(replies);
 		Directory.CreateDirectory(save);
-		server = GameServer.Start(0, replies);
+		// The server reads requests under the host's key pair (settings e1/e2).
+		server = GameServer.Start(0, replies, Path.Combine(GameHost.RepoRoot, "host", "settings.json"));
 		server.Log = TextWriter.Null;
-
-		Engine.Reset();
-		string root = Path.GetFullPath(Path.Combine(SourceDir(), "..", ".."));
-		Application.dataPath = Path.Combine(root, "Assets");
-		Application.streamingAssetsPath = Path.Combine(root, "Assets", "StreamingAssets");
-		Application.persistentDataPath = save;
 		File.WriteAllText(save + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\"}");
 		File.WriteAllText(save + "/AS_BaseData.dat", "{\"UID\": 1234, \"creationTime\": 1600000000, \"checksum\": 4321}");
-		GameObject data = ScreenRig.Make("Data");
-		data.AddComponent<AS_ProjectSetting>();
-		AS_GlobalData global = data.AddComponent<AS_GlobalData>();
-		global.debug1 = global.debug3 = "SaveKeyForTheScreenTests32Bytes.";
-		global.debug2 = global.debug4 = "SaveIVForTests16";
-		using (JsonDocument settings = JsonDocument.Parse(File.ReadAllText(GameServer.DefaultSettingsPath)))
-		{
-			AS_Client.tag1 = settings.RootElement.GetProperty("e1").GetString();
-			AS_Client.tag2 = settings.RootElement.GetProperty("e2").GetString();
-		}
-		global.Load();
-		// The tables start (and read their files) before the tests put their rows in.
-		AS_AchievementsTable achievements = AS_AchievementsTable.Instance;
-		AS_StringTable strings = AS_StringTable.Instance;
-		Frames(() => achievements.loaded, 10);
-	}
-
-	static string SourceDir([System.Runtime.CompilerServices.CallerFilePath] string file = null)
-	{
-		return Path.GetDirectoryName(file);
+		GameHost.Boot(save);
+		GameHost.RunUntilLoaded(300);
 	}
 
 	public void Dispose()
