@@ -384,7 +384,6 @@ public class CharacterBoxTests : IDisposable
 	public void AHeartDramaTileShowsTheHeartLevelAndPlaysTheDramaOnATap()
 	{
 		g.charHeartList[1] = 40;	// sync group 1: level 2 (needs 30; level 3 needs 60)
-		MS_DramaTableClass dramas = MS_DramaTableClass.Instance;
 		Assert.True(Engine.RunUntil(() => MS_CharDramaTable.Instance.loaded));
 		AS_CharacterListMainClass list = OpenList();
 		GameObject obj = (GameObject)UnityEngine.Object.Instantiate(list.DummyBox);
