@@ -45,10 +45,8 @@ public static class GameHost
 		("AS_PointEventTableClass", () => AS_PointEventTableClass.Instance.loaded || AS_PointEventTableClass.Instance.notExist, () => AS_PointEventTableClass.Instance.CharList.Count),
 		("AS_RaidEventTableClass", () => AS_RaidEventTableClass.Instance.loaded || AS_RaidEventTableClass.Instance.notExist, () => AS_RaidEventTableClass.Instance.CharList.Count),
 		("AS_PatchListClass", () => AS_PatchListClass.Instance.loaded, () => AS_PatchListClass.Instance.GameDataTableLocal.Count),
-		("AS_CharacterExpTable", () => AS_CharacterExpTable.Instance.loaded, () => AS_CharacterExpTable.Instance.loaded ? 1 : 0),
-		("AS_SyncRateTable", () => AS_SyncRateTable.Instance.loaded, () => AS_SyncRateTable.Instance.loaded ? 1 : 0),
-		("AS_FormulaPara", () => AS_FormulaPara.Instance.loaded, () => AS_FormulaPara.Instance.loaded ? 1 : 0),
-		("MS_GiftExchangeTable", () => MS_GiftExchangeTable.Instance.loaded, () => MS_GiftExchangeTable.Instance.ShopList.Count),
+		("MS_CharHeartSettingTable", () => MS_CharHeartSettingTable.Instance.loaded || MS_CharHeartSettingTable.Instance.notExist, () => MS_CharHeartSettingTable.Instance.heartExp.Count),
+		("MS_CharDramaTable", () => MS_CharDramaTable.Instance.loaded || MS_CharDramaTable.Instance.notExist, () => MS_CharDramaTable.Instance.dramaMap.Count),
 		("AS_BannerTable", () => AS_BannerTable.instance.loaded || AS_BannerTable.instance.notExist, () => AS_BannerTable.instance.BannerList.Count),
 		("AS_EntertainBannerTable", () => AS_EntertainBannerTable.instance.loaded || AS_EntertainBannerTable.instance.notExist, () => AS_EntertainBannerTable.instance.BannerList.Count),
 		("AS_GachaBannerDefine", () => AS_GachaBannerDefine.instance.loaded || AS_GachaBannerDefine.instance.notExist, () => AS_GachaBannerDefine.instance.BannerList.Count),
@@ -98,6 +96,8 @@ public static class GameHost
 		new GameObject { name = "ShopBanner" }.AddComponent<AS_ShopBannerDefine>();
 		// The drama loader, which the screens reach through its static instance field.
 		new GameObject { name = "DramaTable" }.AddComponent<MS_DramaTableClass>();
+		// The asset bundle manager, which the screens reach through its static instance field.
+		new GameObject { name = "AssetsBundleManage" }.AddComponent<AS_AssetsBundleManageClass>();
 
 		// The tables: reading a table's flags goes through its Instance, which creates it; most load
 		// in Start, and the ones that nothing in the tree starts load through their own LoadData.

@@ -36,8 +36,7 @@ public class CharacterBoxTests : IDisposable
 		Directory.Delete(dir, true);
 	}
 
-	// The start as the host makes it, from a plain-JSON save naming the server, plus what the
-	// character screens reach beside it: the heart settings and the scene's icon loader.
+	// The start as the host makes it, from a plain-JSON save naming the server.
 	void Boot()
 	{
 		string save = Path.Combine(dir, "save");
@@ -46,9 +45,7 @@ public class CharacterBoxTests : IDisposable
 		File.WriteAllText(save + "/AS_BaseData.dat", "{\"UID\": 1234, \"creationTime\": 1600000000, \"checksum\": 4321}");
 		GameHost.Boot(save);
 		g = AS_GlobalData.Instance;
-		new GameObject { name = "AssetsBundleManage" }.AddComponent<AS_AssetsBundleManageClass>();
 		Assert.True(GameHost.RunUntilLoaded());
-		Assert.True(Engine.RunUntil(() => MS_CharHeartSettingTable.Instance.loaded && AS_CharacterExpTable.Instance.loaded));
 	}
 
 	void Reply(string endpoint, string text)
