@@ -1228,14 +1228,15 @@ namespace UnityEngine
 				Scene.RunFrame();
 		}
 
-		// Runs frames until done() or maxFrames; sleeps a little per frame while a download is out.
+		// Runs frames until done() or maxFrames; while a download is out each frame waits 10 ms of real
+		// time, so a 10 s timeout of frame time leaves a loopback server 3 s to answer.
 		public static bool RunUntil(Func<bool> done, int maxFrames = 20000)
 		{
 			for (int i = 0; i < maxFrames && !done(); i++)
 			{
 				Scene.RunFrame();
 				if (Volatile.Read(ref WWW.inFlight) > 0)
-					Thread.Sleep(1);
+					Thread.Sleep(10);
 			}
 			return done();
 		}
