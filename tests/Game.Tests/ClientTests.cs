@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.Json;
 using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
@@ -76,28 +75,14 @@ public class ClientTests : IDisposable
 		Directory.Delete(dir, true);
 	}
 
-	// The first scene's Data object, started from a plain-JSON save whose debugServerPath names the server.
+	// The start, from a plain-JSON save whose debugServerPath names the server.
 	void Boot(string serverPath)
 	{
-		Engine.Reset();
 		string save = Path.Combine(dir, "save");
 		Directory.CreateDirectory(save);
-		Application.persistentDataPath = save;
 		File.WriteAllText(save + "/AS_SaveData.dat", "{\"debugServerPath\": \"" + serverPath + "\"}");
 		File.WriteAllText(save + "/AS_BaseData.dat", "{\"UID\": 1234, \"creationTime\": 1600000000, \"checksum\": 4321}");
-
-		GameObject data = new GameObject();
-		data.name = "Data";
-		data.AddComponent<AS_ProjectSetting>();
-		AS_GlobalData global = data.AddComponent<AS_GlobalData>();
-		global.debug1 = global.debug3 = "SaveKeyForTheClientTests32Bytes.";
-		global.debug2 = global.debug4 = "SaveIVForTests16";
-		using (JsonDocument settings = JsonDocument.Parse(File.ReadAllText(GameServer.DefaultSettingsPath)))
-		{
-			AS_Client.tag1 = settings.RootElement.GetProperty("e1").GetString();
-			AS_Client.tag2 = settings.RootElement.GetProperty("e2").GetString();
-		}
-		global.Load();
+		GameHost.Boot(save);
 	}
 
 	// Runs cmd as its caller does; true when the reply came, false when IsTimeout ended the wait.
