@@ -46,8 +46,8 @@ public class GiftExchangeTests : IDisposable
 		return new MS_GiftExchangeGoodsDefine { id = id, name = name, item = item, magicStone = stone, endTime = end };
 	}
 
-	// The GiftExchange2Layer prefab as CreateUI leaves it (inactive): its script references set as
-	// the prefab sets them, row templates inactive.
+	// The GiftExchange2Layer prefab: its script references set as the prefab sets them (built
+	// inactive, so Awake sees them), row templates inactive.
 	void BuildScreen()
 	{
 		GameObject layer = ScreenRig.Make("GiftExchange2Layer");
@@ -73,6 +73,9 @@ public class GiftExchangeTests : IDisposable
 		shop.ShopPrice = goods.Find("InfoBar/Price").GetComponent<tk2dTextMesh>();
 		shop.DummyButton.SetActive(false);
 		main.ExchangeLayer.SetActive(false);
+		// As MS_GiftExchangeMainClass.CreateUI leaves it: instantiated (Awake), then hidden.
+		layer.SetActive(true);
+		layer.SetActive(false);
 	}
 
 	List<MS_GiftExchangeMenuButtonClass> ShopRows()
