@@ -18,7 +18,10 @@ public static class GameHost
 	// The tables the start waits for: a table is done when loaded, or when it reports its file missing.
 	static readonly (string name, Func<bool> done, Func<int> rows)[] tables = {
 		("AS_CharacterTable", () => AS_CharacterTable.Instance.loaded, () => AS_CharacterTable.Instance.GetCharacterTable().Count),
-		("AS_LevelTable", () => AS_LevelTable.Instance.loaded, () => AS_CharacterTable.Instance.GetCharacterTable().Keys.Count(id => AS_LevelTable.Instance.GetLevelTable(id).stat[1].HP > 0)),
+		("AS_LevelTable", () => AS_LevelTable.Instance.loaded, () => Count(AS_LevelTable.Instance, "levelTable")),
+		("AS_CharacterExpTable", () => AS_CharacterExpTable.Instance.loaded, () => Count(AS_CharacterExpTable.Instance, "expMap")),
+		("AS_SyncRateTable", () => AS_SyncRateTable.Instance.loaded, () => Count(AS_SyncRateTable.Instance, "syncRateMap")),
+		("AS_FormulaPara", () => AS_FormulaPara.Instance.loaded, () => 1),
 		("AS_SkillTable", () => AS_SkillTable.Instance.loaded, () => AS_SkillTable.Instance.skillMap.Count),
 		("AS_AbilityTable", () => AS_AbilityTable.Instance.loaded, () => AS_AbilityTable.Instance.abilityMap.Count),
 		("AS_ActionTable", () => AS_ActionTable.Instance.loaded, () => AS_ActionTable.Instance.actionMap.Count),
@@ -81,8 +84,8 @@ public static class GameHost
 		title.AddComponent<AS_TitleBGClass>().meshTitleBG = title.AddComponent<MeshRenderer>();
 		new GameObject { name = "ItemDataDefine" }.AddComponent<AS_ItemDataDefine>();
 
-		// The tables: Instance creates them and most load in Start; the ones that nothing in the
-		// tree starts load through their own LoadData.
+		// The tables: reading a table's flags goes through its Instance, which creates it; most load
+		// in Start, and the ones that nothing in the tree starts load through their own LoadData.
 		foreach (var table in tables)
 			table.done();
 		AS_AbilityTable.Instance.LoadData();
@@ -117,7 +120,16 @@ public static class GameHost
 		AS_PlayerData player = AS_GlobalData.Instance.playerData;
 		output.WriteLine("player UID " + player.UID + ", rank " + player.playerRank + (AS_GlobalData.Instance.loaded ? "" : " (no save loaded)"));
 		foreach (var table in tables)
-			output.WriteLine(table.name + ": " + (table.done() ? table.rows() + " rows" : "not loaded"));
+		{
+			int rows = table.done() ? table.rows() : -1;
+			output.WriteLine(table.name + ": " + (rows < 0 ? "not loaded" : rows == 1 ? "1 row" : rows + " rows"));
+		}
+	}
+
+	// Rows of a table that keeps them in a private map.
+	static int Count(MonoBehaviour table, string field)
+	{
+		return ((System.Collections.ICollection)table.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(table)).Count;
 	}
 
 	static string FindRepoRoot()
