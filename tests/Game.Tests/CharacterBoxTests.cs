@@ -41,7 +41,7 @@ public class CharacterBoxTests : IDisposable
 	{
 		string save = Path.Combine(dir, "save");
 		Directory.CreateDirectory(save);
-		File.WriteAllText(save + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\"}");
+		File.WriteAllText(save + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\", \"debugPatchPath\": \"http://127.0.0.1:" + server.Port + "/patch\"}");
 		File.WriteAllText(save + "/AS_BaseData.dat", "{\"UID\": 1234, \"creationTime\": 1600000000, \"checksum\": 4321}");
 		GameHost.Boot(save);
 		g = AS_GlobalData.Instance;
