@@ -16,7 +16,7 @@ public class AS_AbilityFactor
     public int defenceHitAddSP = 0;
 
     /// <summary>
-    /// Back to the defaults; the fighter calls it before each pass, as the functions compound.
+    /// Back to the defaults; the fighter calls it before each recompute's passes, as the functions compound.
     /// </summary>
     public void Reset()
     {

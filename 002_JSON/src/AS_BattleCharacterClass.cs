@@ -78,8 +78,9 @@ public class AS_BattleCharacterClass : AS_BattleCharacterBaseClass
     }
 
     /// <summary>
-    /// Recomputes the stats: everything the always-modifiers change goes back to its base, the state
-    /// bits are gathered, then the PRE_PROCESS (resists), NORMAL and POST_PROCESS passes run.
+    /// Recomputes the stats: everything the always-modifiers change goes back to its base, the
+    /// PRE_PROCESS pass gathers the resists, the state bits of what is not resisted are gathered,
+    /// then the NORMAL and POST_PROCESS passes run.
     /// </summary>
     public void UpdateStatus()
     {
@@ -87,13 +88,15 @@ public class AS_BattleCharacterClass : AS_BattleCharacterBaseClass
         previousEffectIDList = new List<int>(commonEffectIDList);
         ResetStatus();
 
+        ApplyAlwaysModifier(AS_ModifierProcessOrder.PRE_PROCESS);
         foreach (AS_SupportInstance skill in skillInstanceList)
         {
-            buffState |= skill.GetBuffStateType();
+            if (!IsResistSkill(skill) && skill.ConditionValid(this))
+            {
+                buffState |= skill.GetBuffStateType();
+            }
         }
         battleMain.ApplyTerrainStateBuffState(this);
-
-        ApplyAlwaysModifier(AS_ModifierProcessOrder.PRE_PROCESS);
         ApplyAlwaysModifier(AS_ModifierProcessOrder.NORMAL);
         ApplyAlwaysModifier(AS_ModifierProcessOrder.POST_PROCESS);
 
@@ -167,7 +170,10 @@ public class AS_BattleCharacterClass : AS_BattleCharacterBaseClass
     {
         foreach (AS_SupportInstance skill in skillInstanceList)
         {
-            skill.ApplyAlways(this, processOrder);
+            if (!IsResistSkill(skill))
+            {
+                skill.ApplyAlways(this, processOrder);
+            }
         }
         battleMain.ApplyGlobalSkillAlwaysModifier(this, processOrder);
         battleMain.ApplyTerrainStateAlwaysModifier(this, processOrder);
@@ -193,7 +199,10 @@ public class AS_BattleCharacterClass : AS_BattleCharacterBaseClass
 
         foreach (AS_SupportInstance skill in skillInstanceList.ToArray())
         {
-            skill.ApplyTurn(this);
+            if (!IsResistSkill(skill))
+            {
+                skill.ApplyTurn(this);
+            }
             skill.AddTurn(1);
         }
         battleMain.ApplyGlobalSkillTurnModifier(this);
@@ -639,7 +648,8 @@ public class AS_BattleCharacterClass : AS_BattleCharacterBaseClass
 
     /// <summary>
     /// The fighter takes the field: its set normal action, skill, mode and stone factor become the
-    /// base the recompute returns to, HP is full, SP empty, and its body effect shows.
+    /// base the recompute returns to, its character's abilities act, HP is full, SP empty, and its
+    /// body effect shows.
     /// </summary>
     public override void EnterBattlefield()
     {
@@ -647,6 +657,16 @@ public class AS_BattleCharacterClass : AS_BattleCharacterBaseClass
         baseNormalSkill = normalSkill;
         baseMode = mode;
         baseRStoneFactor = RStoneFactor;
+
+        abilityList.Clear();
+        AS_CharacterDefine charDefine = AS_CharacterTable.Instance.GetCharDefine(charID);
+        if (charDefine != null && AS_GlobalData.Instance.abilityEnabled)
+        {
+            foreach (int abilityID in charDefine.abilityList)
+            {
+                abilityList.Add(AS_AbilityTable.Instance.GetAbilityDefine(abilityID));
+            }
+        }
 
         state = AS_CharacterState.CHAR_WAIT;
         UpdateStatus();

@@ -11,7 +11,7 @@ public class BattleRuleTests : System.IDisposable
         {""id"":902,""type"":""attack"",""turn"":3,""modifier"":{""DefenceDown"":20}},
         {""id"":903,""type"":""attack"",""turn"":2,""modifier"":{""Poison"":10}},
         {""id"":904,""type"":""heal"",""turn"":3,""modifier"":{""RegenFixed"":50}},
-        {""id"":905,""type"":""support"",""modifier"":{""ResistPoison"":1}},
+        {""id"":905,""type"":""support"",""modifier"":{""ResistAllNegative"":1,""ResistAllNegativeTerrain"":1}},
         {""id"":906,""type"":""heal"",""apply"":""once"",""modifier"":[{""ClearPoison"":1},{""HealPercent"":10}]},
         {""id"":907,""type"":""support"",""condition"":{""HPUnder"":30},""modifier"":{""AttackUP"":100}},
         {""id"":908,""type"":""support"",""source"":{""element"":""fire""},""condition"":{""row"":2},""modifier"":{""DefenceUP"":100}},
@@ -22,7 +22,9 @@ public class BattleRuleTests : System.IDisposable
         {""id"":913,""type"":""support"",""modifier"":{""HPDown"":50,""HPLossExchange"":{""HPLoss"":100,""Attack"":10}}}
     ]}";
     const string ITEMS = @"{""item"":[{""id"":31,""type"":""heal"",""apply"":""once"",""modifier"":{""HealFixed"":300}}]}";
-    const string TERRAIN = @"{""terrainState"":[{""id"":41,""turn"":1,""modifier"":{""RegenPercent"":10}}]}";
+    const string TERRAIN = @"{""terrainState"":[{""id"":41,""turn"":1,""modifier"":{""RegenPercent"":10}},{""id"":42,""modifier"":{""Poison"":10}}]}";
+    const string CHARS = @"{""character"":[{""id"":5,""name"":""Char 5"",""ability"":[21]}]}";
+    const string ABILITIES = @"{""ability"":[{""id"":21,""type"":""always"",""function"":{""AttackDamageUp"":20}}]}";
 
     AS_BattleMainClass main;
     string root = Path.Combine(Path.GetTempPath(), "battle-rules-" + System.Guid.NewGuid().ToString("N"));
@@ -50,9 +52,10 @@ public class BattleRuleTests : System.IDisposable
         Directory.Delete(root, true);
     }
 
-    AS_BattleCharacterClass Fighter(AS_Side side = AS_Side.PLAYER_SIDE, int slot = 0, AS_Element element = AS_Element.ELE_WATER)
+    AS_BattleCharacterClass Fighter(AS_Side side = AS_Side.PLAYER_SIDE, int slot = 0, AS_Element element = AS_Element.ELE_WATER, int charID = 0)
     {
         AS_BattleCharacterClass f = new GameObject().AddComponent<AS_BattleCharacterClass>();
+        f.charID = charID;
         f.selfSide = side;
         f.selfSlotID = slot;
         f.element1 = element;
@@ -145,14 +148,17 @@ public class BattleRuleTests : System.IDisposable
     }
 
     [Fact]
-    public void AResistedStateIsNotApplied()
+    public void AResistedStateIsNotAppliedNorActsWhenItWasThereFirst()
     {
         AS_BattleCharacterClass f = Fighter(), enemy = Fighter(AS_Side.ENEMY_SIDE);
+        f.AddSkillInstance(Skill(enemy, 902));
+        main.LaunchTerrainState(AS_Side.PLAYER_SIDE, 42);
         f.AddSkillInstance(Skill(f, 905));
         Assert.False(f.AddSkillInstance(Skill(enemy, 903)));
         f.ApplyTurn();
         Assert.Equal(1000, f.HP);
-        Assert.False(f.HaveAbnormalState(AS_Modifier.POISON));
+        Assert.Equal(80, f.Def);
+        Assert.False(f.HaveAbnormalState(AS_Modifier.POISON | AS_Modifier.DEF_DOWN));
     }
 
     [Fact]
@@ -161,6 +167,7 @@ public class BattleRuleTests : System.IDisposable
         AS_BattleCharacterClass f = Fighter();
         f.AddSkillInstance(Skill(f, 907));
         Assert.Equal(200, f.Atk);
+        Assert.False(f.HaveAbnormalState(AS_Modifier.STR_UP));
         f.SubHP(750);
         f.UpdateStatus();
         Assert.Equal(400, f.Atk);
@@ -226,5 +233,18 @@ public class BattleRuleTests : System.IDisposable
         f.AddSP(60);
         Assert.Equal(100, f.SP);
         Assert.True(main.buttonSPFull[0]);
+    }
+
+    [Fact]
+    public void TheCharactersAlwaysAbilitiesActAfreshAtEachRecompute()
+    {
+        File.WriteAllText(Path.Combine(root, "Data", "AS_CharacterDefine.json"), CHARS);
+        File.WriteAllText(Path.Combine(root, "Data", "AS_Ability.json"), ABILITIES);
+        AS_AbilityTable.Instance.LoadData();
+        Assert.True(Engine.RunUntil(() => AS_CharacterTable.Instance.loaded && AS_AbilityTable.Instance.loaded, 200));
+
+        AS_BattleCharacterClass f = Fighter(charID: 5);
+        f.UpdateStatus();
+        Assert.Equal(1.2f, f.abilityFactor.AttackDamageFactor, 3);
     }
 }
