@@ -1,18 +1,12 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.IO;
-using Boomlagoon.JSON;
 
 /// <summary>
 /// The battle screen: the fighters on both sides' grids, the leader, terrain and super skills that
 /// act on them, the terrain states lying on each slot, the team queries the conditions ask, and the
-/// snapshot that lets a battle resume. Effects, numbers and sounds are spawned from prefabs and
-/// clips by name.
+/// quest plan it resumes from. Effects, numbers and sounds are spawned from prefabs and clips by name.
 /// </summary>
 public class AS_BattleMainClass : AS_BattleMainBaseClass {
-
-	//! File name of the battle snapshot, beside the quest prediction save.
-	public static string SNAPSHOT_SAVE = "/AS_TempData2.dat";
 
 	/// <summary>
 	/// Indexed [side, slot]; an empty slot holds null.
@@ -27,14 +21,8 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 	protected List<AS_Element> memberElementList = new List<AS_Element>();
 	protected List<int> memberRaceList = new List<int>();
 
-	public bool[] buttonSPFull = new bool[AS_BattleDefine.MAX_BATTLE_SLOT];
-	protected GameObject[] spFullEffectArray = new GameObject[AS_BattleDefine.MAX_BATTLE_SLOT];
-
 	//! Sprite names of the buff icons shown on each fighter, indexed [side, slot].
 	public List<string>[,] buffIconArray = new List<string>[(int)AS_Side.TOTAL_SIDE, AS_BattleDefine.MAX_BATTLE_SLOT];
-
-	public List<int> overkillSuccessList = new List<int>();
-	public List<int> deadDropSuccessList = new List<int>();
 
 	protected AudioSource bgmSource;
 
@@ -66,121 +54,28 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 		}
 	}
 
-	public List<AS_SupportInstance> GetTerrainStateList(AS_Side side, int slot) {
-		return terrainStateArray[(int)side, slot];
-	}
-
 	//-------------------------------------------------------------
 	// snapshot
 
 	/// <summary>
-	/// Writes what this battle gathered (terrain states on the slots, overkill and dead-drop
-	/// successes) with the quest ID and timestamp of its prediction, encrypted under the prediction's
-	/// key unless isDecode asks for plain text.
+	/// The quest plan is saved as AS_ClientEnterQuest enters the quest; the battle keeps nothing more.
 	/// </summary>
-	public override void SaveSnapshot(bool isDecode) {
-		AS_QuestPrediction prediction = AS_QuestPrediction.Instance;
-		JSONObject root = new JSONObject();
-		root.Add("id", prediction.ID);
-		root.Add("timestamp", prediction.timestamp);
-
-		JSONArray terrainArray = new JSONArray();
-		for(int side = 0; side < (int)AS_Side.TOTAL_SIDE; side++) {
-			for(int slot = 0; slot < AS_BattleDefine.MAX_BATTLE_SLOT; slot++) {
-				foreach(AS_SupportInstance terrain in terrainStateArray[side, slot]) {
-					JSONObject terrainObject = new JSONObject();
-					terrainObject.Add("side", side);
-					terrainObject.Add("slot", slot);
-					terrainObject.Add("id", terrain.ID);
-					terrainObject.Add("turn", terrain.curTurn);
-					terrainArray.Add(terrainObject);
-				}
-			}
-		}
-		root.Add("terrainState", terrainArray);
-		root.Add("overkillSuccess", BuildIntArray(overkillSuccessList));
-		root.Add("deadDropSuccess", BuildIntArray(deadDropSuccessList));
-
-		string text = root.ToTabString();
-		if(!isDecode) {
-			AS_Protect.SetKey(prediction.SAVE_KEY);
-			AS_Protect.SetIV(prediction.SAVE_IV);
-			AS_Protect.keySize = 256;
-			AS_Protect.blockSize = 128;
-			text = AS_Protect.EncryptRJ256(text);
-		}
-		File.WriteAllText(Application.persistentDataPath + SNAPSHOT_SAVE, text);
-	}
-
-	private JSONArray BuildIntArray(List<int> list) {
-		JSONArray array = new JSONArray();
-		foreach(int val in list) {
-			array.Add(val);
-		}
-		return array;
-	}
+	public override void SaveSnapshot(bool isDecode) {}
 
 	/// <summary>
-	/// Reads the quest prediction saved on entering the quest, then this battle's snapshot when it
-	/// belongs to the same quest entry. False when no valid prediction was saved.
+	/// Reads the quest plan saved on entering the quest; false when no valid plan was saved.
 	/// </summary>
 	public override bool LoadSnapshot() {
 		AS_QuestPrediction prediction = AS_QuestPrediction.Instance;
-		bool isDecode = AS_GlobalData.Instance.snapshotDecoded;
-		prediction.LoadJSONFile(Application.persistentDataPath + AS_QuestPrediction.PREDICTION_SAVE, isDecode);
-		if(!prediction.IsValid()) {
-			return false;
-		}
-		prediction.isSnapshot = true;
-
-		string path = Application.persistentDataPath + SNAPSHOT_SAVE;
-		if(!File.Exists(path)) {
-			return true;
-		}
-		string text = File.ReadAllText(path);
-		JSONObject root = null;
-		if(!isDecode) {
-			AS_Protect.SetKey(prediction.SAVE_KEY);
-			AS_Protect.SetIV(prediction.SAVE_IV);
-			AS_Protect.keySize = 256;
-			AS_Protect.blockSize = 128;
-			string decode = AS_Protect.DecryptRJ256(text);
-			if(decode != string.Empty)
-				root = JSONObject.Parse(decode);
-		}
-		if(root == null)
-			root = JSONObject.Parse(text);
-		if(root == null || (int)root.GetNumber("id") != prediction.ID || (int)root.GetNumber("timestamp") != prediction.timestamp) {
-			return true;
-		}
-
-		for(int side = 0; side < (int)AS_Side.TOTAL_SIDE; side++) {
-			for(int slot = 0; slot < AS_BattleDefine.MAX_BATTLE_SLOT; slot++) {
-				terrainStateArray[side, slot].Clear();
-			}
-		}
-		foreach(JSONValue value in root.GetValue("terrainState").Array) {
-			AS_TerrainStateInstance terrain = new AS_TerrainStateInstance((int)value.Obj.GetNumber("id"));
-			terrain.curTurn = (int)value.Obj.GetNumber("turn");
-			terrainStateArray[(int)value.Obj.GetNumber("side"), (int)value.Obj.GetNumber("slot")].Add(terrain);
-		}
-		overkillSuccessList.Clear();
-		foreach(JSONValue value in root.GetValue("overkillSuccess").Array) {
-			overkillSuccessList.Add((int)value.Number);
-		}
-		deadDropSuccessList.Clear();
-		foreach(JSONValue value in root.GetValue("deadDropSuccess").Array) {
-			deadDropSuccessList.Add((int)value.Number);
-		}
-		return true;
+		prediction.LoadJSONFile(Application.persistentDataPath + AS_QuestPrediction.PREDICTION_SAVE, AS_GlobalData.Instance.snapshotDecoded);
+		prediction.isSnapshot = prediction.IsValid();
+		return prediction.isSnapshot;
 	}
 
 	//-------------------------------------------------------------
 	// roster, attacks and drops
 
-	public override void RemoveChar(int side, int slot) {
-		charArray[side, slot] = null;
-	}
+	public override void RemoveChar(int side, int slot) {}
 
 	public override void DoAttack(GameObject fromObject, AS_ActionDefine action, int _skillID, int _terrainStateID, AS_EnemySpawn enemySpawn, GameObject targetObject) {}
 
@@ -189,14 +84,8 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 	public override void AddDropPoint(int point, Vector3 pos, bool isOverkill) {}
 	public override void AddDropExGachaTicket(int exGachaTicketID, Vector3 pos, bool isOverkill) {}
 
-	//! Reported to the server with the quest result.
-	public override void AddOverkillSuccess(int overkillID) {
-		overkillSuccessList.Add(overkillID);
-	}
-
-	public override void AddDeadDropSuccess(int deadDropID) {
-		deadDropSuccessList.Add(deadDropID);
-	}
+	public override void AddOverkillSuccess(int overkillID) {}
+	public override void AddDeadDropSuccess(int deadDropID) {}
 
 	public override void SpawnDrop(int dropType, int dropValue, int dropCount, Vector3 pos) {}
 	public override void SpawnOverkillDrop(int dropType, int dropValue, int dropCount, Vector3 pos) {}
@@ -263,24 +152,20 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 		Destroy(effectObject);
 	}
 
-	public override void StopEffectObject(GameObject effectObject) {
-		Destroy(effectObject);
-	}
+	public override void StopEffectObject(GameObject effectObject) {}
 
-	public override void PlayOverkillEffect() {
-		SpawnParticle("Overkill", false);
-	}
+	public override void PlayOverkillEffect() {}
 
 	public override GameObject SpawnHitText(AS_HitTextType _type, float x, float y, float z, bool isRandomPos) {
 		return SpawnObject(Resources.Load("Battle/HitText" + _type, typeof(GameObject)) as GameObject, new Vector3(x, y, z));
 	}
 
 	public override GameObject SpawnHitNum(int number, float x, float y, float z, bool isCritical) {
-		return SpawnObject(Resources.Load(isCritical ? "Battle/CriticalNum" : "Battle/HitNum", typeof(GameObject)) as GameObject, new Vector3(x, y, z));
+		return null;
 	}
 
 	public override GameObject SpawnReflectHitNum(int number, float x, float y, float z) {
-		return SpawnObject(Resources.Load("Battle/ReflectNum", typeof(GameObject)) as GameObject, new Vector3(x, y, z));
+		return null;
 	}
 
 	public override GameObject SpawnHealNum(int number, float x, float y, float z) {
@@ -295,13 +180,7 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 		return SpawnObject(Resources.Load("Battle/BleedNum", typeof(GameObject)) as GameObject, new Vector3(x, y, z));
 	}
 
-	public override void PlaySound(string resName) {
-		AudioSource source = GetComponent<AudioSource>();
-		if(source == null) {
-			source = gameObject.AddComponent<AudioSource>();
-		}
-		source.PlayOneShot((AudioClip)LoadSound(resName));
-	}
+	public override void PlaySound(string resName) {}
 
 	public override void PlayVoice(int CharID, AS_VoiceType type) {}
 
@@ -327,14 +206,10 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 	// UI
 
 	/// <summary>
-	/// The slot's button shows the SP-full effect once until the SP is spent.
+	/// The slot's button shows the SP-full effect each time the SP fills up.
 	/// </summary>
 	public override void SetButtonSPFull(int iSlot) {
-		if(buttonSPFull[iSlot]) {
-			return;
-		}
-		buttonSPFull[iSlot] = true;
-		spFullEffectArray[iSlot] = SpawnParticle(SP_FULL_EFFECT, true);
+		SpawnParticle(SP_FULL_EFFECT, false);
 	}
 
 	/// <summary>
@@ -413,17 +288,6 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 				skill.ApplySection(battleChar);
 			}
 		}
-	}
-
-	public override void AddSuperSkillInstance(AS_Side side, AS_SupportInstance skillInstance) {
-		if(side == AS_Side.PLAYER_SIDE) {
-			playerSuperSkillInstanceList.Add(skillInstance);
-		}
-		else {
-			enemySuperSkillInstanceList.Add(skillInstance);
-		}
-		UpdateSideStatus(AS_Side.PLAYER_SIDE);
-		UpdateSideStatus(AS_Side.ENEMY_SIDE);
 	}
 
 	/// <summary>

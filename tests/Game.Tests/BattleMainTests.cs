@@ -143,8 +143,8 @@ public class BattleMainTests : IDisposable
 
 		Assert.True(back.AddSkillInstance(Skill(back, 804)));
 		Assert.Equal(80, back.Def);
-		Assert.Empty(battleMain.GetTerrainStateList(AS_Side.PLAYER_SIDE, 1));
-		Assert.Single(battleMain.GetTerrainStateList(AS_Side.ENEMY_SIDE, 0));
+		enemy.UpdateStatus();
+		Assert.Equal(40, enemy.Def);
 	}
 
 	[Fact]
@@ -158,8 +158,6 @@ public class BattleMainTests : IDisposable
 		Assert.Equal(40, front.Def);
 		front.ApplyTurn();
 		Assert.Equal(80, front.Def);
-		Assert.Empty(battleMain.GetTerrainStateList(AS_Side.PLAYER_SIDE, 0));
-		Assert.Single(battleMain.GetTerrainStateList(AS_Side.PLAYER_SIDE, 1));
 	}
 
 	// The game server stand-in on a free loopback port with one reply; the save names it.
@@ -197,11 +195,6 @@ public class BattleMainTests : IDisposable
 		string planFile = Application.persistentDataPath + AS_QuestPrediction.PREDICTION_SAVE;
 		Assert.Null(JSONObject.Parse(File.ReadAllText(planFile)));     // written under SAVE_KEY/SAVE_IV
 
-		battleMain.LaunchTerrainState(AS_Side.PLAYER_SIDE, prediction.sectionList[0].terrainStateLauncher[0].ID);
-		battleMain.AddDeadDropSuccess(prediction.sectionList[0].enemyList[0].deadDrop.deadDropID);
-		battleMain.AddOverkillSuccess(prediction.sectionList[1].enemyList[0].overkillDrop.overkillID);
-		battleMain.SaveSnapshot(AS_GlobalData.Instance.snapshotDecoded);
-
 		Boot();
 		LoadTables();
 		AS_BattleMainClass resumed = new GameObject().AddComponent<AS_BattleMainClass>();
@@ -214,29 +207,16 @@ public class BattleMainTests : IDisposable
 		Assert.Equal(2, prediction.sectionList.Count);
 		Assert.Equal(2001, prediction.sectionList[0].enemyList[0].deadDrop.eggID);
 		Assert.Equal(41, prediction.sectionList[0].terrainStateLauncher[0].ID);
-		Assert.Equal(new[] { 9 }, resumed.deadDropSuccessList);
-		Assert.Equal(new[] { 5 }, resumed.overkillSuccessList);
-		Assert.Equal(41, Assert.Single(resumed.GetTerrainStateList(AS_Side.PLAYER_SIDE, 8)).ID);
 	}
 
 	[Fact]
-	public void SnapshotsArePlainWhenDecodedAndOnlyResumeTheirOwnQuestEntry()
+	public void PlainQuestPlansResumeWhenSnapshotsAreDecoded()
 	{
 		AS_GlobalData.Instance.snapshotDecoded = true;
-		AS_GlobalData.Instance.battleSnapshotEnabled = true;
-		string planFile = Application.persistentDataPath + AS_QuestPrediction.PREDICTION_SAVE;
 		Assert.False(battleMain.LoadSnapshot());                        // no plan saved yet
-
-		File.WriteAllText(planFile, ENTER_QUEST);
-		battleMain.AddOverkillSuccess(5);
-		battleMain.SaveSnapshot(true);
-		Assert.Equal(5, (int)JSONObject.Parse(File.ReadAllText(Application.persistentDataPath + AS_BattleMainClass.SNAPSHOT_SAVE)).GetValue("overkillSuccess").Array[0].Number);
-
-		File.WriteAllText(planFile, ENTER_QUEST.Replace("1700000000", "1700000100"));
-		AS_BattleMainClass next = new GameObject().AddComponent<AS_BattleMainClass>();
-		Assert.True(next.LoadSnapshot());
-		Assert.Equal(1700000100, AS_QuestPrediction.Instance.timestamp);
-		Assert.Empty(next.overkillSuccessList);
+		File.WriteAllText(Application.persistentDataPath + AS_QuestPrediction.PREDICTION_SAVE, ENTER_QUEST);
+		Assert.True(battleMain.LoadSnapshot());
+		Assert.Equal(1700000000, AS_QuestPrediction.Instance.timestamp);
 	}
 
 	[Fact]

@@ -221,10 +221,14 @@ public class BattleRuleTests : System.IDisposable
     public void SPFillsUpToMaxAndTellsTheButton()
     {
         AS_BattleCharacterClass f = Fighter();
+        ((GameObject)Resources.Load("Particle/" + AS_BattleMainBaseClass.SP_FULL_EFFECT, typeof(GameObject))).AddComponent<ParticleSystem>();
         f.AddSP(60);
-        Assert.False(main.buttonSPFull[0]);
+        Assert.Null(Object.FindObjectOfType(typeof(ParticleSystem)));
         f.AddSP(60);
         Assert.Equal(100, f.SP);
-        Assert.True(main.buttonSPFull[0]);
+        Object.Destroy(((Component)Object.FindObjectOfType(typeof(ParticleSystem))).gameObject);
+        f.AddSP(-50);
+        f.AddSP(50);
+        Assert.NotNull(Object.FindObjectOfType(typeof(ParticleSystem)));  // each time the SP fills up
     }
 }
