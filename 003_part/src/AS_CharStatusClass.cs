@@ -127,7 +127,6 @@ public class AS_CharStatusClass : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
-		if (CharStatusLayer == null) CharStatusLayer = gameObject;	// the prefab's root
 		
 		CharStatusFadeInOut = CharStatusLayer.GetComponent<UIFadeInOut> ();
 
@@ -369,7 +368,6 @@ public class AS_CharStatusClass : MonoBehaviour
 		{
 			GameObject prefab = Resources.Load("UIPrefabs/CharStatusLayer", typeof(GameObject)) as GameObject;
 			GameObject obj = Instantiate(prefab) as GameObject;
-			obj.GetComponent<AS_CharStatusClass>();	// the prefab's script (added to a blank placeholder)
 			
 			if(GameObject.Find("tk2dCamera MainUI") != null)
 			{

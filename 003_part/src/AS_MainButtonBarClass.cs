@@ -3,18 +3,12 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// The main menu button bar (scene object). It moves between the main screens: the screen being
-/// left hides itself and reports HideComplete, then the bar opens the screen asked for.
+/// The main menu button bar (scene object). The sub screen being left hides itself and reports
+/// HideComplete; the bar is then shown again.
 /// </summary>
 public class AS_MainButtonBarClass : MonoBehaviour {
 
 	public static AS_MainButtonBarClass instance;
-
-	public const string ALCHEMY = "Alchemy";
-
-	// The main screen shown now, and the one to show once the current one has hidden itself.
-	public string CurrentScreen = string.Empty;
-	private string nextScreen = string.Empty;
 
 	void Awake()
 	{
@@ -28,21 +22,19 @@ public class AS_MainButtonBarClass : MonoBehaviour {
 
 	/// <summary>
 	/// Called by a sub screen when its hide animation has finished: the sub screen is dropped and
-	/// the screen asked for is shown.
+	/// the bar is shown.
 	/// </summary>
 	public void HideComplete()
 	{
 		MS_GiftExchangeMainClass.DestroyUI();
-		CurrentScreen = nextScreen;
 		gameObject.SetActive(true);
 	}
 
 	/// <summary>
-	/// Leaves the current sub screen for the Alchemy screen (the menu the gift exchange opens from).
+	/// Leaves the gift exchange for the Alchemy menu it opens from (that screen is not in the tree).
 	/// </summary>
 	public void ToAlchemy()
 	{
-		nextScreen = ALCHEMY;
 		if (MS_GiftExchangeMainClass.instance != null)
 			MS_GiftExchangeMainClass.instance.Hide();
 		else

@@ -17,25 +17,6 @@ public class MS_DramaTableClass : MonoBehaviour
 	public List<string> speaker = new List<string>();
 	public List<string> text = new List<string>();
 
-	public static MS_DramaTableClass Instance
-	{
-		get
-		{
-			if (instance == null)
-			{
-				instance = (MS_DramaTableClass) FindObjectOfType(typeof(MS_DramaTableClass));
-				if (instance == null)
-				{
-					GameObject go = new GameObject();
-					go.name = "DramaTable";
-					instance = (MS_DramaTableClass) go.AddComponent(typeof(MS_DramaTableClass));
-				}
-			}
-
-			return instance;
-		}
-	}
-
 	void Awake()
 	{
 		if (instance != null && instance != this)

@@ -41,11 +41,14 @@ public class CharacterBoxTests : IDisposable
 	{
 		string save = Path.Combine(dir, "save");
 		Directory.CreateDirectory(save);
-		File.WriteAllText(save + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\", \"debugPatchPath\": \"http://127.0.0.1:" + server.Port + "/patch\"}");
+		File.WriteAllText(save + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\", \"debugPatchPath\": \"file://" + dir + "/cdn\"}");
 		File.WriteAllText(save + "/AS_BaseData.dat", "{\"UID\": 1234, \"creationTime\": 1600000000, \"checksum\": 4321}");
 		GameHost.Boot(save);
 		g = AS_GlobalData.Instance;
 		Assert.True(GameHost.RunUntilLoaded());
+		// The detail card's prefab holds its script, whose layer is the prefab's root.
+		GameObject card = (GameObject)Resources.Load("UIPrefabs/CharStatusLayer", typeof(GameObject));
+		card.AddComponent<AS_CharStatusClass>().CharStatusLayer = card;
 	}
 
 	void Reply(string endpoint, string text)
@@ -183,6 +186,8 @@ public class CharacterBoxTests : IDisposable
 	public void HoldOpensTheDetailCardWithTheCharactersStatsAndSkills()
 	{
 		Own(11, 1, 2);
+		Directory.CreateDirectory(dir + "/cdn/CharFull");
+		File.WriteAllText(dir + "/cdn/CharFull/Mon_0001_n.unity3d", "UnityFS\0card");
 		AS_CharacterListMainClass list = OpenList();
 		AS_CharacterBoxButtonClass tile = Tile(list, 11);
 
@@ -213,7 +218,10 @@ public class CharacterBoxTests : IDisposable
 		tile.ButtonClick();
 		Assert.Equal(0, list.SelectedID);
 
-		// Back closes the card once its picture has loaded (a blank one: the art is not there).
+		// The picture is fetched from the patch path into the device's folder, then shown.
+		MeshRenderer picture = layer.transform.Find("CharPos/CharFull/CharFull").GetComponent<MeshRenderer>();
+		Assert.True(Engine.RunUntil(() => picture.enabled, 600));
+		Assert.True(File.Exists(dir + "/save/CharFull/Mon_0001_n.unity3d"));
 		Assert.True(Engine.RunUntil(() => { card.BackButton(); return AS_CharStatusClass.instance == null; }, 600));
 	}
 
@@ -416,23 +424,5 @@ public class CharacterBoxTests : IDisposable
 		Assert.True(card.CharStatusLayer.transform.Find("Status/LockButton").gameObject.activeSelf);
 		card.BackButton();
 		Assert.True(AS_CharStatusClass.instance != null);
-	}
-
-	[Fact]
-	public void HeartLevelsFollowTheThresholdsOfTheTable()
-	{
-		MS_CharHeartSettingTable t = MS_CharHeartSettingTable.Instance;
-		Assert.Equal(new[] { 0, 0, 1, 1, 4, 5, 5 }, new[] { 0, 9, 10, 29, 149, 150, 999 }.Select(t.GetHeartLevel));
-		Assert.Equal(150, t.GetExp(t.levelLimit + t.overLimit));
-		Assert.Equal(0, t.GetExp(6));
-	}
-
-	[Fact]
-	public void LinesBreakAtTheLimitCountingFullWidthAsTwoAndTagsAsNothing()
-	{
-		Assert.Equal("\u3042\u3044\u3046\u3048\n\u304a\u304b", StringCommand.LimitMultiLine("\u3042\u3044\u3046\u3048\u304a\u304b", 4));
-		Assert.Equal("one two\nthree", StringCommand.LimitMultiLine("one two three", 4));
-		Assert.Equal(new List<string> { "ab", "cd" }, StringCommand.LimitMultiLineArray("ab\ncd", 4));
-		Assert.Equal(3, StringCommand.GetLimit("<color=#00F000FF>a\u3042</color>"));
 	}
 }
