@@ -28,15 +28,15 @@ public class AS_AssetsBundleManageClass : MonoBehaviour {
 
 	/// <summary>
 	/// Starts loading the icon of charID (after resolving a picture alias); the returned object's
-	/// Loaded turns true when texture is set. An icon already loaded (or loading) is shared;
-	/// reload drops it and loads it again.
+	/// Loaded turns true when texture is set. An icon already loaded (or loading) is shared
+	/// (every caller passes reload false).
 	/// </summary>
 	public AssetsBundleObj LoadIconResolvingAlias(int charID, bool reload)
 	{
 		AS_CharacterDefine def = AS_CharacterTable.Instance.GetCharDefine(charID);
 		int picID = (def != null) ? AS_CharacterTable.Instance.ResolveCharFullPicAlias(def) : charID;
 		AssetsBundleObj obj;
-		if (!reload && icons.TryGetValue(picID, out obj))
+		if (icons.TryGetValue(picID, out obj))
 			return obj;
 		obj = new AssetsBundleObj();
 		icons[picID] = obj;

@@ -14,13 +14,11 @@ public class ButtonBaseClass : MonoBehaviour {
 	public bool isSelect = false;
 
 	/// <summary>
-	/// Sets the state; with show false only the state changes and the graphic is left as it is.
+	/// Sets the state and its look (every caller passes show true).
 	/// </summary>
 	public void SetSelect(bool select, bool show)
 	{
 		isSelect = select;
-		if (!show)
-			return;
 		Transform graphic = transform.Find("ButtonGraphic");
 		graphic.Find("Select").gameObject.SetActive(select);
 		float v = select ? 1f : 0.4f;

@@ -112,7 +112,6 @@ public class AchievementScreenTests : IDisposable
 	[Fact]
 	public void APointEventsBonusCharactersAreShownWithTheirBonus()
 	{
-		ScreenRig.Make("AssetsBundleManage").AddComponent<AS_AssetsBundleManageClass>();
 		GameObject popup = ScreenRig.Make("PointEventCharLayer");
 		popup.AddComponent<UIFadeInOut>();
 		popup.transform.Find("ScrollableArea/Content/Dummy").gameObject.SetActive(false);

@@ -180,6 +180,12 @@ public class CharacterBoxTests : IDisposable
 		tile = Tile(list, 11);
 		Assert.Equal(AS_LevelTable.Instance.GetLevelTable(1).stat[2].ATK.ToString(), Overlay(tile, "Info_Atk").GetComponent<tk2dTextMesh>().text);
 		Assert.False(Overlay(tile, "Info_Level").activeSelf);
+
+		// A tap selects the tile's character: the main list opens its card.
+		Tile(list, 12).ButtonClick();
+		Assert.Equal(12, list.SelectedID);
+		Engine.RunFrames(1);
+		Assert.Equal("10/" + AS_CharacterTable.Instance.GetCharDefine(2).maxLevel, Text(AS_CharStatusClass.instance.CharStatusLayer, "Status/Level"));
 	}
 
 	[Fact]
