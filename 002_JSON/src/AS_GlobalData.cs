@@ -193,7 +193,7 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
     public bool charHeartEnabled = false;
     public bool TicTacToeEnabled = false;
 
-    // -- Char heart (key: sync group, value: heart level) --
+    // -- Char heart (key: sync group, value: heart points) --
     public System.Collections.Generic.Dictionary<int, int> charHeartList = new System.Collections.Generic.Dictionary<int, int>();
 
     // -- Gift exchange (key: shop table ID) --
