@@ -10,9 +10,9 @@ using Xunit;
 // The character box screens, each driven from the handler that tk2d or the list calls: the tiles
 // of a list (SetInfo, ButtonDown/ButtonUp/ButtonClick), the detail card, the heart items, the sort
 // menu and the lock upload. Tables load from Assets/; the game server stand-in runs on a loopback
-// port that the save's debugServerPath names. Prefabs are not in the tree: where a screen needs
-// its inspector references, the test sets them on the blank placeholder prefab as the editor would
-// (kept inactive, so that Awake runs on the copies only).
+// port that the save's debugServerPath names, and its debugPatchPath names a local folder. Prefabs
+// are not in the tree: where a screen needs its inspector references, the test sets them on the
+// blank placeholder prefab as the editor would (kept inactive, so that Awake runs on the copies only).
 public class CharacterBoxTests : IDisposable
 {
 	readonly string dir = Path.Combine(Path.GetTempPath(), "CharacterBoxTests-" + Guid.NewGuid().ToString("N"));
