@@ -227,13 +227,20 @@ public class ClientTests : IDisposable
 		Assert.True(giftCount.ParseError());
 		Assert.True(checkServer.ParseError());
 
-		// The server's serverParseError, here because the body was protected under another key.
+		// The server's serverParseError: it could not read the request.
+		Reply("as_get_gift_count", "{\"result\": 0, \"serverParseError\": 1}");
+		giftCount = new AS_ClientGetGiftCount();
+		Assert.True(Run(giftCount, giftCount.Execute));
+		Assert.True(giftCount.ParseError());
+		Assert.False(giftCount.result);
+
+		// SendRequest_2 protects the body and reads the reply under tag1/tag2: under another key
+		// than the server's, neither side can read the other.
 		Reply("as_get_gift_count", "{\"result\": 1}");
 		AS_Client.tag1 = "AnotherRequestKeyOf32BytesLong..";
 		giftCount = new AS_ClientGetGiftCount();
 		Assert.True(Run(giftCount, giftCount.Execute));
 		Assert.True(giftCount.ParseError());
-		Assert.False(giftCount.result);
 	}
 
 	[Fact]
