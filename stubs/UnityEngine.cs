@@ -716,8 +716,7 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		public string lastPlayedState;
-		public void Play(string stateName) { lastPlayedState = stateName; }
+		public void Play(string stateName) { }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { length = 1f }; }
 	}
 

@@ -21,7 +21,6 @@ public class tk2dBaseSprite : MonoBehaviour
 {
 	public Color color = new Color(1f, 1f, 1f, 1f);
 	public int spriteId;
-	public tk2dSpriteCollectionData Collection;
 	public tk2dSpriteDefinition CurrentSprite = new tk2dSpriteDefinition();
 
 	public bool SetSprite(string spriteName)
@@ -32,7 +31,6 @@ public class tk2dBaseSprite : MonoBehaviour
 
 	public bool SetSprite(tk2dSpriteCollectionData newCollection, string spriteName)
 	{
-		Collection = newCollection;
 		return SetSprite(spriteName);
 	}
 
