@@ -215,7 +215,7 @@ namespace Boomlagoon.JSON
 					return FromElement(document.RootElement);
 				}
 			}
-			catch (JsonException)
+			catch (Exception e) when (e is JsonException || e is InvalidOperationException)
 			{
 				return null;
 			}

@@ -60,6 +60,7 @@ public class FoundationTests
 
 			Assert.Null(JSONObject.Parse(""));
 			Assert.Null(JSONObject.Parse("<html>"));
+			Assert.Null(JSONObject.Parse("{ \"a\": \"\\uD800\" }"));
 		}
 		finally
 		{
