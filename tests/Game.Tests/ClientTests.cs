@@ -244,6 +244,29 @@ public class ClientTests : IDisposable
 	}
 
 	[Fact]
+	public void BodiesCarryListsEmbeddedJsonAndTheActionsSequenceNumber()
+	{
+		Reply("as_quest_fail", "{\"result\": 1}");
+		Reply("as_add_magic_stone", "{\"result\": 1}");
+		AS_GlobalData.Instance.checkNumber2 = new List<int> { 3, 4 };
+		AS_ClientQuestFail fail = new AS_ClientQuestFail();
+		Assert.True(Run(fail, () => fail.Execute(1, 2, 0, 0, 0, 1.5f, false)));
+		// A retry of the action (no NewSeqNo) sends the same number.
+		AS_ClientAddMagicStone stone = new AS_ClientAddMagicStone { count = 1, receipt = "{\"orderId\": \"A1\"}" };
+		stone.Execute();
+		Assert.True(Engine.RunUntil(stone.CheckReply));
+
+		JSONObject failFields = JSONObject.Parse(server.Received[0].Value);
+		JSONObject stoneFields = JSONObject.Parse(server.Received[1].Value);
+		Assert.Equal(new[] { 3.0, 4.0 }, failFields.GetValue("checkNumber2").Array.Select(v => v.Number));
+		Assert.Equal(1.5, failFields.GetNumber("battleTime"));
+		Assert.Equal("A1", stoneFields.GetValue("receipt").Obj.GetValue("orderId").Str);
+		Assert.Equal(failFields.GetNumber("seqNo"), stoneFields.GetNumber("seqNo"));
+		Assert.True(Run(fail, () => fail.Execute(1, 2, 0, 0, 0, 1.5f, false)));
+		Assert.Equal(stoneFields.GetNumber("seqNo") + 1, JSONObject.Parse(server.Received[2].Value).GetNumber("seqNo"));
+	}
+
+	[Fact]
 	public void NoServerGivesIsTimeoutAfterTheReadTimeout()
 	{
 		server.Stop();
