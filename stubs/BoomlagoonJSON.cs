@@ -121,7 +121,6 @@ namespace Boomlagoon.JSON
 		public JSONValue this[int index]
 		{
 			get { return values[index]; }
-			set { values[index] = value; }
 		}
 
 		public int Length
@@ -158,7 +157,6 @@ namespace Boomlagoon.JSON
 
 		public JSONValue this[string key]
 		{
-			get { return GetValue(key); }
 			set
 			{
 				int index = IndexOf(key);
