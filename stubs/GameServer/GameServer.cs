@@ -21,7 +21,7 @@ public class GameServer
 	readonly byte[] iv;
 
 	public int Port { get; private set; }
-	public string ReplyDir { get; set; }
+	public string ReplyDir { get; }
 	public TextWriter Log { get; set; } = Console.Out;
 
 	// Each request handled: the endpoint name and the body as read (decrypted when protected).
@@ -37,7 +37,7 @@ public class GameServer
 		}
 	}
 
-	public static string DefaultSettingsPath
+	static string DefaultSettingsPath
 	{
 		get { return Path.Combine(AppContext.BaseDirectory, "serversettings.json"); }
 	}
