@@ -1306,6 +1306,9 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
         saveObject["inviteCodeEnabled"] = (int)(this.inviteCodeEnabled ? 1 : 0);
         saveObject["rareGachaNoLimit"] = (int)(this.rareGachaNoLimit ? 1 : 0);
         saveObject["giftExchangeEnabled"] = (int)(this.giftExchangeEnabled ? 1 : 0);
+        saveObject["dailyAchievementEnabled"] = (int)(this.dailyAchievementEnabled ? 1 : 0);
+        saveObject["charHeartEnabled"] = (int)(this.charHeartEnabled ? 1 : 0);
+        saveObject["TicTacToeEnabled"] = (int)(this.TicTacToeEnabled ? 1 : 0);
         saveObject["expenseWarning1"] = this.expenseWarning1;
         saveObject["expenseWarning2"] = this.expenseWarning2;
         saveObject["expenseWarning3"] = this.expenseWarning3;
@@ -1724,6 +1727,12 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
                 this.rareGachaNoLimit = (int)enumerator.Value.Number != 0;
             } else if (string.Compare(enumerator.Key, "giftExchangeEnabled", true) == 0) {
                 this.giftExchangeEnabled = (int)enumerator.Value.Number != 0;
+            } else if (string.Compare(enumerator.Key, "dailyAchievementEnabled", true) == 0) {
+                this.dailyAchievementEnabled = (int)enumerator.Value.Number != 0;
+            } else if (string.Compare(enumerator.Key, "charHeartEnabled", true) == 0) {
+                this.charHeartEnabled = (int)enumerator.Value.Number != 0;
+            } else if (string.Compare(enumerator.Key, "TicTacToeEnabled", true) == 0) {
+                this.TicTacToeEnabled = (int)enumerator.Value.Number != 0;
             } else if (string.Compare(enumerator.Key, "writeLogEnabled", true) == 0) {
                 this.writeLogEnabled = (int)enumerator.Value.Number != 0;
             } else if (string.Compare(enumerator.Key, "expenseWarning1", true) == 0) {

@@ -165,6 +165,7 @@ public class ClientTests : IDisposable
 		Assert.Equal(5, g.itemData.Single(i => i.itemID == 9).count);
 		Assert.Equal(4, g.GetExGachaTicketData(3001).count);
 		Assert.Equal(77u, g.contentTS);
+		Assert.True(g.dailyAchievementEnabled && g.charHeartEnabled && !g.TicTacToeEnabled);
 		Assert.True(g.loaded);
 		// The body went protected under tag1/tag2 with the account fields and the action's sequence number.
 		JSONObject fields = JSONObject.Parse(server.Received.Single().Value);
