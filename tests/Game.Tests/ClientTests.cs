@@ -165,6 +165,7 @@ public class ClientTests : IDisposable
 		Assert.Equal(5, g.itemData.Single(i => i.itemID == 9).count);
 		Assert.Equal(4, g.GetExGachaTicketData(3001).count);
 		Assert.Equal(77u, g.contentTS);
+		Assert.True(g.dailyAchievementEnabled && g.charHeartEnabled && !g.TicTacToeEnabled);
 		Assert.True(g.loaded);
 		// The body went protected under tag1/tag2 with the account fields and the action's sequence number.
 		JSONObject fields = JSONObject.Parse(server.Received.Single().Value);
@@ -227,13 +228,43 @@ public class ClientTests : IDisposable
 		Assert.True(giftCount.ParseError());
 		Assert.True(checkServer.ParseError());
 
-		// The server's serverParseError, here because the body was protected under another key.
+		// The server's serverParseError: it could not read the request.
+		Reply("as_get_gift_count", "{\"result\": 0, \"serverParseError\": 1}");
+		giftCount = new AS_ClientGetGiftCount();
+		Assert.True(Run(giftCount, giftCount.Execute));
+		Assert.True(giftCount.ParseError());
+		Assert.False(giftCount.result);
+
+		// SendRequest_2 protects the body and reads the reply under tag1/tag2: under another key
+		// than the server's, neither side can read the other.
 		Reply("as_get_gift_count", "{\"result\": 1}");
 		AS_Client.tag1 = "AnotherRequestKeyOf32BytesLong..";
 		giftCount = new AS_ClientGetGiftCount();
 		Assert.True(Run(giftCount, giftCount.Execute));
 		Assert.True(giftCount.ParseError());
-		Assert.False(giftCount.result);
+	}
+
+	[Fact]
+	public void BodiesCarryListsEmbeddedJsonAndTheActionsSequenceNumber()
+	{
+		Reply("as_quest_fail", "{\"result\": 1}");
+		Reply("as_add_magic_stone", "{\"result\": 1}");
+		AS_GlobalData.Instance.checkNumber2 = new List<int> { 3, 4 };
+		AS_ClientQuestFail fail = new AS_ClientQuestFail();
+		Assert.True(Run(fail, () => fail.Execute(1, 2, 0, 0, 0, 1.5f, false)));
+		// A retry of the action (no NewSeqNo) sends the same number.
+		AS_ClientAddMagicStone stone = new AS_ClientAddMagicStone { count = 1, receipt = "{\"orderId\": \"A1\"}" };
+		stone.Execute();
+		Assert.True(Engine.RunUntil(stone.CheckReply));
+
+		JSONObject failFields = JSONObject.Parse(server.Received[0].Value);
+		JSONObject stoneFields = JSONObject.Parse(server.Received[1].Value);
+		Assert.Equal(new[] { 3.0, 4.0 }, failFields.GetValue("checkNumber2").Array.Select(v => v.Number));
+		Assert.Equal(1.5, failFields.GetNumber("battleTime"));
+		Assert.Equal("A1", stoneFields.GetValue("receipt").Obj.GetValue("orderId").Str);
+		Assert.Equal(failFields.GetNumber("seqNo"), stoneFields.GetNumber("seqNo"));
+		Assert.True(Run(fail, () => fail.Execute(1, 2, 0, 0, 0, 1.5f, false)));
+		Assert.Equal(stoneFields.GetNumber("seqNo") + 1, JSONObject.Parse(server.Received[2].Value).GetNumber("seqNo"));
 	}
 
 	[Fact]
