@@ -10,8 +10,6 @@ public class MS_ClientExchangeGift : AS_Client
 	public bool result = false;
 	public int UID = 0;
 	public string promptMsg = string.Empty;
-	public int item = 0;
-	public int newItemCount = 0;
 
 	public MS_ClientExchangeGift()
 	{
@@ -23,8 +21,6 @@ public class MS_ClientExchangeGift : AS_Client
 		isWaiting = true;
 		result = false;
 		UID = 0;
-		item = 0;
-		newItemCount = 0;
 
 		BuildData();
 		AddField("tableID", tableID);
@@ -40,6 +36,8 @@ public class MS_ClientExchangeGift : AS_Client
 
 	protected override bool ParseReply(JSONObject jsonObject)
 	{
+		int item = 0;
+		int newItemCount = 0;
 		foreach (KeyValuePair<string, JSONValue> pair in jsonObject)
 		{
 			if (string.Compare(pair.Key, "result", true) == 0)
@@ -52,28 +50,12 @@ public class MS_ClientExchangeGift : AS_Client
 				promptMsg = pair.Value.Str;
 			else if (string.Compare(pair.Key, "UID", true) == 0)
 				UID = (int)pair.Value.Number;
-			else if (string.Compare(pair.Key, "newMoney", true) == 0)
-				AS_GlobalData.Instance.playerData.playerMoney = (int)pair.Value.Number;
-			else if (string.Compare(pair.Key, "newMagicStone", true) == 0)
-				AS_GlobalData.Instance.playerData.magicStone = (int)pair.Value.Number;
-			else if (string.Compare(pair.Key, "newFreeMagicStone", true) == 0)
-				AS_GlobalData.Instance.playerData.freeMagicStone = (int)pair.Value.Number;
-			else if (string.Compare(pair.Key, "newFriendPoint", true) == 0)
-				AS_GlobalData.Instance.playerData.friendPoint = (int)pair.Value.Number;
-			else if (string.Compare(pair.Key, "newExchangePoint", true) == 0)
-				AS_GlobalData.Instance.systemItem.exchangePoint = (int)pair.Value.Number;
 			else if (string.Compare(pair.Key, "item", true) == 0)
 				item = (int)pair.Value.Number;
 			else if (string.Compare(pair.Key, "newItemCount", true) == 0)
 				newItemCount = (int)pair.Value.Number;
 			else if (string.Compare(pair.Key, "charDataTS", true) == 0)
 				AS_GlobalData.Instance.charDataTS = (int)pair.Value.Number;
-			else if (string.Compare(pair.Key, "exGachaTicket", true) == 0 && pair.Value.Type == JSONValueType.Object)
-			{
-				// {ticketID: newCount, ...} for the tickets that changed.
-				foreach (KeyValuePair<string, JSONValue> ticket in pair.Value.Obj)
-					AS_GlobalData.Instance.UpdateExGachaTicketCount(System.Convert.ToInt32(ticket.Key), (int)ticket.Value.Number);
-			}
 			else if (string.Compare(pair.Key, "newCharacter", true) == 0 && pair.Value.Type == JSONValueType.Array)
 			{
 				foreach (JSONValue newChar in pair.Value.Array)
@@ -85,8 +67,8 @@ public class MS_ClientExchangeGift : AS_Client
 					AS_GlobalData.Instance.StoreNewCharacter(charData);
 				}
 			}
-			else if (string.Compare(pair.Key, "shop", true) == 0 && pair.Value.Type == JSONValueType.Object)
-				MS_ClientGetGiftExchangeList.ParseShopData(pair.Value.Obj);
+			else
+				ParseShopReply(pair);
 		}
 
 		if (item > 0)
@@ -95,5 +77,31 @@ public class MS_ClientExchangeGift : AS_Client
 		// Set whatever the result, as balances may have been sent.
 		AS_GlobalData.Instance.isDirty = true;
 		return result;
+	}
+
+	/// <summary>
+	/// The keys an exchange and a refresh reply share: the player's new balances, the exchange
+	/// tickets that changed and the shop's new state; any other key is left alone.
+	/// </summary>
+	public static void ParseShopReply(KeyValuePair<string, JSONValue> pair)
+	{
+		if (string.Compare(pair.Key, "newMoney", true) == 0)
+			AS_GlobalData.Instance.playerData.playerMoney = (int)pair.Value.Number;
+		else if (string.Compare(pair.Key, "newMagicStone", true) == 0)
+			AS_GlobalData.Instance.playerData.magicStone = (int)pair.Value.Number;
+		else if (string.Compare(pair.Key, "newFreeMagicStone", true) == 0)
+			AS_GlobalData.Instance.playerData.freeMagicStone = (int)pair.Value.Number;
+		else if (string.Compare(pair.Key, "newFriendPoint", true) == 0)
+			AS_GlobalData.Instance.playerData.friendPoint = (int)pair.Value.Number;
+		else if (string.Compare(pair.Key, "newExchangePoint", true) == 0)
+			AS_GlobalData.Instance.systemItem.exchangePoint = (int)pair.Value.Number;
+		else if (string.Compare(pair.Key, "exGachaTicket", true) == 0 && pair.Value.Type == JSONValueType.Object)
+		{
+			// {ticketID: newCount, ...} for the tickets that changed.
+			foreach (KeyValuePair<string, JSONValue> ticket in pair.Value.Obj)
+				AS_GlobalData.Instance.UpdateExGachaTicketCount(System.Convert.ToInt32(ticket.Key), (int)ticket.Value.Number);
+		}
+		else if (string.Compare(pair.Key, "shop", true) == 0 && pair.Value.Type == JSONValueType.Object)
+			MS_ClientGetGiftExchangeList.ParseShopData(pair.Value.Obj);
 	}
 }

@@ -47,24 +47,8 @@ public class MS_ClientGiftExchangeResfresh : AS_Client
 				promptMsg = pair.Value.Str;
 			else if (string.Compare(pair.Key, "UID", true) == 0)
 				UID = (int)pair.Value.Number;
-			else if (string.Compare(pair.Key, "newMoney", true) == 0)
-				AS_GlobalData.Instance.playerData.playerMoney = (int)pair.Value.Number;
-			else if (string.Compare(pair.Key, "newMagicStone", true) == 0)
-				AS_GlobalData.Instance.playerData.magicStone = (int)pair.Value.Number;
-			else if (string.Compare(pair.Key, "newFreeMagicStone", true) == 0)
-				AS_GlobalData.Instance.playerData.freeMagicStone = (int)pair.Value.Number;
-			else if (string.Compare(pair.Key, "newFriendPoint", true) == 0)
-				AS_GlobalData.Instance.playerData.friendPoint = (int)pair.Value.Number;
-			else if (string.Compare(pair.Key, "newExchangePoint", true) == 0)
-				AS_GlobalData.Instance.systemItem.exchangePoint = (int)pair.Value.Number;
-			else if (string.Compare(pair.Key, "exGachaTicket", true) == 0 && pair.Value.Type == JSONValueType.Object)
-			{
-				// {ticketID: newCount, ...} for the tickets that changed.
-				foreach (KeyValuePair<string, JSONValue> ticket in pair.Value.Obj)
-					AS_GlobalData.Instance.UpdateExGachaTicketCount(System.Convert.ToInt32(ticket.Key), (int)ticket.Value.Number);
-			}
-			else if (string.Compare(pair.Key, "shop", true) == 0 && pair.Value.Type == JSONValueType.Object)
-				MS_ClientGetGiftExchangeList.ParseShopData(pair.Value.Obj);
+			else
+				MS_ClientExchangeGift.ParseShopReply(pair);
 		}
 
 		// Set whatever the result, as balances may have been sent.
