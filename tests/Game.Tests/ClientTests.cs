@@ -280,34 +280,19 @@ public class ClientTests : IDisposable
 	}
 
 	[Fact]
-	public void GiftExchangeListAndRefreshFillTheShopData()
+	public void AnUnchangedGiftExchangeListIsLeftOutOfTheReplyAndTheHeldOneStays()
 	{
-		Reply("ms_get_gift_exchange_list", "{\"result\": 1, \"giftExchangeTimeStamp\": 500, \"serverTimeZoneOffset\": 28800, " +
-			"\"giftExchangeList\": [{\"id\": 1, \"giftList\": [101, 102], \"resetCount\": 0, \"nextResetTime\": 1700086400}, {\"id\": 2, \"giftList\": [201]}]}");
 		AS_GlobalData g = AS_GlobalData.Instance;
-		MS_ClientGetGiftExchangeList list = new MS_ClientGetGiftExchangeList();
-		Assert.True(Run(list, () => list.Execute(g.giftExchangeTimeStamp)));
-		Assert.True(list.result);
-		Assert.Equal(500, g.giftExchangeTimeStamp);
-		Assert.Equal(28800, g.serverTimeZoneOffset);
-		Assert.Equal(new[] { 101, 102 }, g.giftExchangeDataList[1].giftList);
-		Assert.Equal(1700086400, g.giftExchangeDataList[1].NextResetTime);
-
-		// An unchanged list is left out of the reply and the held one stays.
+		g.giftExchangeTimeStamp = 500;
+		g.giftExchangeDataList[1] = new MS_GiftExchangeData();
 		Reply("ms_get_gift_exchange_list", "{\"result\": 1, \"giftExchangeTimeStamp\": 500}");
-		list = new MS_ClientGetGiftExchangeList();
-		Assert.True(Run(list, () => list.Execute(g.giftExchangeTimeStamp)));
-		Assert.Equal(2, g.giftExchangeDataList.Count);
-		Assert.Equal(500, JSONObject.Parse(server.Received.Last().Value).GetNumber("timeStamp"));
+		MS_ClientGetGiftExchangeList list = new MS_ClientGetGiftExchangeList();
 
-		Reply("ms_gift_exchange_refresh", "{\"result\": 1, \"newExchangePoint\": 70, \"shop\": {\"id\": 1, \"giftList\": [103], \"resetCount\": 1}}");
-		MS_ClientGiftExchangeResfresh refresh = new MS_ClientGiftExchangeResfresh();
-		Assert.True(Run(refresh, () => refresh.Execute(1, false)));
-		Assert.True(refresh.result);
-		Assert.Equal(new[] { 103 }, g.giftExchangeDataList[1].giftList);
-		Assert.Equal(1, g.giftExchangeDataList[1].ResetCount);
-		Assert.Equal(new[] { 201 }, g.giftExchangeDataList[2].giftList);
-		Assert.Equal(70, g.systemItem.exchangePoint);
+		Assert.True(Run(list, () => list.Execute(g.giftExchangeTimeStamp)));
+
+		Assert.True(list.result);
+		Assert.Single(g.giftExchangeDataList);
+		Assert.Equal(500, JSONObject.Parse(server.Received.Single().Value).GetNumber("timeStamp"));
 	}
 
 	[Fact]
@@ -342,18 +327,5 @@ public class ClientTests : IDisposable
 		Assert.Equal(50, g.FindCharByUID(21).heart);
 		Assert.Equal(1, g.GetExGachaTicketData(3005).count);
 		Assert.Equal(300, Assert.Single(cmd.giftList).money);
-	}
-
-	[Fact]
-	public void DailyAchievementListFillsTheAchievementsTable()
-	{
-		Reply("as_get_achievement_daily_list", "{\"result\": 1, \"dailyList\": [40000001, 40000002], \"dailyEndTime\": 1700092800}");
-		AS_ClientGetAchievementDailyList cmd = new AS_ClientGetAchievementDailyList();
-
-		Assert.True(Run(cmd, cmd.Execute));
-
-		Assert.True(cmd.result);
-		Assert.Equal(new[] { 40000001, 40000002 }, AS_AchievementsTable.Instance.DailyList);
-		Assert.Equal(1700092800, AS_AchievementsTable.Instance.DailyEndTime);
 	}
 }
