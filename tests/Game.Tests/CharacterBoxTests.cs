@@ -1,71 +1,31 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Text.Json;
+using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
 
 // The character box screens, each driven from the handler that tk2d or the list calls: the tiles
 // of a list (SetInfo, ButtonDown/ButtonUp/ButtonClick), the detail card, the heart items, the sort
-// menu and the lock upload. Tables load from Assets/; the game server stand-in runs on a loopback
-// port that the save's debugServerPath names, and its debugPatchPath names a local folder. Prefabs
+// menu and the lock upload, against the game server stand-in and the local patch folder of ScreenRig
+// (GiftExchangeTests.cs). Prefabs
 // are not in the tree: where a screen needs its inspector references, the test sets them on the
 // blank placeholder prefab as the editor would (kept inactive, so that Awake runs on the copies only).
 public class CharacterBoxTests : IDisposable
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "CharacterBoxTests-" + Guid.NewGuid().ToString("N"));
-	readonly string replies;
-	readonly GameServer server;
-	AS_GlobalData g;
+	readonly ScreenRig rig = new ScreenRig();
+	readonly AS_GlobalData g = AS_GlobalData.Instance;
 
 	public CharacterBoxTests()
 	{
-		replies = Path.Combine(dir, "replies");
-		Directory.CreateDirectory(replies);
-		server = GameServer.Start(0, replies, Path.Combine(GameHost.RepoRoot, "host", "settings.json"));
-		server.Log = TextWriter.Null;
-		Boot();
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Engine.Reset();
-		Directory.Delete(dir, true);
-	}
-
-	// The start as the host makes it, from a plain-JSON save naming the server.
-	void Boot()
-	{
-		string save = Path.Combine(dir, "save");
-		Directory.CreateDirectory(save);
-		File.WriteAllText(save + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\", \"debugPatchPath\": \"file://" + dir + "/cdn\"}");
-		File.WriteAllText(save + "/AS_BaseData.dat", "{\"UID\": 1234, \"creationTime\": 1600000000, \"checksum\": 4321}");
-		GameHost.Boot(save);
-		g = AS_GlobalData.Instance;
-		Assert.True(GameHost.RunUntilLoaded());
 		// The detail card's prefab holds its script, whose layer is the prefab's root.
 		GameObject card = (GameObject)Resources.Load("UIPrefabs/CharStatusLayer", typeof(GameObject));
 		card.AddComponent<AS_CharStatusClass>().CharStatusLayer = card;
 	}
 
-	void Reply(string endpoint, string text)
+	public void Dispose()
 	{
-		File.WriteAllText(Path.Combine(replies, endpoint + ".json"), text);
-	}
-
-	List<JsonElement> Received(string endpoint)
-	{
-		lock (server.Received)
-			return server.Received.Where(r => r.Key == endpoint).Select(r => JsonDocument.Parse(r.Value).RootElement.Clone()).ToList();
-	}
-
-	// What tk2dUIItem's SendMessage does: calls the named handler, private or not.
-	static void Send(object target, string method)
-	{
-		target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
+		rig.Dispose();
 	}
 
 	AS_CharData Own(int uid, int id, int level)
@@ -123,7 +83,7 @@ public class CharacterBoxTests : IDisposable
 	// Opens the heart items of the card's character; the first item button once the list is built.
 	static AS_CharHeartItemButtonClass OpenHeartItems(AS_CharStatusClass card)
 	{
-		Send(card, "HeartButton");
+		ScreenRig.Click(card, "HeartButton");
 		Engine.RunFrames(30);
 		AS_CharHeartItemClass layer = card.CharStatusLayer.transform.Find("HeartItemLayer(Clone)").GetComponent<AS_CharHeartItemClass>();
 		return layer.DummyButton.transform.parent.Find("Button(Clone)").GetComponent<AS_CharHeartItemButtonClass>();
@@ -192,8 +152,8 @@ public class CharacterBoxTests : IDisposable
 	public void HoldOpensTheDetailCardWithTheCharactersStatsAndSkills()
 	{
 		Own(11, 1, 2);
-		Directory.CreateDirectory(dir + "/cdn/CharFull");
-		File.WriteAllText(dir + "/cdn/CharFull/Mon_0001_n.unity3d", "UnityFS\0card");
+		Directory.CreateDirectory(rig.dir + "/cdn/CharFull");
+		File.WriteAllText(rig.dir + "/cdn/CharFull/Mon_0001_n.unity3d", "UnityFS\0card");
 		AS_CharacterListMainClass list = OpenList();
 		AS_CharacterBoxButtonClass tile = Tile(list, 11);
 
@@ -227,7 +187,7 @@ public class CharacterBoxTests : IDisposable
 		// The picture is fetched from the patch path into the device's folder, then shown.
 		MeshRenderer picture = layer.transform.Find("CharPos/CharFull/CharFull").GetComponent<MeshRenderer>();
 		Assert.True(Engine.RunUntil(() => picture.enabled, 600));
-		Assert.True(File.Exists(dir + "/save/CharFull/Mon_0001_n.unity3d"));
+		Assert.True(File.Exists(rig.dir + "/save/CharFull/Mon_0001_n.unity3d"));
 		Assert.True(Engine.RunUntil(() => { card.BackButton(); return AS_CharStatusClass.instance == null; }, 600));
 	}
 
@@ -235,11 +195,11 @@ public class CharacterBoxTests : IDisposable
 	public void LockAndUnlockOnTheCardReachTheServerWhenTheListCloses()
 	{
 		Own(11, 1, 2);
-		Reply("as_update_char_lock_list", "{\"result\": 1}");
+		rig.Reply("as_update_char_lock_list", "{\"result\": 1}");
 		AS_CharacterListMainClass list = OpenList();
 		AS_CharStatusClass card = Hold(Tile(list, 11));
 
-		Send(card, "LockButton");
+		ScreenRig.Click(card, "LockButton");
 
 		Assert.True(g.GetLockChar(11));
 		Assert.True(Tile(list, 11).GetLockIcon());
@@ -247,28 +207,28 @@ public class CharacterBoxTests : IDisposable
 
 		UnityEngine.Object.Destroy(list.gameObject);
 		Assert.True(Engine.RunUntil(() => g.charLockDirty.Count == 0, 600));
-		Assert.Equal(11, Received("as_update_char_lock_list").Single().GetProperty("lockList")[0].GetInt32());
+		Assert.Equal(11, rig.Received("as_update_char_lock_list").Single().GetValue("lockList").Array[0].Number);
 
-		Send(card, "LockButton");
+		ScreenRig.Click(card, "LockButton");
 		Assert.False(g.GetLockChar(11));
 		AS_CharLockUploadClass.UpdateLoad();
 		Assert.True(Engine.RunUntil(() => g.charUnlockDirty.Count == 0, 600));
-		JsonElement sent = Received("as_update_char_lock_list").Last();
-		Assert.Equal(11, sent.GetProperty("unlockList")[0].GetInt32());
-		Assert.Equal(0, sent.GetProperty("lockList").GetArrayLength());
+		JSONObject sent = rig.Received("as_update_char_lock_list").Last();
+		Assert.Equal(11, sent.GetValue("unlockList").Array[0].Number);
+		Assert.Equal(0, sent.GetValue("lockList").Array.Length);
 	}
 
 	[Fact]
 	public void LockUploadRetriesThreeTimesThenKeepsTheChanges()
 	{
 		Own(11, 1, 2);
-		Reply("as_update_char_lock_list", "not json");
+		rig.Reply("as_update_char_lock_list", "not json");
 		g.LockChar(11);
 
 		AS_CharLockUploadClass.UpdateLoad();
 		Assert.True(Engine.RunUntil(() => GameObject.FindObjectOfType(typeof(AS_CharLockUploadClass)) == null, 2000));
 
-		Assert.Equal(4, Received("as_update_char_lock_list").Count);
+		Assert.Equal(4, rig.Received("as_update_char_lock_list").Count);
 		Assert.Equal(new[] { 11 }, g.charLockDirty);
 	}
 
@@ -279,7 +239,7 @@ public class CharacterBoxTests : IDisposable
 		AS_CharData c = Own(11, 1, 2);
 		c.heart = 5;
 		g.UpdateExGachaTicketCount(501, 3);
-		Reply("ms_add_char_heart", "{\"result\": 1, \"heart\": 15, \"newItemCount\": 2}");
+		rig.Reply("ms_add_char_heart", "{\"result\": 1, \"heart\": 15, \"newItemCount\": 2}");
 		HeartItemPrefab();
 		AS_CharStatusClass card = Hold(Tile(OpenList(), 11));
 		AS_CharHeartItemButtonClass button = OpenHeartItems(card);
@@ -293,10 +253,10 @@ public class CharacterBoxTests : IDisposable
 		Assert.Equal(15, c.heart);
 		Assert.Equal("25%", card.CharStatusLayer.transform.Find("Status/HeartLayer").GetComponent<tk2dTextMesh>().text);
 		Assert.True(Engine.RunUntil(() => !AS_ConnectingMsgClass.instance.IsConnection(), 600));
-		JsonElement sent = Received("ms_add_char_heart").Single();
-		Assert.Equal(11, sent.GetProperty("charUID").GetInt32());
-		Assert.Equal(501, sent.GetProperty("itemID").GetInt32());
-		Assert.Equal(1, sent.GetProperty("count").GetInt32());
+		JSONObject sent = rig.Received("ms_add_char_heart").Single();
+		Assert.Equal(11, sent.GetNumber("charUID"));
+		Assert.Equal(501, sent.GetNumber("itemID"));
+		Assert.Equal(1, sent.GetNumber("count"));
 		Assert.Equal(2, g.GetExGachaTicketData(501).count);
 		Assert.Equal("2", button.tmCount.text);
 		Assert.True(AS_MessageClass.instance.gameObject.activeSelf);	// heart level 0 -> 1
@@ -308,7 +268,7 @@ public class CharacterBoxTests : IDisposable
 		g.charHeartEnabled = true;
 		AS_CharData c = Own(11, 1, 2);
 		g.UpdateExGachaTicketCount(501, 3);
-		Reply("ms_add_char_heart", "{\"result\": 1, \"heart\": 20, \"newItemCount\": 1}");
+		rig.Reply("ms_add_char_heart", "{\"result\": 1, \"heart\": 20, \"newItemCount\": 1}");
 		HeartItemPrefab();
 		AS_CharHeartItemButtonClass button = OpenHeartItems(Hold(Tile(OpenList(), 11)));
 
@@ -318,9 +278,9 @@ public class CharacterBoxTests : IDisposable
 		button.ButtonClick();	// the release after a hold gives nothing more
 
 		Assert.Equal(20, c.heart);
-		Assert.True(Engine.RunUntil(() => Received("ms_add_char_heart").Count == 1, 600));
+		Assert.True(Engine.RunUntil(() => rig.Received("ms_add_char_heart").Count == 1, 600));
 		Engine.RunFrames(30);
-		Assert.Equal(2, Received("ms_add_char_heart").Single().GetProperty("count").GetInt32());
+		Assert.Equal(2, rig.Received("ms_add_char_heart").Single().GetNumber("count"));
 	}
 
 	[Fact]
@@ -339,7 +299,7 @@ public class CharacterBoxTests : IDisposable
 		button.ButtonClick();
 		Assert.Equal(150, c.heart);	// 140 + 25, capped at the exp of levelLimit + overLimit
 		Assert.True(Engine.RunUntil(() => AS_ConnectingMsgClass.instance.transform.Find("ReConnect").gameObject.activeSelf, 600));
-		Reply("ms_add_char_heart", "{\"result\": 1, \"heart\": 150, \"newItemCount\": 4}");
+		rig.Reply("ms_add_char_heart", "{\"result\": 1, \"heart\": 150, \"newItemCount\": 4}");
 		AS_ConnectingMsgClass.instance.RetryButton();
 		Assert.True(Engine.RunUntil(() => !AS_ConnectingMsgClass.instance.IsConnection(), 600));
 		Assert.Equal(4, g.GetExGachaTicketData(502).count);
@@ -348,7 +308,7 @@ public class CharacterBoxTests : IDisposable
 		button.ButtonClick();
 		Engine.RunFrames(30);
 		Assert.Equal("Heart level max", AS_MessageClass.instance.transform.Find("Text").GetComponent<tk2dTextMesh>().text);
-		Assert.Single(Received("ms_add_char_heart"));
+		Assert.Single(rig.Received("ms_add_char_heart"));
 		Assert.Equal("4", button.tmCount.text);
 	}
 

@@ -227,10 +227,11 @@ public class GiftExchangeTests : IDisposable
 }
 
 // The first scene's Data object started from a plain-JSON save whose debugServerPath names the game
-// server stand-in, which answers from a reply folder the tests write.
+// server stand-in, which answers from a reply folder the tests write, and whose debugPatchPath names
+// the local folder dir/cdn.
 public class ScreenRig : IDisposable
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "ScreenRig-" + Guid.NewGuid().ToString("N"));
+	public readonly string dir = Path.Combine(Path.GetTempPath(), "ScreenRig-" + Guid.NewGuid().ToString("N"));
 	readonly string replies;
 	readonly GameServer server;
 
@@ -243,10 +244,10 @@ public class ScreenRig : IDisposable
 		// The server reads requests under the host's key pair (settings e1/e2).
 		server = GameServer.Start(0, replies, Path.Combine(GameHost.RepoRoot, "host", "settings.json"));
 		server.Log = TextWriter.Null;
-		File.WriteAllText(save + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\"}");
+		File.WriteAllText(save + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\", \"debugPatchPath\": \"file://" + dir + "/cdn\"}");
 		File.WriteAllText(save + "/AS_BaseData.dat", "{\"UID\": 1234, \"creationTime\": 1600000000, \"checksum\": 4321}");
 		GameHost.Boot(save);
-		GameHost.RunUntilLoaded(300);
+		Assert.True(GameHost.RunUntilLoaded());
 	}
 
 	public void Dispose()
@@ -266,14 +267,17 @@ public class ScreenRig : IDisposable
 		File.WriteAllText(Path.Combine(replies, endpoint + ".json"), text);
 	}
 
+	// The fields of each request to endpoint, in the order they came.
+	public List<JSONObject> Received(string endpoint)
+	{
+		lock (server.Received)
+			return server.Received.Where(x => x.Key == endpoint).Select(x => JSONObject.Parse(x.Value)).ToList();
+	}
+
 	// The fields of the last request to endpoint, null when none came.
 	public JSONObject Sent(string endpoint)
 	{
-		lock (server.Received)
-		{
-			KeyValuePair<string, string> last = server.Received.LastOrDefault(x => x.Key == endpoint);
-			return last.Key == null ? null : JSONObject.Parse(last.Value);
-		}
+		return Received(endpoint).LastOrDefault();
 	}
 
 	public List<string> Endpoints()
