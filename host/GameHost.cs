@@ -9,7 +9,7 @@ using UnityEngine;
 /// <summary>
 /// The start: does the engine's part of the first scene. It sets the paths, creates the scene's
 /// objects with their inspector values (host/settings.json) and the table singletons, runs frames
-/// until the tables report loaded, and quits as Unity quits.
+/// until the tables report loaded.
 /// </summary>
 public static class GameHost
 {
@@ -117,14 +117,6 @@ public static class GameHost
 	public static bool RunUntilLoaded(int maxFrames = 20000)
 	{
 		return Engine.RunUntil(() => tables.All(t => t.done()), maxFrames);
-	}
-
-	/// <summary>
-	/// Quits as Unity quits: OnApplicationQuit on every live component, so the save is written.
-	/// </summary>
-	public static void Quit()
-	{
-		Engine.Quit();
 	}
 
 	/// <summary>

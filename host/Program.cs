@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using UnityEngine;
 
 /// <summary>
 /// dotnet run --project host -- &lt;persistent folder&gt;: starts the first scene, runs frames until the
@@ -17,7 +18,7 @@ public static class Program
 		GameHost.Boot(Path.GetFullPath(args[0]));
 		bool loaded = GameHost.RunUntilLoaded();
 		GameHost.Report(Console.Out);
-		GameHost.Quit();
+		Engine.Quit();
 		return loaded ? 0 : 1;
 	}
 }

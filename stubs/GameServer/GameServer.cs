@@ -19,9 +19,9 @@ public class GameServer
 	readonly HttpListener listener = new HttpListener();
 	readonly byte[] key;
 	readonly byte[] iv;
+	readonly string replyDir;
 
 	public int Port { get; private set; }
-	public string ReplyDir { get; }
 	public TextWriter Log { get; set; } = Console.Out;
 
 	// Each request handled: the endpoint name and the body as read (decrypted when protected).
@@ -29,7 +29,7 @@ public class GameServer
 
 	GameServer(string replyDir, string settingsPath)
 	{
-		ReplyDir = replyDir;
+		this.replyDir = replyDir;
 		using (JsonDocument settings = JsonDocument.Parse(File.ReadAllText(settingsPath ?? DefaultSettingsPath)))
 		{
 			key = Encoding.UTF8.GetBytes(settings.RootElement.GetProperty("e1").GetString());
@@ -121,7 +121,7 @@ public class GameServer
 		}
 		else
 		{
-			string file = Path.Combine(ReplyDir, name + ".json");
+			string file = Path.Combine(replyDir, name + ".json");
 			if (!File.Exists(file))
 			{
 				Log.WriteLine(name + ": no reply file " + file);

@@ -80,7 +80,7 @@ public class StartTests : IDisposable
 			Assert.True(Directory.Exists(Path.Combine(dir, folder)), folder);
 
 		// Nothing was loaded, so quitting saves nothing.
-		GameHost.Quit();
+		Engine.Quit();
 		Assert.False(File.Exists(SavePath));
 	}
 
@@ -98,7 +98,7 @@ public class StartTests : IDisposable
 		WriteHandWrittenSave();
 		Start();
 
-		GameHost.Quit();
+		Engine.Quit();
 
 		string saved = File.ReadAllText(SavePath);
 		Assert.Null(Boomlagoon.JSON.JSONObject.Parse(saved));
@@ -107,7 +107,7 @@ public class StartTests : IDisposable
 		Assert.Null(Boomlagoon.JSON.JSONObject.Parse(File.ReadAllText(Path.Combine(dir, "AS_BaseData.dat"))));
 
 		AssertHandWrittenSave(Start());
-		GameHost.Quit();
+		Engine.Quit();
 		Assert.Equal(saved, File.ReadAllText(BackupPath));
 
 		// Under another save key the encrypted save does not read.
@@ -129,7 +129,7 @@ public class StartTests : IDisposable
 		Assert.False(data.loaded);
 		Assert.Equal(0, data.playerData.UID);
 		Assert.Equal(AS_Define.MAX_PARTY_DEFAULT, data.partyData.Count);
-		GameHost.Quit();
+		Engine.Quit();
 		Assert.Equal("this is not a save", File.ReadAllText(SavePath));
 		Assert.Equal("this is not a save", File.ReadAllText(BackupPath));
 	}
