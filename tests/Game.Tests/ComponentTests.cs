@@ -13,7 +13,6 @@ using Xunit;
 public class ComponentTests : IDisposable
 {
 	readonly string dir = Path.Combine(Path.GetTempPath(), "ComponentTests-" + Guid.NewGuid().ToString("N"));
-	GameServer server;
 
 	public ComponentTests()
 	{
@@ -22,16 +21,13 @@ public class ComponentTests : IDisposable
 
 	public void Dispose()
 	{
-		server?.Stop();
 		Engine.Reset();
 		Directory.Delete(dir, true);
 	}
 
-	// The host's first scene; serverPath (when given) is the save's debugServerPath.
-	void Boot(string serverPath = null)
+	// The host's first scene.
+	void Boot()
 	{
-		if (serverPath != null)
-			File.WriteAllText(dir + "/AS_SaveData.dat", "{\"debugServerPath\": \"" + serverPath + "\"}");
 		GameHost.Boot(dir);
 	}
 
@@ -48,11 +44,8 @@ public class ComponentTests : IDisposable
 	[Fact]
 	public void PushTokenReachesTheServerAndNotificationsShowAsMessages()
 	{
-		string replies = Directory.CreateDirectory(Path.Combine(dir, "replies")).FullName;
-		File.WriteAllText(replies + "/as_set_push_token.json", "{\"result\": 1}");
-		server = GameServer.Start(0, replies, Path.Combine(GameHost.RepoRoot, "host", "settings.json"));
-		server.Log = TextWriter.Null;
-		Boot("http://127.0.0.1:" + server.Port + "/asserver");
+		using ScreenRig rig = new ScreenRig();
+		rig.Reply("as_set_push_token", "{\"result\": 1}");
 
 		AS_PushMsgManager push = AS_PushMsgManager.Instance;
 		push.Initialize();
@@ -61,14 +54,14 @@ public class ComponentTests : IDisposable
 
 		// The plug-in hands over the device token: it goes to the server with the provider (2 off Android).
 		Manager.Instance.SimulateRegistration("APNS", "device-token-1");
-		Assert.True(Engine.RunUntil(() => server.Received.Count == 1, 3000));
-		Assert.Equal("as_set_push_token", server.Received[0].Key);
-		JSONObject fields = JSONObject.Parse(server.Received[0].Value);
+		Assert.True(Engine.RunUntil(() => rig.Endpoints().Count == 1, 3000));
+		Assert.Equal("as_set_push_token", rig.Endpoints()[0]);
+		JSONObject fields = rig.Sent("as_set_push_token");
 		Assert.Equal("device-token-1", fields.GetValue("token").Str);
 		Assert.Equal(2, fields.GetValue("provider").Number);
 
 		// A refused token shows the server's prompt.
-		File.WriteAllText(replies + "/as_set_push_token.json", "{\"result\": 0, \"promptMsg\": \"Token refused\"}");
+		rig.Reply("as_set_push_token", "{\"result\": 0, \"promptMsg\": \"Token refused\"}");
 		Manager.Instance.SimulateRegistration("APNS", "device-token-2");
 		Assert.True(Engine.RunUntil(() => AS_MessageDialogClass.instance != null, 3000));
 		Assert.Equal("Token refused", ShownText(AS_MessageDialogClass.instance));
