@@ -85,18 +85,10 @@ public class StartTests : IDisposable
 	}
 
 	[Fact]
-	public void StartFromAHandWrittenPlainJsonSave()
+	public void AHandWrittenPlainJsonSaveStartsAndQuitWritesItEncryptedWithABackupThatTheNextStartReadsBack()
 	{
 		WriteHandWrittenSave();
-
 		AssertHandWrittenSave(Start());
-	}
-
-	[Fact]
-	public void QuitWritesTheSaveEncryptedAndABackupThatTheNextStartReadsBack()
-	{
-		WriteHandWrittenSave();
-		Start();
 
 		Engine.Quit();
 
