@@ -97,18 +97,18 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 	// effects, numbers and sounds
 
 	public override GameObject LoadEffectPrefab(string effectName, Dictionary<string, GameObject> map) {
-		GameObject prefab = null;
-		if(!map.TryGetValue(effectName, out prefab)) {
-			prefab = Resources.Load("Effect/" + effectName, typeof(GameObject)) as GameObject;
-			map[effectName] = prefab;
-		}
-		return prefab;
+		return LoadPrefab("Effect/", effectName, map);
 	}
 
 	public override GameObject LoadParticlePrefab(string effectName, Dictionary<string, GameObject> map) {
+		return LoadPrefab("Particle/", effectName, map);
+	}
+
+	// A prefab is loaded once and kept in map, a missing one as null.
+	private GameObject LoadPrefab(string folder, string effectName, Dictionary<string, GameObject> map) {
 		GameObject prefab = null;
 		if(!map.TryGetValue(effectName, out prefab)) {
-			prefab = Resources.Load("Particle/" + effectName, typeof(GameObject)) as GameObject;
+			prefab = Resources.Load(folder + effectName, typeof(GameObject)) as GameObject;
 			map[effectName] = prefab;
 		}
 		return prefab;
