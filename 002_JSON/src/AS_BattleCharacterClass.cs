@@ -62,7 +62,7 @@ public class AS_BattleCharacterClass : AS_BattleCharacterBaseClass
         }
 
         int singleID = skill.GetSingleID();
-        if (singleID != 0 && IsHavingSingleSkill(singleID))
+        if (singleID != 0)
         {
             skillInstanceList.RemoveAll(s => s.GetSingleID() == singleID);
         }
