@@ -25,8 +25,7 @@ public class AS_AssetsBundleCollectionDataClass : MonoBehaviour {
 		{
 			loader = owner.AddComponent<AS_AssetsBundleCollectionDataClass>();
 		}
-		loader.Data = null;
-		loader.Loaded = false;
+		loader.Reset();
 		loader.StartCoroutine(loader.LoadCollection(path, keep));
 		return loader;
 	}
