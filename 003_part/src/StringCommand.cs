@@ -45,7 +45,7 @@ public class StringCommand
 				{
 					string rest = string.Empty;
 					int space = line.ToString().LastIndexOf(' ');
-					if (c != ' ' && CharWidth(c) == 1 && space > 0)
+					if (c != ' ' && w == 1 && space > 0)
 					{
 						rest = line.ToString(space + 1, line.Length - space - 1);
 						line.Length = space;
