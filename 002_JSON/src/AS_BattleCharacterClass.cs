@@ -25,19 +25,6 @@ public class AS_BattleCharacterClass : AS_BattleCharacterBaseClass
     private List<GameObject> barrierEffectObjectList = new List<GameObject>();
     private Dictionary<int, List<GameObject>> commonEffectObjectMap = new Dictionary<int, List<GameObject>>();
 
-    private float shakeAmount = 0;
-    private float shakeTime = 0;
-    private Vector3 shakeBasePos;
-
-    void Update()
-    {
-        if (shakeTime > 0)
-        {
-            shakeTime -= Time.deltaTime;
-            transform.localPosition = shakeTime > 0 ? shakeBasePos + new Vector3(Random.Range(-shakeAmount, shakeAmount), Random.Range(-shakeAmount, shakeAmount), 0) : shakeBasePos;
-        }
-    }
-
     /// <summary>
     /// Attaches a skill, item or terrain state: refused (false) when its first check fails, when this
     /// fighter resists its states or when the limit of those states is reached. A skill with the same
@@ -555,15 +542,7 @@ public class AS_BattleCharacterClass : AS_BattleCharacterBaseClass
         attackRaceDefOverrideList.Add(new AS_AttributeOverride(_race, 0.5f));
     }
 
-    public override void Shake(float amount, float time)
-    {
-        if (shakeTime <= 0)
-        {
-            shakeBasePos = transform.localPosition;
-        }
-        shakeAmount = amount;
-        shakeTime = time;
-    }
+    public override void Shake(float amount, float time) {}
 
     // body effects of this character's mode (AS_BattleBodyEffectTable)
     public override void SetBodyEffectObject(int mode)
