@@ -887,42 +887,10 @@ namespace UnityEngine
 	{
 		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		readonly List<(string name, byte[] contents, string fileName)> files = new List<(string, byte[], string)>();
-		readonly string boundary = "----form" + Guid.NewGuid().ToString("N");
 
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
 
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { files.Add((fieldName, contents, fileName)); }
-
-		public Dictionary<string, string> headers
-		{
-			get
-			{
-				return new Dictionary<string, string> {
-					{ "Content-Type", files.Count == 0 ? "application/x-www-form-urlencoded" : "multipart/form-data; boundary=\"" + boundary + "\"" }
-				};
-			}
-		}
-
-		public byte[] data
-		{
-			get
-			{
-				if (files.Count == 0)
-					return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value ?? string.Empty))));
-				MemoryStream s = new MemoryStream();
-				void Write(string text) { byte[] b = Encoding.UTF8.GetBytes(text); s.Write(b, 0, b.Length); }
-				foreach (KeyValuePair<string, string> f in fields)
-					Write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n" + f.Value + "\r\n");
-				foreach ((string name, byte[] contents, string fileName) f in files)
-				{
-					Write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.name + "\"; filename=\"" + f.fileName + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
-					s.Write(f.contents, 0, f.contents.Length);
-					Write("\r\n");
-				}
-				Write("--" + boundary + "--\r\n");
-				return s.ToArray();
-			}
-		}
 	}
 
 	// Reads file:// and plain paths at once; http(s) addresses are fetched in the background and
@@ -942,8 +910,6 @@ namespace UnityEngine
 		public WWW(string url) : this(url, null, null) { }
 
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
