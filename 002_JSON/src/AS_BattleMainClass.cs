@@ -189,7 +189,7 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 	}
 
 	/// <summary>
-	/// Plays the quest's BGM from the start, looping.
+	/// Plays the quest's BGM once from the start.
 	/// </summary>
 	public override void EditorRestartBGM() {
 		if(bgmSource == null) {
@@ -198,7 +198,6 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 			bgmObject.transform.parent = transform;
 			bgmSource = bgmObject.AddComponent<AudioSource>();
 		}
-		bgmSource.loop = true;
 		bgmSource.PlayOneShot((AudioClip)LoadSound(AS_QuestPrediction.Instance.BGM));
 	}
 
