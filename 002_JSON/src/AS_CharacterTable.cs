@@ -258,44 +258,158 @@ public class AS_CharacterTable : MonoBehaviour
             string key = pair.Key;
             int number = (int)pair.Value.Number;
 
-            if (string.Compare(key, "id", true) == 0) def.ID = number;
-            else if (string.Compare(key, "rare", true) == 0) def.rare = number;
-            else if (string.Compare(key, "name", true) == 0) def.name = pair.Value.Str;
-            else if (string.Compare(key, "sex", true) == 0) def.sex = number;
-            else if (string.Compare(key, "type", true) == 0) def.type1 = (AS_UnitType)number;
-            else if (string.Compare(key, "race", true) == 0) def.race = number;
-            else if (string.Compare(key, "race2", true) == 0) def.race2 = number;
-            else if (string.Compare(key, "element", true) == 0) def.element1 = AS_Define.ParseElement(pair.Value.Str);
-            else if (string.Compare(key, "size", true) == 0) def.size = number;
-            else if (string.Compare(key, "cost", true) == 0) def.cost = number;
-            else if (string.Compare(key, "maxLevel", true) == 0) def.maxLevel = number;
-            else if (string.Compare(key, "maxSyncBase", true) == 0) def.maxSyncBase = number;
-            else if (string.Compare(key, "leaderSkill", true) == 0) def.leaderSkill = number;
-            else if (string.Compare(key, "skill", true) == 0) def.skill = number;
-            else if (string.Compare(key, "skillUpGroup", true) == 0) def.skillUpGroup = number;
-            else if (string.Compare(key, "SP", true) == 0) def.SP = number;
-            else if (string.Compare(key, "maxSkillLevel", true) == 0) def.maxSkillLevel = number;
-            else if (string.Compare(key, "expTableID", true) == 0) def.expTableID = number;
-            else if (string.Compare(key, "terrainSkillPool", true) == 0) def.terrainSkillPool = number;
-            else if (string.Compare(key, "fixedPrice", true) == 0) def.fixedPrice = number;
-            else if (string.Compare(key, "fixedExp", true) == 0) def.fixedExp = number;
-            else if (string.Compare(key, "ultra", true) == 0) def.UltraFlag = number != 0;
-            else if (string.Compare(key, "album", true) == 0) def.AlbumFlag = number != 0;
-            else if (string.Compare(key, "cutInOffsetX", true) == 0) def.cutInOffsetX = (float)pair.Value.Number;
-            else if (string.Compare(key, "barrierOffsetX", true) == 0) def.barrierOffsetX = (float)pair.Value.Number;
-            else if (string.Compare(key, "barrierOffsetY", true) == 0) def.barrierOffsetY = (float)pair.Value.Number;
-            else if (string.Compare(key, "syncGroup", true) == 0) def.syncGroup = number;
-            else if (string.Compare(key, "keepFoodAdd", true) == 0) def.keepFoodAdd = number;
-            else if (string.Compare(key, "foodHpAdd", true) == 0) def.foodHpAdd = number;
-            else if (string.Compare(key, "foodAtkAdd", true) == 0) def.foodAtkAdd = number;
-            else if (string.Compare(key, "foodDefAdd", true) == 0) def.foodDefAdd = number;
-            else if (string.Compare(key, "foodHelAdd", true) == 0) def.foodHelAdd = number;
-            else if (string.Compare(key, "downType", true) == 0) def.downType = number;
-            else if (string.Compare(key, "spCard", true) == 0) def.spCard = number;
-            else if (string.Compare(key, "recyclePoint", true) == 0) def.recyclePoint = number;
-            else if (string.Compare(key, "effectFile1", true) == 0) def.SetEffectFile(1, pair.Value.Str);
-            else if (string.Compare(key, "effectFile2", true) == 0) def.SetEffectFile(2, pair.Value.Str);
-            else if (string.Compare(key, "fullPicAlias", true) == 0) alias = number;
+            if (string.Compare(key, "id", true) == 0)
+            {
+                def.ID = number;
+            }
+            else if (string.Compare(key, "rare", true) == 0)
+            {
+                def.rare = number;
+            }
+            else if (string.Compare(key, "name", true) == 0)
+            {
+                def.name = pair.Value.Str;
+            }
+            else if (string.Compare(key, "sex", true) == 0)
+            {
+                def.sex = number;
+            }
+            else if (string.Compare(key, "type", true) == 0)
+            {
+                def.type1 = (AS_UnitType)number;
+            }
+            else if (string.Compare(key, "race", true) == 0)
+            {
+                def.race = number;
+            }
+            else if (string.Compare(key, "race2", true) == 0)
+            {
+                def.race2 = number;
+            }
+            else if (string.Compare(key, "element", true) == 0)
+            {
+                def.element1 = AS_Define.ParseElement(pair.Value.Str);
+            }
+            else if (string.Compare(key, "size", true) == 0)
+            {
+                def.size = number;
+            }
+            else if (string.Compare(key, "cost", true) == 0)
+            {
+                def.cost = number;
+            }
+            else if (string.Compare(key, "maxLevel", true) == 0)
+            {
+                def.maxLevel = number;
+            }
+            else if (string.Compare(key, "maxSyncBase", true) == 0)
+            {
+                def.maxSyncBase = number;
+            }
+            else if (string.Compare(key, "leaderSkill", true) == 0)
+            {
+                def.leaderSkill = number;
+            }
+            else if (string.Compare(key, "skill", true) == 0)
+            {
+                def.skill = number;
+            }
+            else if (string.Compare(key, "skillUpGroup", true) == 0)
+            {
+                def.skillUpGroup = number;
+            }
+            else if (string.Compare(key, "SP", true) == 0)
+            {
+                def.SP = number;
+            }
+            else if (string.Compare(key, "maxSkillLevel", true) == 0)
+            {
+                def.maxSkillLevel = number;
+            }
+            else if (string.Compare(key, "expTableID", true) == 0)
+            {
+                def.expTableID = number;
+            }
+            else if (string.Compare(key, "terrainSkillPool", true) == 0)
+            {
+                def.terrainSkillPool = number;
+            }
+            else if (string.Compare(key, "fixedPrice", true) == 0)
+            {
+                def.fixedPrice = number;
+            }
+            else if (string.Compare(key, "fixedExp", true) == 0)
+            {
+                def.fixedExp = number;
+            }
+            else if (string.Compare(key, "ultra", true) == 0)
+            {
+                def.UltraFlag = number != 0;
+            }
+            else if (string.Compare(key, "album", true) == 0)
+            {
+                def.AlbumFlag = number != 0;
+            }
+            else if (string.Compare(key, "cutInOffsetX", true) == 0)
+            {
+                def.cutInOffsetX = (float)pair.Value.Number;
+            }
+            else if (string.Compare(key, "barrierOffsetX", true) == 0)
+            {
+                def.barrierOffsetX = (float)pair.Value.Number;
+            }
+            else if (string.Compare(key, "barrierOffsetY", true) == 0)
+            {
+                def.barrierOffsetY = (float)pair.Value.Number;
+            }
+            else if (string.Compare(key, "syncGroup", true) == 0)
+            {
+                def.syncGroup = number;
+            }
+            else if (string.Compare(key, "keepFoodAdd", true) == 0)
+            {
+                def.keepFoodAdd = number;
+            }
+            else if (string.Compare(key, "foodHpAdd", true) == 0)
+            {
+                def.foodHpAdd = number;
+            }
+            else if (string.Compare(key, "foodAtkAdd", true) == 0)
+            {
+                def.foodAtkAdd = number;
+            }
+            else if (string.Compare(key, "foodDefAdd", true) == 0)
+            {
+                def.foodDefAdd = number;
+            }
+            else if (string.Compare(key, "foodHelAdd", true) == 0)
+            {
+                def.foodHelAdd = number;
+            }
+            else if (string.Compare(key, "downType", true) == 0)
+            {
+                def.downType = number;
+            }
+            else if (string.Compare(key, "spCard", true) == 0)
+            {
+                def.spCard = number;
+            }
+            else if (string.Compare(key, "recyclePoint", true) == 0)
+            {
+                def.recyclePoint = number;
+            }
+            else if (string.Compare(key, "effectFile1", true) == 0)
+            {
+                def.SetEffectFile(1, pair.Value.Str);
+            }
+            else if (string.Compare(key, "effectFile2", true) == 0)
+            {
+                def.SetEffectFile(2, pair.Value.Str);
+            }
+            else if (string.Compare(key, "fullPicAlias", true) == 0)
+            {
+                alias = number;
+            }
             else if (string.Compare(key, "ability", true) == 0 && pair.Value.Type == JSONValueType.Array)
             {
                 foreach (JSONValue v in pair.Value.Array) def.abilityList.Add((int)v.Number);
@@ -305,10 +419,22 @@ public class AS_CharacterTable : MonoBehaviour
                 foreach (KeyValuePair<string, JSONValue> voice in pair.Value.Obj)
                 {
                     List<string> list = null;
-                    if (string.Compare(voice.Key, "appear", true) == 0) list = def.Voice.Appear;
-                    else if (string.Compare(voice.Key, "attack", true) == 0) list = def.Voice.Attack;
-                    else if (string.Compare(voice.Key, "skill", true) == 0) list = def.Voice.Skill;
-                    else if (string.Compare(voice.Key, "win", true) == 0) list = def.Voice.Win;
+                    if (string.Compare(voice.Key, "appear", true) == 0)
+                    {
+                        list = def.Voice.Appear;
+                    }
+                    else if (string.Compare(voice.Key, "attack", true) == 0)
+                    {
+                        list = def.Voice.Attack;
+                    }
+                    else if (string.Compare(voice.Key, "skill", true) == 0)
+                    {
+                        list = def.Voice.Skill;
+                    }
+                    else if (string.Compare(voice.Key, "win", true) == 0)
+                    {
+                        list = def.Voice.Win;
+                    }
 
                     if (list != null && voice.Value.Type == JSONValueType.Array)
                     {

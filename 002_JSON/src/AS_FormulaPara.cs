@@ -81,14 +81,38 @@ public class AS_FormulaPara : MonoBehaviour
 			foreach (KeyValuePair<string, JSONValue> pair in jsonObject)
 			{
 				float value = (float)pair.Value.Number;
-				if (string.Compare(pair.Key, "c1", true) == 0) c1 = value;
-				else if (string.Compare(pair.Key, "c2", true) == 0) c2 = value;
-				else if (string.Compare(pair.Key, "c3", true) == 0) c3 = value;
-				else if (string.Compare(pair.Key, "c4", true) == 0) c4 = value;
-				else if (string.Compare(pair.Key, "b1", true) == 0) b1 = value;
-				else if (string.Compare(pair.Key, "b2", true) == 0) b2 = value;
-				else if (string.Compare(pair.Key, "b3", true) == 0) b3 = value;
-				else if (string.Compare(pair.Key, "b4", true) == 0) b4 = value;
+				if (string.Compare(pair.Key, "c1", true) == 0)
+				{
+					c1 = value;
+				}
+				else if (string.Compare(pair.Key, "c2", true) == 0)
+				{
+					c2 = value;
+				}
+				else if (string.Compare(pair.Key, "c3", true) == 0)
+				{
+					c3 = value;
+				}
+				else if (string.Compare(pair.Key, "c4", true) == 0)
+				{
+					c4 = value;
+				}
+				else if (string.Compare(pair.Key, "b1", true) == 0)
+				{
+					b1 = value;
+				}
+				else if (string.Compare(pair.Key, "b2", true) == 0)
+				{
+					b2 = value;
+				}
+				else if (string.Compare(pair.Key, "b3", true) == 0)
+				{
+					b3 = value;
+				}
+				else if (string.Compare(pair.Key, "b4", true) == 0)
+				{
+					b4 = value;
+				}
 			}
 		}
 

@@ -85,16 +85,46 @@ public class AS_SyncRateTable : MonoBehaviour
 					foreach (KeyValuePair<string, JSONValue> pair in item.Obj)
 					{
 						int number = (int)pair.Value.Number;
-						if (string.Compare(pair.Key, "id", true) == 0) id = number;
-						else if (string.Compare(pair.Key, "maxAddHp", true) == 0) def.maxAddHp = number;
-						else if (string.Compare(pair.Key, "maxAddAtk", true) == 0) def.maxAddAtk = number;
-						else if (string.Compare(pair.Key, "maxAddDef", true) == 0) def.maxAddDef = number;
-						else if (string.Compare(pair.Key, "maxAddHel", true) == 0) def.maxAddHel = number;
-						else if (string.Compare(pair.Key, "breakLimit", true) == 0) def.breakLimit = number;
-						else if (string.Compare(pair.Key, "breakHp", true) == 0) def.breakHp = number;
-						else if (string.Compare(pair.Key, "breakAtk", true) == 0) def.breakAtk = number;
-						else if (string.Compare(pair.Key, "breakDef", true) == 0) def.breakDef = number;
-						else if (string.Compare(pair.Key, "breakHel", true) == 0) def.breakHel = number;
+						if (string.Compare(pair.Key, "id", true) == 0)
+						{
+							id = number;
+						}
+						else if (string.Compare(pair.Key, "maxAddHp", true) == 0)
+						{
+							def.maxAddHp = number;
+						}
+						else if (string.Compare(pair.Key, "maxAddAtk", true) == 0)
+						{
+							def.maxAddAtk = number;
+						}
+						else if (string.Compare(pair.Key, "maxAddDef", true) == 0)
+						{
+							def.maxAddDef = number;
+						}
+						else if (string.Compare(pair.Key, "maxAddHel", true) == 0)
+						{
+							def.maxAddHel = number;
+						}
+						else if (string.Compare(pair.Key, "breakLimit", true) == 0)
+						{
+							def.breakLimit = number;
+						}
+						else if (string.Compare(pair.Key, "breakHp", true) == 0)
+						{
+							def.breakHp = number;
+						}
+						else if (string.Compare(pair.Key, "breakAtk", true) == 0)
+						{
+							def.breakAtk = number;
+						}
+						else if (string.Compare(pair.Key, "breakDef", true) == 0)
+						{
+							def.breakDef = number;
+						}
+						else if (string.Compare(pair.Key, "breakHel", true) == 0)
+						{
+							def.breakHel = number;
+						}
 						else if (string.Compare(pair.Key, "breakSkill", true) == 0 && pair.Value.Type == JSONValueType.Array)
 						{
 							foreach (JSONValue v in pair.Value.Array) def.breakSkill.Add((int)v.Number);

@@ -80,8 +80,14 @@ public class MS_GiftExchangeTable : MonoBehaviour
 			{
 				foreach (KeyValuePair<string, JSONValue> pair in JObj)
 				{
-					if (string.Compare(pair.Key, "PVPID", true) == 0) PVPID = (int)pair.Value.Number;
-					else if (string.Compare(pair.Key, "GuildID", true) == 0) GuildID = (int)pair.Value.Number;
+					if (string.Compare(pair.Key, "PVPID", true) == 0)
+					{
+						PVPID = (int)pair.Value.Number;
+					}
+					else if (string.Compare(pair.Key, "GuildID", true) == 0)
+					{
+						GuildID = (int)pair.Value.Number;
+					}
 					else if (string.Compare(pair.Key, "shop", true) == 0 && pair.Value.Type == JSONValueType.Array)
 					{
 						foreach (JSONValue shop in pair.Value.Array)
@@ -107,18 +113,54 @@ public class MS_GiftExchangeTable : MonoBehaviour
 		foreach (KeyValuePair<string, JSONValue> pair in JObj)
 		{
 			int number = (int)pair.Value.Number;
-			if (string.Compare(pair.Key, "id", true) == 0) def.id = number;
-			else if (string.Compare(pair.Key, "name", true) == 0) def.name = pair.Value.Str;
-			else if (string.Compare(pair.Key, "icon", true) == 0) def.icon = number;
-			else if (string.Compare(pair.Key, "startTime", true) == 0) def.startTime = pair.Value.Str;
-			else if (string.Compare(pair.Key, "endTime", true) == 0) def.endTime = pair.Value.Str;
-			else if (string.Compare(pair.Key, "money", true) == 0) def.money = number != 0;
-			else if (string.Compare(pair.Key, "magicStone", true) == 0) def.magicStone = number != 0;
-			else if (string.Compare(pair.Key, "friendPoint", true) == 0) def.friendPoint = number != 0;
-			else if (string.Compare(pair.Key, "exchangePoint", true) == 0) def.exchangePoint = number != 0;
-			else if (string.Compare(pair.Key, "exTicketID", true) == 0) def.exTicketID = number;
-			else if (string.Compare(pair.Key, "canReset", true) == 0) def.canReset = number != 0;
-			else if (string.Compare(pair.Key, "resetTime", true) == 0) def.resetTime = number;
+			if (string.Compare(pair.Key, "id", true) == 0)
+			{
+				def.id = number;
+			}
+			else if (string.Compare(pair.Key, "name", true) == 0)
+			{
+				def.name = pair.Value.Str;
+			}
+			else if (string.Compare(pair.Key, "icon", true) == 0)
+			{
+				def.icon = number;
+			}
+			else if (string.Compare(pair.Key, "startTime", true) == 0)
+			{
+				def.startTime = pair.Value.Str;
+			}
+			else if (string.Compare(pair.Key, "endTime", true) == 0)
+			{
+				def.endTime = pair.Value.Str;
+			}
+			else if (string.Compare(pair.Key, "money", true) == 0)
+			{
+				def.money = number != 0;
+			}
+			else if (string.Compare(pair.Key, "magicStone", true) == 0)
+			{
+				def.magicStone = number != 0;
+			}
+			else if (string.Compare(pair.Key, "friendPoint", true) == 0)
+			{
+				def.friendPoint = number != 0;
+			}
+			else if (string.Compare(pair.Key, "exchangePoint", true) == 0)
+			{
+				def.exchangePoint = number != 0;
+			}
+			else if (string.Compare(pair.Key, "exTicketID", true) == 0)
+			{
+				def.exTicketID = number;
+			}
+			else if (string.Compare(pair.Key, "canReset", true) == 0)
+			{
+				def.canReset = number != 0;
+			}
+			else if (string.Compare(pair.Key, "resetTime", true) == 0)
+			{
+				def.resetTime = number;
+			}
 			else if (string.Compare(pair.Key, "resetPrice", true) == 0 && pair.Value.Type == JSONValueType.Array)
 			{
 				foreach (JSONValue v in pair.Value.Array) def.resetPrice.Add((int)v.Number);
@@ -130,16 +172,46 @@ public class MS_GiftExchangeTable : MonoBehaviour
 					MS_GiftExchangeGoodsDefine goods = new MS_GiftExchangeGoodsDefine();
 					foreach (KeyValuePair<string, JSONValue> g in v.Obj)
 					{
-						if (string.Compare(g.Key, "id", true) == 0) goods.id = (int)g.Value.Number;
-						else if (string.Compare(g.Key, "name", true) == 0) goods.name = g.Value.Str;
-						else if (string.Compare(g.Key, "item", true) == 0) goods.item = (int)g.Value.Number;
-						else if (string.Compare(g.Key, "startTime", true) == 0) goods.startTime = g.Value.Str;
-						else if (string.Compare(g.Key, "endTime", true) == 0) goods.endTime = g.Value.Str;
-						else if (string.Compare(g.Key, "money", true) == 0) goods.money = (int)g.Value.Number;
-						else if (string.Compare(g.Key, "magicStone", true) == 0) goods.magicStone = (int)g.Value.Number;
-						else if (string.Compare(g.Key, "friendPoint", true) == 0) goods.friendPoint = (int)g.Value.Number;
-						else if (string.Compare(g.Key, "exchangePoint", true) == 0) goods.exchangePoint = (int)g.Value.Number;
-						else if (string.Compare(g.Key, "exTicket", true) == 0) goods.exTicket = (int)g.Value.Number;
+						if (string.Compare(g.Key, "id", true) == 0)
+						{
+							goods.id = (int)g.Value.Number;
+						}
+						else if (string.Compare(g.Key, "name", true) == 0)
+						{
+							goods.name = g.Value.Str;
+						}
+						else if (string.Compare(g.Key, "item", true) == 0)
+						{
+							goods.item = (int)g.Value.Number;
+						}
+						else if (string.Compare(g.Key, "startTime", true) == 0)
+						{
+							goods.startTime = g.Value.Str;
+						}
+						else if (string.Compare(g.Key, "endTime", true) == 0)
+						{
+							goods.endTime = g.Value.Str;
+						}
+						else if (string.Compare(g.Key, "money", true) == 0)
+						{
+							goods.money = (int)g.Value.Number;
+						}
+						else if (string.Compare(g.Key, "magicStone", true) == 0)
+						{
+							goods.magicStone = (int)g.Value.Number;
+						}
+						else if (string.Compare(g.Key, "friendPoint", true) == 0)
+						{
+							goods.friendPoint = (int)g.Value.Number;
+						}
+						else if (string.Compare(g.Key, "exchangePoint", true) == 0)
+						{
+							goods.exchangePoint = (int)g.Value.Number;
+						}
+						else if (string.Compare(g.Key, "exTicket", true) == 0)
+						{
+							goods.exTicket = (int)g.Value.Number;
+						}
 					}
 					def.goodsList.Add(goods);
 				}
