@@ -189,9 +189,6 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
 
     // -- Enable Flags -- 
     public bool noticeFlag = false;
-    public bool dailyAchievementEnabled = false;
-    public bool charHeartEnabled = false;
-    public bool TicTacToeEnabled = false;
 
     // -- Char heart (key: sync group, value: heart points) --
     public System.Collections.Generic.Dictionary<int, int> charHeartList = new System.Collections.Generic.Dictionary<int, int>();
@@ -242,6 +239,9 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
     public bool inviteCodeEnabled = false;
     public bool rareGachaNoLimit = false;
     public bool giftExchangeEnabled = false;
+    public bool dailyAchievementEnabled = false;
+    public bool charHeartEnabled = false;
+    public bool TicTacToeEnabled = false;
     public int expenseWarning1 = 0;
     public int expenseWarning2 = 0;
     public int expenseWarning3 = 0;
@@ -456,6 +456,9 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
         inviteCodeEnabled = false;
         rareGachaNoLimit = false;
         giftExchangeEnabled = false;
+        dailyAchievementEnabled = false;
+        charHeartEnabled = false;
+        TicTacToeEnabled = false;
         expenseWarning1 = expenseWarning2 = expenseWarning3 = 0;
         snapshotDecoded = false;
 
