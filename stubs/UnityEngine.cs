@@ -1071,12 +1071,24 @@ namespace UnityEngine
 			Console.Error.WriteLine("Exception: " + e);
 		}
 
+		// As in Unity, a copy holds its own arrays and lists; the objects in them are re-pointed too.
 		internal static void RemapFields(Component c, Dictionary<Object, Object> map)
 		{
 			for (Type t = c.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(c) is Object o && map.TryGetValue(o, out Object copy))
+				{
+					object value = f.GetValue(c);
+					if (value is Array array)
+						f.SetValue(c, value = array.Clone());
+					else if (value is IList && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+						f.SetValue(c, value = Activator.CreateInstance(f.FieldType, value));
+					if (value is IList items)
+						for (int i = 0; i < items.Count; i++)
+							if (items[i] is Object item && map.TryGetValue(item, out Object itemCopy))
+								items[i] = itemCopy;
+					if (typeof(Object).IsAssignableFrom(f.FieldType) && value is Object o && map.TryGetValue(o, out Object copy))
 						f.SetValue(c, copy);
+				}
 		}
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)

@@ -35,13 +35,16 @@ public class CharacterBoxTests : IDisposable
 		return c;
 	}
 
-	// The main character list from its placeholder prefab, its tiles copies of the child "Box".
+	// The main character list from its prefab, which holds the list's script and, on its child
+	// "Box", the tile script whose copies are the tiles.
 	AS_CharacterListMainClass OpenList()
 	{
-		GameObject obj = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("UIPrefabs/CharListLayer", typeof(GameObject)));
-		AS_CharacterListMainClass list = obj.GetComponent<AS_CharacterListMainClass>();
-		list.DummyBox = obj.transform.Find("ScrollableArea/Content/Box").gameObject;
+		GameObject prefab = (GameObject)Resources.Load("UIPrefabs/CharListLayer", typeof(GameObject));
+		AS_CharacterListMainClass list = prefab.GetComponent<AS_CharacterListMainClass>();
+		list.DummyBox = prefab.transform.Find("ScrollableArea/Content/Box").gameObject;
+		list.DummyBox.GetComponent<AS_CharacterBoxButtonClass>();
 		list.DummyBox.SetActive(false);
+		list = ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<AS_CharacterListMainClass>();
 		Engine.RunFrames(1);
 		return list;
 	}
@@ -195,6 +198,7 @@ public class CharacterBoxTests : IDisposable
 	public void LockAndUnlockOnTheCardReachTheServerWhenTheListCloses()
 	{
 		Own(11, 1, 2);
+		Own(12, 2, 10);
 		rig.Reply("as_update_char_lock_list", "{\"result\": 1}");
 		AS_CharacterListMainClass list = OpenList();
 		AS_CharStatusClass card = Hold(Tile(list, 11));
@@ -203,6 +207,7 @@ public class CharacterBoxTests : IDisposable
 
 		Assert.True(g.GetLockChar(11));
 		Assert.True(Tile(list, 11).GetLockIcon());
+		Assert.False(Tile(list, 12).GetLockIcon());
 		Assert.Equal("Icon_Lock", card.CharStatusLayer.transform.Find("Status/LockButton/ButtonGraphic").GetComponent<tk2dSprite>().CurrentSprite.name);
 
 		UnityEngine.Object.Destroy(list.gameObject);
@@ -310,6 +315,32 @@ public class CharacterBoxTests : IDisposable
 		Assert.Equal("Heart level max", AS_MessageClass.instance.transform.Find("Text").GetComponent<tk2dTextMesh>().text);
 		Assert.Single(rig.Received("ms_add_char_heart"));
 		Assert.Equal("4", button.tmCount.text);
+	}
+
+	[Fact]
+	public void ASecondListAndASecondHeartPopupWorkLikeTheFirst()
+	{
+		g.charHeartEnabled = true;
+		Own(11, 1, 2);
+		AS_CharData c = Own(12, 2, 10);
+		g.UpdateExGachaTicketCount(501, 3);
+		rig.Reply("ms_add_char_heart", "{\"result\": 1, \"heart\": 10, \"newItemCount\": 2}");
+		HeartItemPrefab();
+		AS_CharacterListMainClass first = OpenList();
+		AS_CharStatusClass card = Hold(Tile(first, 11));
+		OpenHeartItems(card);
+		Assert.True(Engine.RunUntil(() => { card.BackButton(); return AS_CharStatusClass.instance == null; }, 600));
+		UnityEngine.Object.Destroy(first.gameObject);
+
+		AS_CharacterListMainClass list = OpenList();
+		Assert.Equal(2, list.BoxList.Count(b => b != null && b.gameObject.activeSelf));
+		card = Hold(Tile(list, 12));
+		OpenHeartItems(card).ButtonClick();
+
+		Assert.Equal(10, c.heart);
+		Transform point = card.CharStatusLayer.transform.Find("HeartItemLayer(Clone)/Effect/Point1");
+		Assert.True(Engine.RunUntil(() => point.gameObject.activeSelf, 600));
+		Assert.Equal("+10", point.GetComponent<tk2dTextMesh>().text);
 	}
 
 	[Fact]
