@@ -21,7 +21,7 @@ public static class GameHost
 		("AS_LevelTable", () => AS_LevelTable.Instance.loaded, () => Count(AS_LevelTable.Instance, "levelTable")),
 		("AS_CharacterExpTable", () => AS_CharacterExpTable.Instance.loaded, () => Count(AS_CharacterExpTable.Instance, "expMap")),
 		("AS_SyncRateTable", () => AS_SyncRateTable.Instance.loaded, () => Count(AS_SyncRateTable.Instance, "syncRateMap")),
-		("AS_FormulaPara", () => AS_FormulaPara.Instance.loaded, () => 1),
+		("AS_FormulaPara", () => AS_FormulaPara.Instance.loaded, () => typeof(AS_FormulaPara).GetFields().Count(f => f.FieldType == typeof(float) && (float)f.GetValue(AS_FormulaPara.Instance) != 0)),
 		("AS_SkillTable", () => AS_SkillTable.Instance.loaded, () => AS_SkillTable.Instance.skillMap.Count),
 		("AS_AbilityTable", () => AS_AbilityTable.Instance.loaded, () => AS_AbilityTable.Instance.abilityMap.Count),
 		("AS_ActionTable", () => AS_ActionTable.Instance.loaded, () => AS_ActionTable.Instance.actionMap.Count),
@@ -98,6 +98,8 @@ public static class GameHost
 		new GameObject { name = "DramaTable" }.AddComponent<MS_DramaTableClass>();
 		// The asset bundle manager, which the screens reach through its static instance field.
 		new GameObject { name = "AssetsBundleManage" }.AddComponent<AS_AssetsBundleManageClass>();
+		// The gacha list, whose Start empties it: made now, not by the first list fetched a frame before.
+		new GameObject { name = "GachaList" }.AddComponent<AS_GachaList>();
 
 		// The tables: reading a table's flags goes through its Instance, which creates it; most load
 		// in Start, and the ones that nothing in the tree starts load through their own LoadData.

@@ -242,6 +242,8 @@ public class AS_CharacterTable : MonoBehaviour
         }
 
         loaded = true;
+        // The hearts read before the table have their sync groups now.
+        AS_GlobalData.Instance.UpdateCharHeartList();
     }
 
     /// <summary>

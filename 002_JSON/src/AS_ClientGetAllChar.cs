@@ -81,6 +81,7 @@ public class AS_ClientGetAllChar : AS_Client
             // Sorted again after the bulk insert, because the store was just rebuilt in reply
             // order.
             AS_GlobalData.Instance.CharSorting(AS_GlobalData.Instance.charSortType, true);
+            AS_GlobalData.Instance.UpdateCharHeartList();
         }
 
         return result;

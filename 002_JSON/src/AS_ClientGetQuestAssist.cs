@@ -57,11 +57,10 @@ public class AS_ClientGetQuestAssist : AS_Client
 				int assistCount = 0;
 				if (keyValue.Value.Type == JSONValueType.Array) {
 						
-					if (assistCount >= AS_Define.MAX_ASSIST_LIST)
-						break;
-					
 					IEnumerator<JSONValue> itr = keyValue.Value.Array.GetEnumerator();
 					while (itr.MoveNext()) {
+						if (assistCount >= AS_Define.MAX_ASSIST_LIST)
+							break;
 						// Entries that are not objects are skipped and take no slot.
 						if (itr.Current.Type == JSONValueType.Object) {
 							AS_GlobalData.Instance.ParseAssistDataJSONObject(itr.Current.Obj, AS_GlobalData.Instance.assistData[assistCount]);		

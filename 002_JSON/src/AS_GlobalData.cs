@@ -710,6 +710,18 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
         return true;
     }
 
+    // Fills charHeartList from the characters' hearts: per sync group, the highest heart of the group.
+    public void UpdateCharHeartList() {
+        charHeartList.Clear();
+        foreach (AS_CharData c in charData) {
+            AS_CharacterDefine def = AS_CharacterTable.Instance.GetCharDefine(c.ID);
+            int heart;
+            if (def != null && (!charHeartList.TryGetValue(def.syncGroup, out heart) || heart < c.heart)) {
+                charHeartList[def.syncGroup] = c.heart;
+            }
+        }
+    }
+
     public bool UpdateCharacter(AS_CharData newChar) {
         AS_CharData curChar = charData.Find(delegate(AS_CharData data){ return data.UID == newChar.UID; });
         if (curChar != null) {
@@ -1830,6 +1842,7 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
                         }
                     }
                 }
+                UpdateCharHeartList();
             } else if (string.Compare(enumerator.Key, "item", true) == 0) {
                 itemData.Clear();
                 // 遍历分支。

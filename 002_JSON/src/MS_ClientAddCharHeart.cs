@@ -64,6 +64,7 @@ public class MS_ClientAddCharHeart : AS_Client
 				AS_CharData charData = AS_GlobalData.Instance.FindCharByUID(charUID);
 				if (charData != null)
 					charData.heart = (int)pair.Value.Number;
+				AS_GlobalData.Instance.UpdateCharHeartList();
 			}
 			else if (string.Compare(pair.Key, "newItemCount", true) == 0)
 				AS_GlobalData.Instance.UpdateExGachaTicketCount(itemID, (int)pair.Value.Number);

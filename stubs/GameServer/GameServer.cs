@@ -2,8 +2,8 @@
 // `POST /asserver/<name>.php` with the file `<name>.json` of a given reply folder, read at each
 // request. A request body is either plain JSON (AS_Client.SendRequest) or Base64 AES text under the
 // key pair of its settings file (AS_Client.SendRequest_2); a protected request gets its reply
-// protected the same way. It prints each request's fields, and a body it cannot read is answered
-// with serverParseError. It holds no game rules: the replies are what the folder holds.
+// protected the same way. It prints each request's fields (a body it cannot read as it came). It
+// holds no game rules: the replies are what the folder holds.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -112,24 +112,17 @@ public class GameServer
 		using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
 			body = reader.ReadToEnd().Trim();
 		bool isProtected = !body.StartsWith("{");
-		string fields = isProtected ? Decrypt(body) : body;
+		string fields = isProtected ? Decrypt(body) ?? body : body;
 
-		string reply;
-		if (!TryPrint(name, fields))
+		Print(name, fields);
+		string file = Path.Combine(replyDir, name + ".json");
+		if (!File.Exists(file))
 		{
-			reply = "{\"result\":0,\"serverParseError\":1}";
+			Log.WriteLine(name + ": no reply file " + file);
+			context.Response.StatusCode = 404;
+			return;
 		}
-		else
-		{
-			string file = Path.Combine(replyDir, name + ".json");
-			if (!File.Exists(file))
-			{
-				Log.WriteLine(name + ": no reply file " + file);
-				context.Response.StatusCode = 404;
-				return;
-			}
-			reply = File.ReadAllText(file);
-		}
+		string reply = File.ReadAllText(file);
 		lock (Received)
 			Received.Add(new KeyValuePair<string, string>(name, fields));
 
@@ -138,12 +131,12 @@ public class GameServer
 		context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 	}
 
-	// Prints "name: key=value ..." and tells whether the body was a JSON object.
-	bool TryPrint(string name, string fields)
+	// Prints "name: key=value ...", or the body as it came when it is not a JSON object.
+	void Print(string name, string fields)
 	{
 		try
 		{
-			using (JsonDocument doc = JsonDocument.Parse(fields ?? string.Empty))
+			using (JsonDocument doc = JsonDocument.Parse(fields))
 			{
 				if (doc.RootElement.ValueKind != JsonValueKind.Object)
 					throw new JsonException();
@@ -151,13 +144,11 @@ public class GameServer
 				foreach (JsonProperty p in doc.RootElement.EnumerateObject())
 					line.Append(' ').Append(p.Name).Append('=').Append(p.Value.GetRawText());
 				Log.WriteLine(line.ToString());
-				return true;
 			}
 		}
 		catch (JsonException)
 		{
-			Log.WriteLine(name + ": unreadable body");
-			return false;
+			Log.WriteLine(name + ": unreadable body " + fields);
 		}
 	}
 

@@ -354,8 +354,10 @@ public class CharacterBoxTests : IDisposable
 	[Fact]
 	public void AHeartDramaTileShowsTheHeartLevelAndPlaysTheDramaOnATap()
 	{
-		g.charHeartList[1] = 40;	// sync group 1: level 2 (needs 30; level 3 needs 60)
-		Assert.True(Engine.RunUntil(() => MS_CharDramaTable.Instance.loaded));
+		// A start from a save whose char 1 (sync group 1) holds 40 hearts: level 2 (needs 30; level 3 needs 60).
+		File.WriteAllText(rig.dir + "/save/AS_SaveData.dat", "{\"debugPatchPath\": \"file://" + rig.dir + "/cdn\", \"char\": [{\"UID\": 11, \"ID\": 1, \"heart\": 40}]}");
+		GameHost.Boot(rig.dir + "/save");
+		Assert.True(GameHost.RunUntilLoaded());
 		AS_CharacterListMainClass list = OpenList();
 		GameObject obj = (GameObject)UnityEngine.Object.Instantiate(list.DummyBox);
 		obj.SetActive(true);

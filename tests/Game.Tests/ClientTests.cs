@@ -242,6 +242,35 @@ public class ClientTests : IDisposable
 		giftCount = new AS_ClientGetGiftCount();
 		Assert.True(Run(giftCount, giftCount.Execute));
 		Assert.True(giftCount.ParseError());
+
+		// A body the server cannot read is answered from the reply folder all the same.
+		WWW www = new WWW("http://127.0.0.1:" + server.Port + "/asserver/as_get_gift_count.php", new byte[] { (byte)'{', (byte)'?' });
+		Assert.True(Engine.RunUntil(() => www.isDone));
+		Assert.Equal("{\"result\": 1}", www.text);
+	}
+
+	[Fact]
+	public void AGachaListFetchedOnceKeepsItsDraws()
+	{
+		Reply("as_get_gacha_list", "{\"result\": 1, \"list\": {\"a\": {\"type\": 1}, \"b\": {\"type\": 2}}}");
+		AS_ClientGetGachaList cmd = new AS_ClientGetGachaList();
+
+		Assert.True(Run(cmd, cmd.Execute));
+		Engine.RunFrames(2);
+
+		Assert.Equal(new[] { 1, 2 }, AS_GachaList.Instance.infoList.Select(i => i.type));
+	}
+
+	[Fact]
+	public void TwentyOneHelpersGiveTheFirstTwenty()
+	{
+		Reply("as_get_quest_assist", "{\"result\": 1, \"assist\": [" + string.Join(",", Enumerable.Range(1, 21).Select(i => "{\"playerUID\": " + i + "}")) + "]}");
+		AS_ClientGetQuestAssist cmd = new AS_ClientGetQuestAssist();
+
+		Assert.True(Run(cmd, cmd.Execute));
+
+		Assert.True(cmd.result);
+		Assert.Equal(Enumerable.Range(1, 20), AS_GlobalData.Instance.assistData.Select(a => a.data.UID));
 	}
 
 	[Fact]

@@ -66,9 +66,16 @@ public class StartTests : IDisposable
 	[Fact]
 	public void FirstStartWithNoSaveGivesFreshDataAndMakesTheDataFolders()
 	{
+		TextWriter stderr = Console.Error;
+		StringWriter log = new StringWriter();
+		Console.SetError(log);
 		GameHost.Boot(dir);
-		Assert.True(GameHost.RunUntilLoaded());
+		bool loaded = GameHost.RunUntilLoaded();
+		Console.SetError(stderr);
+		Assert.True(loaded);
 		AS_GlobalData data = AS_GlobalData.Instance;
+		// The shipped data holds every skill file that the skill table reads.
+		Assert.DoesNotContain("AS_Skill", log.ToString());
 
 		Assert.False(data.loaded);
 		Assert.Equal(0, data.playerData.UID);

@@ -289,9 +289,11 @@ public class TableTests : IDisposable
 			Boot();
 			AS_GlobalData.Instance.pointEventID = 1;
 			AS_PointEventTableClass.Instance.LoadData();
-			ready = () => AS_PointEventTableClass.Instance.loaded;
+			ready = () => AS_PointEventTableClass.Instance.loaded && AS_StringTable.Instance.loaded;
 			check = () => {
 				Assert.False(AS_PointEventTableClass.Instance.notExist);
+				Assert.Equal("Text 31", ST.s(AS_PointEventTableClass.Instance.GiftList[0].ConditionString));
+				Assert.Equal("Text 421", ST.s(AS_PointEventTableClass.Instance.GiftRankList[0].ConditionString));
 				Assert.Equal("EventBG1", AS_PointEventTableClass.Instance.EventBG);
 				Assert.Equal(1.5f, AS_PointEventTableClass.Instance.CharList[1]);
 				Assert.Equal(10, AS_PointEventTableClass.Instance.GiftRankList[0].RangeEnd);
@@ -305,8 +307,9 @@ public class TableTests : IDisposable
 			Boot();
 			AS_GlobalData.Instance.raidEventID = 1;
 			AS_RaidEventTableClass.Instance.LoadData();
-			ready = () => AS_RaidEventTableClass.Instance.loaded;
+			ready = () => AS_RaidEventTableClass.Instance.loaded && AS_StringTable.Instance.loaded;
 			check = () => {
+				Assert.Equal("Text 31", ST.s(AS_RaidEventTableClass.Instance.GiftList[0].ConditionString));
 				Assert.Equal("Raid 1", AS_RaidEventTableClass.Instance.EventName);
 				Assert.Equal(2f, AS_RaidEventTableClass.Instance.CharList[2]);
 				Assert.Equal(10, AS_RaidEventTableClass.Instance.GiftList[0].Condition);
