@@ -54,6 +54,64 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 		}
 	}
 
+	/// <summary>
+	/// A fighter of the character at its level for the side's slot: element and races from the
+	/// character table, the base stats given. AddChar puts it on the grid.
+	/// </summary>
+	private AS_BattleCharacterClass NewChar(AS_Side side, int slot, int charID, int level, int hp, int atk, int def, int hel) {
+		AS_BattleCharacterClass battleChar = new GameObject().AddComponent<AS_BattleCharacterClass>();
+		AS_CharacterDefine charDefine = AS_CharacterTable.Instance.GetCharDefine(charID);
+		battleChar.selfSide = side;
+		battleChar.oppSide = side == AS_Side.PLAYER_SIDE ? AS_Side.ENEMY_SIDE : AS_Side.PLAYER_SIDE;
+		battleChar.selfSlotID = slot;
+		battleChar.charID = charID;
+		battleChar.level = level;
+		battleChar.element1 = charDefine.element1;
+		battleChar.race = charDefine.race;
+		battleChar.race2 = charDefine.race2;
+		battleChar.baseAttr.MaxHP = hp;
+		battleChar.baseAttr.Atk = atk;
+		battleChar.baseAttr.Def = def;
+		battleChar.baseAttr.Hel = hel;
+		return battleChar;
+	}
+
+	/// <summary>
+	/// The current party takes its slots with the stats of its level, the whole team on the grid
+	/// before any enters, so that the leader's skill sees it; then the quest plan's first section
+	/// spawns.
+	/// </summary>
+	public override void StartBattle() {
+		AS_PartyData party = AS_GlobalData.Instance.partyData[AS_GlobalData.Instance.curParty];
+		List<AS_BattleCharacterClass> memberList = new List<AS_BattleCharacterClass>();
+		for(int slot = 0; slot < AS_BattleDefine.MAX_BATTLE_SLOT; slot++) {
+			AS_CharData data = AS_GlobalData.Instance.FindCharByUID(party.charUID[slot]);
+			if(data != null) {
+				AS_LevelStat stat = AS_LevelTable.Instance.GetLevelTable(data.ID).stat[data.level];
+				AS_BattleCharacterClass member = NewChar(AS_Side.PLAYER_SIDE, slot, data.ID, data.level, stat.HP, stat.ATK, stat.DEF, stat.HEL);
+				member.isLeader = (slot == party.charLeader);
+				AddChar(member);
+				memberList.Add(member);
+			}
+		}
+		foreach(AS_BattleCharacterClass member in memberList) {
+			member.EnterBattlefield();
+		}
+
+		foreach(AS_EnemyConfig enemy in AS_QuestPrediction.Instance.sectionList[0].enemyList) {
+			AS_EnemySpawn spawn = new AS_EnemySpawn();
+			spawn.charID = enemy.ID;
+			spawn.charLevel = enemy.level;
+			spawn.posList.Add(enemy.pos);
+			spawn.enemyConfig = enemy;
+			SpawnChar(AS_Side.ENEMY_SIDE, enemy.motherCharID, spawn);
+		}
+	}
+
+	public override GameObject GetCharObject(int side, int slot) {
+		return charArray[side, slot] != null ? charArray[side, slot].gameObject : null;
+	}
+
 	//-------------------------------------------------------------
 	// snapshot
 
@@ -90,7 +148,26 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 	public override void SpawnDrop(int dropType, int dropValue, int dropCount, Vector3 pos) {}
 	public override void SpawnOverkillDrop(int dropType, int dropValue, int dropCount, Vector3 pos) {}
 
-	public override void SpawnChar(AS_Side _side, int motherCharID, AS_EnemySpawn spawnChar) {}
+	/// <summary>
+	/// The enemy takes the first free slot of its positions, else the first free slot of the side,
+	/// with the stats of its level; none is spawned on a full grid.
+	/// </summary>
+	public override void SpawnChar(AS_Side _side, int motherCharID, AS_EnemySpawn spawnChar) {
+		List<int> slotList = new List<int>(spawnChar.posList);
+		for(int slot = 0; slot < AS_BattleDefine.MAX_BATTLE_SLOT; slot++) {
+			slotList.Add(slot);
+		}
+		int free = slotList.FindIndex(slot => charArray[(int)_side, slot] == null);
+		if(free < 0) {
+			return;
+		}
+		AS_EnemyDefine define = AS_EnemyTable.Instance.GetEnemyDefine(spawnChar.charID, spawnChar.charLevel);
+		AS_BattleCharacterClass battleChar = NewChar(_side, slotList[free], spawnChar.charID, spawnChar.charLevel, define.hp, define.atk, define.def, define.hel);
+		battleChar.motherCharID = motherCharID;
+		battleChar.enemyConfig = spawnChar.enemyConfig;
+		AddChar(battleChar);
+		battleChar.EnterBattlefield();
+	}
 	public override void CheckMotherKillSpawn(AS_Side _side, int motherCharID) {}
 
 	//-------------------------------------------------------------
@@ -291,7 +368,8 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 	}
 
 	/// <summary>
-	/// Ends the super skills that side cast; leader and terrain skills stay.
+	/// Ends the super skills that side cast and, on every fighter, the skills whose source stands on
+	/// that side; leader and terrain skills stay.
 	/// </summary>
 	public override void RemoveAllSkill(AS_Side side) {
 		if(side == AS_Side.PLAYER_SIDE) {
@@ -299,6 +377,11 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 		}
 		else {
 			enemySuperSkillInstanceList.Clear();
+		}
+		foreach(AS_BattleCharacterClass battleChar in charArray) {
+			if(battleChar != null) {
+				battleChar.skillInstanceList.RemoveAll(skill => skill.sourceChar != null && skill.sourceChar.selfSide == side);
+			}
 		}
 		UpdateSideStatus(AS_Side.PLAYER_SIDE);
 		UpdateSideStatus(AS_Side.ENEMY_SIDE);

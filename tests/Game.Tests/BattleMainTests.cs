@@ -14,9 +14,12 @@ public class BattleMainTests : IDisposable
 		{""id"":802,""type"":""support"",""apply"":""once"",""modifier"":{""ClearAllNegativeTerrain"":1}},
 		{""id"":803,""type"":""support"",""apply"":""once"",""modifier"":{""ClearTerrain"":1}},
 		{""id"":804,""type"":""support"",""apply"":""once"",""modifier"":{""ClearAllTerrain"":1}},
-		{""id"":805,""type"":""leader"",""target"":""team"",""condition"":{""memberFireWaterWood"":1},""modifier"":{""DefenceUP"":50}}
+		{""id"":805,""type"":""leader"",""target"":""team"",""condition"":{""memberFireWaterWood"":1},""modifier"":{""DefenceUP"":50}},
+		{""id"":806,""type"":""leader"",""target"":""team"",""modifier"":{""DefenceUP"":50}},
+		{""id"":807,""type"":""support"",""turn"":3,""modifier"":{""DefenceDown"":50}},
+		{""id"":808,""type"":""support"",""apply"":""once"",""modifier"":{""EndAllOppositeSkill"":1}}
 	]}";
-	const string CHARS = @"{""char"":[{""id"":5,""element"":""fire"",""leaderSkill"":805}]}";
+	const string CHARS = @"{""char"":[{""id"":5,""element"":""fire"",""leaderSkill"":805},{""id"":1,""element"":""fire"",""race"":1,""leaderSkill"":806},{""id"":1001,""element"":""wood"",""race"":3}]}";
 	const string TERRAIN = @"{""terrainState"":[
 		{""id"":41,""turn"":3,""modifier"":{""DefenceDown"":50}},
 		{""id"":42,""pos"":[0,1],""modifier"":{""DefenceUP"":50}}
@@ -286,11 +289,48 @@ public class BattleMainTests : IDisposable
 	}
 
 	[Fact]
-	public void QuestFileGeneratesAPlanAndStartsItsMusic()
+	public void EndAllOppositeSkillEndsTheEnemysSkillsOnBothTeams()
 	{
+		LoadTables();
+		AS_BattleCharacterClass hero = AddChar(AS_Side.PLAYER_SIDE, 0, AS_Element.ELE_FIRE, 1);
+		AS_BattleCharacterClass imp = AddChar(AS_Side.ENEMY_SIDE, 0, AS_Element.ELE_DARK, 3);
+		Assert.True(hero.AddSkillInstance(Skill(imp, 807)));
+		Assert.True(imp.AddSkillInstance(Skill(imp, 807)));
+		Assert.True(hero.AddSkillInstance(Skill(hero, 806)));
+		Assert.Equal(60, hero.Def);
+		Assert.Equal(40, imp.Def);
+
+		Assert.True(hero.AddSkillInstance(Skill(hero, 808)));
+		Assert.Equal(120, hero.Def);                                    // the hero's own skill stays
+		Assert.Equal(80, imp.Def);
+	}
+
+	[Fact]
+	public void QuestFileWithASavedPartyStartsItsBattleAndMusic()
+	{
+		File.Copy(Path.Combine(GameHost.RepoRoot, "Assets", "StreamingAssets", "Data", "AS_HitDropDefine.json"), Path.Combine(root, "Data", "AS_HitDropDefine.json"));
+		Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_EnemyTable.Instance.loaded, 200));
+		File.WriteAllText(Application.persistentDataPath + "/AS_SaveData.dat", @"{""curParty"":0,""party"":[{""charLeader"":0,""charUID"":[11,0,12]}],
+			""char"":[{""UID"":11,""ID"":1,""level"":2},{""UID"":12,""ID"":1,""level"":1}]}");
+		AS_GlobalData.Instance.Load();
 		AS_QuestDefineTable.Instance.GenerateQuestPrediction(1, battleMain);
 		AS_QuestPrediction prediction = AS_QuestPrediction.Instance;
 		Assert.True(Engine.RunUntil(() => prediction.loaded, 200));
+		Func<int, int, AS_BattleCharacterClass> grid = (side, slot) => battleMain.GetCharObject(side, slot)?.GetComponent<AS_BattleCharacterClass>();
+
+		AS_BattleCharacterClass leader = grid(0, 0), member = grid(0, 2);
+		Assert.Equal(new[] { 110, 55, 33, 11 }, new[] { leader.MaxHP, leader.Atk, leader.Def, leader.Hel });   // level 2, DefenceUP 50
+		Assert.Equal(new[] { 100, 50, 30, 10 }, new[] { member.HP, member.Atk, member.Def, member.Hel });     // level 1
+		Assert.Equal(AS_Element.ELE_FIRE, member.element1);
+		Assert.Null(grid(0, 1));
+		List<AS_EnemyConfig> enemies = prediction.sectionList[0].enemyList;
+		for (int i = 0; i < 3; i++)
+		{
+			AS_BattleCharacterClass enemy = grid(1, new[] { 1, 0, 2 }[i]);     // all at pos 1: the others take the free slots
+			Assert.Equal(i < enemies.Count ? enemies[i] : null, enemy?.enemyConfig);
+			if (enemy != null)
+				Assert.Equal(new[] { 1001, 300, 40, 10 }, new[] { enemy.charID, enemy.HP, enemy.Atk, enemy.Def });
+		}
 
 		Assert.True(prediction.IsValid());
 		Assert.Equal(1, prediction.ID);
