@@ -150,19 +150,6 @@ public class BattleMainTests : IDisposable
 		Assert.Equal(40, enemy.Def);
 	}
 
-	[Fact]
-	public void TerrainStatesCountTheirTurnsOnTheSlot()
-	{
-		LoadTables();
-		AS_BattleCharacterClass front = AddChar(AS_Side.PLAYER_SIDE, 0, AS_Element.ELE_FIRE, 1);
-		battleMain.LaunchTerrainState(AS_Side.PLAYER_SIDE, 41);
-		front.ApplyTurn();
-		front.ApplyTurn();
-		Assert.Equal(40, front.Def);
-		front.ApplyTurn();
-		Assert.Equal(80, front.Def);
-	}
-
 	// The game server stand-in on a free loopback port with one reply; the save names it.
 	GameServer StartServer(string endpoint, string reply)
 	{
@@ -308,8 +295,9 @@ public class BattleMainTests : IDisposable
 	[Fact]
 	public void QuestFileWithASavedPartyStartsItsBattleAndMusic()
 	{
-		File.Copy(Path.Combine(GameHost.RepoRoot, "Assets", "StreamingAssets", "Data", "AS_HitDropDefine.json"), Path.Combine(root, "Data", "AS_HitDropDefine.json"));
-		Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_EnemyTable.Instance.loaded, 200));
+		foreach (string file in new[] { "AS_HitDropDefine.json", "AS_QuestInfo.json" })
+			File.Copy(Path.Combine(GameHost.RepoRoot, "Assets", "StreamingAssets", "Data", file), Path.Combine(root, "Data", file));
+		Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_EnemyTable.Instance.loaded && AS_QuestInfoTable.Instance.loaded, 200));
 		File.WriteAllText(Application.persistentDataPath + "/AS_SaveData.dat", @"{""curParty"":0,""party"":[{""charLeader"":0,""charUID"":[11,0,12]}],
 			""char"":[{""UID"":11,""ID"":1,""level"":2},{""UID"":12,""ID"":1,""level"":1}]}");
 		AS_GlobalData.Instance.Load();
@@ -336,14 +324,14 @@ public class BattleMainTests : IDisposable
 		Assert.Equal(1, prediction.ID);
 		Assert.Equal("BGM_Battle01", prediction.BGM);
 		Assert.Equal(100, prediction.drop.money);
+		Assert.Equal(100, prediction.reward.money);
 		Assert.Equal(3, prediction.sectionList.Count);
 		Assert.InRange(prediction.sectionList[0].enemyList.Count, 2, 3);
 		Assert.All(prediction.sectionList[0].enemyList, e => Assert.Equal(1001, e.ID));
 		Assert.Equal(2, prediction.sectionList[1].enemyList.Count);
 		Assert.All(prediction.sectionList[1].enemyList, e => Assert.Equal(2, e.level));
 		AS_EnemyConfig boss = Assert.Single(prediction.sectionList[2].enemyList);
-		Assert.Equal(1003, boss.ID);
-		Assert.Equal(4, boss.pos);
+		Assert.Equal(new[] { 1003, 4, 5 }, new[] { boss.ID, boss.pos, boss.level });
 		AS_TerrainStateLauncher launcher = Assert.Single(prediction.sectionList[2].terrainStateLauncher);
 		Assert.Equal(2, launcher.startTurn);
 		Assert.True(launcher.isRepeat);

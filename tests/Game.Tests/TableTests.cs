@@ -171,16 +171,10 @@ public class TableTests : IDisposable
 			break;
 		case "quest":
 			Boot();
-			ready = () => AS_QuestInfoTable.Instance.loaded && AS_EnemyTable.Instance.loaded;
+			ready = () => AS_QuestInfoTable.Instance.loaded;
 			check = () => {
 				Assert.Equal("Quest 1", AS_QuestInfoTable.Instance.questMap[1].name);
 				Assert.False(AS_QuestInfoTable.Instance.questMap.ContainsKey(99));
-				AS_QuestDefineTable.Instance.GenerateQuestPrediction(1, null);
-				Assert.True(Engine.RunUntil(() => AS_QuestDefineTable.Instance.quest != null && AS_QuestPrediction.Instance.loaded, 200));
-				Assert.Equal(3, AS_QuestDefineTable.Instance.quest.sectionList.Count);
-				Assert.Equal(3, AS_QuestPrediction.Instance.sectionList.Count);
-				Assert.Equal(100, AS_QuestPrediction.Instance.reward.money);
-				Assert.Contains(AS_QuestPrediction.Instance.sectionList[2].enemyList, e => e.ID == 1003 && e.level == 5);
 			};
 			break;
 		case "string":
