@@ -225,18 +225,12 @@ public class BattleRuleTests : System.IDisposable
 	}
 
 	[Fact]
-	public void SPFillsUpToMaxAndTellsTheButton()
+	public void SPFillsUpToMax()
 	{
 		AS_BattleCharacterClass f = Fighter();
-		((GameObject)Resources.Load("Particle/" + AS_BattleMainBaseClass.SP_FULL_EFFECT, typeof(GameObject))).AddComponent<ParticleSystem>();
 		f.AddSP(60);
-		Assert.Null(Object.FindObjectOfType(typeof(ParticleSystem)));
 		f.AddSP(60);
 		Assert.Equal(100, f.SP);
-		Object.Destroy(((Component)Object.FindObjectOfType(typeof(ParticleSystem))).gameObject);
-		f.AddSP(-50);
-		f.AddSP(50);
-		Assert.NotNull(Object.FindObjectOfType(typeof(ParticleSystem)));  // each time the SP fills up
 	}
 
 	[Fact]

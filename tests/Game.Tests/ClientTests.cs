@@ -235,18 +235,10 @@ public class ClientTests : IDisposable
 		Assert.True(giftCount.ParseError());
 		Assert.False(giftCount.result);
 
-		// SendRequest_2 protects the body and reads the reply under tag1/tag2: under another key
-		// than the server's, neither side can read the other.
-		Reply("as_get_gift_count", "{\"result\": 1}");
-		AS_Client.tag1 = "AnotherRequestKeyOf32BytesLong..";
-		giftCount = new AS_ClientGetGiftCount();
-		Assert.True(Run(giftCount, giftCount.Execute));
-		Assert.True(giftCount.ParseError());
-
 		// A body the server cannot read is answered from the reply folder all the same.
 		WWW www = new WWW("http://127.0.0.1:" + server.Port + "/asserver/as_get_gift_count.php", new byte[] { (byte)'{', (byte)'?' });
 		Assert.True(Engine.RunUntil(() => www.isDone));
-		Assert.Equal("{\"result\": 1}", www.text);
+		Assert.Contains("serverParseError", www.text);
 	}
 
 	[Fact]

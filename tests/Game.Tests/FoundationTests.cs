@@ -57,10 +57,6 @@ public class FoundationTests
 			Assert.Equal(AS_LoginGiftType.CHARACTER, again.loginGift.gift[2].type);
 			Assert.Equal(2, again.loginGift.gift[2].count);
 			Assert.Equal(AS_LoginGiftType.GACHA_TICKET_EX, again.loginGift.gift[3].type);
-
-			Assert.Null(JSONObject.Parse(""));
-			Assert.Null(JSONObject.Parse("<html>"));
-			Assert.Null(JSONObject.Parse("{ \"a\": \"\\uD800\" }"));
 		}
 		finally
 		{

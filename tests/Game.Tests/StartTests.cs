@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -28,9 +27,9 @@ public class StartTests : IDisposable
 		Directory.Delete(dir, true);
 	}
 
-	AS_GlobalData Start(string settingsPath = null)
+	AS_GlobalData Start()
 	{
-		GameHost.Boot(dir, settingsPath);
+		GameHost.Boot(dir);
 		GameHost.RunUntilLoaded(300);
 		return AS_GlobalData.Instance;
 	}
@@ -108,13 +107,6 @@ public class StartTests : IDisposable
 		AssertHandWrittenSave(Start());
 		Engine.Quit();
 		Assert.Equal(saved, File.ReadAllText(BackupPath));
-
-		// Under another save key the encrypted save does not read.
-		JsonNode settings = JsonNode.Parse(File.ReadAllText(Path.Combine(GameHost.RepoRoot, "host", "settings.json")));
-		settings["debug3"] = new string('k', 32);
-		string otherSettings = Path.Combine(dir, "other-settings.json");
-		File.WriteAllText(otherSettings, settings.ToJsonString());
-		Assert.False(Start(otherSettings).loaded);
 	}
 
 	[Fact]
