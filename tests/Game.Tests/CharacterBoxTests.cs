@@ -244,7 +244,7 @@ public class CharacterBoxTests : IDisposable
 		AS_CharData c = Own(11, 1, 2);
 		c.heart = 5;
 		g.UpdateExGachaTicketCount(501, 3);
-		rig.Reply("ms_add_char_heart", "{\"result\": 1, \"heart\": 15, \"newItemCount\": 2}");
+		rig.Reply("ms_add_char_heart", "{\"result\": 1, \"heart\": 15, \"newItemCount\": 2, \"giftList\": [{\"giftUID\": 8, \"m\": 300}]}");
 		HeartItemPrefab();
 		AS_CharStatusClass card = Hold(Tile(OpenList(), 11));
 		AS_CharHeartItemButtonClass button = OpenHeartItems(card);
@@ -264,7 +264,8 @@ public class CharacterBoxTests : IDisposable
 		Assert.Equal(1, sent.GetNumber("count"));
 		Assert.Equal(2, g.GetExGachaTicketData(501).count);
 		Assert.Equal("2", button.tmCount.text);
-		Assert.True(AS_MessageClass.instance.gameObject.activeSelf);	// heart level 0 -> 1
+		Assert.True(AS_MessageClass.instance.gameObject.activeSelf);	// heart level 0 -> 1, with the gifts' line
+		Assert.Equal(ST.s(89) + "\n" + ST.s(88), ScreenRig.MessageText());
 	}
 
 	[Fact]

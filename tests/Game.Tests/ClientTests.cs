@@ -315,38 +315,4 @@ public class ClientTests : IDisposable
 		Assert.Single(g.giftExchangeDataList);
 		Assert.Equal(500, JSONObject.Parse(server.Received.Single().Value).GetNumber("timeStamp"));
 	}
-
-	[Fact]
-	public void ExchangeGiftAppliesBalancesAndWhatWasReceived()
-	{
-		Reply("ms_exchange_gift", "{\"result\": 1, \"newMoney\": 100, \"exGachaTicket\": {\"3001\": 2}, \"item\": 7, \"newItemCount\": 3, " +
-			"\"newCharacter\": [{\"UID\": 55, \"ID\": 1001}]}");
-		MS_ClientExchangeGift cmd = new MS_ClientExchangeGift();
-
-		Assert.True(Run(cmd, () => cmd.Execute(1, 101, 0)));
-
-		AS_GlobalData g = AS_GlobalData.Instance;
-		Assert.True(cmd.result);
-		Assert.Equal(100, g.playerData.playerMoney);
-		Assert.Equal(2, g.GetExGachaTicketData(3001).count);
-		Assert.Equal(3, g.itemData.Single(i => i.itemID == 7).count);
-		Assert.Equal(1001, g.FindCharByUID(55).ID);
-		Assert.Equal(101, JSONObject.Parse(server.Received.Single().Value).GetNumber("giftID"));
-	}
-
-	[Fact]
-	public void AddCharHeartTakesTheServersHeartTotalAndGifts()
-	{
-		AS_GlobalData g = AS_GlobalData.Instance;
-		g.StoreNewCharacter(new AS_CharData { UID = 21, ID = 1001, heart = 60 });
-		Reply("ms_add_char_heart", "{\"result\": 1, \"heart\": 50, \"newItemCount\": 1, \"giftList\": [{\"giftUID\": 8, \"m\": 300}]}");
-		MS_ClientAddCharHeart cmd = new MS_ClientAddCharHeart();
-
-		Assert.True(Run(cmd, () => cmd.Execute(21, 3005, 2)));
-
-		Assert.True(cmd.result);
-		Assert.Equal(50, g.FindCharByUID(21).heart);
-		Assert.Equal(1, g.GetExGachaTicketData(3005).count);
-		Assert.Equal(300, Assert.Single(cmd.giftList).money);
-	}
 }

@@ -164,7 +164,8 @@ public class GiftExchangeTests : IDisposable
 		OpenStoneShop();
 		MS_GiftExchangeButtonClass potion = GoodsRows()[0];
 		Assert.Equal("3", Text(potion, "Count"));
-		rig.Reply("ms_exchange_gift", "{\"result\": 1, \"newMagicStone\": 995, \"item\": 1, \"newItemCount\": 4, \"shop\": {\"id\": 1, \"giftList\": [102, 103]}}");
+		rig.Reply("ms_exchange_gift", "{\"result\": 1, \"newMagicStone\": 995, \"item\": 1, \"newItemCount\": 4, \"shop\": {\"id\": 1, \"giftList\": [102, 103]}, " +
+			"\"exGachaTicket\": {\"3001\": 2}, \"newCharacter\": [{\"UID\": 55, \"ID\": 1001}]}");
 		rig.Reply("as_set_achievements", "{\"result\": 1, \"achievements\": [{\"id\": 10000002, \"v\": 0, \"count\": 1}]}");
 
 		ScreenRig.Click(potion, "ButtonClick");
@@ -177,6 +178,8 @@ public class GiftExchangeTests : IDisposable
 		Assert.Equal("995", shop.ShopPrice.text);
 		Assert.Equal(4, g.GetItemData(1).count);
 		Assert.Equal("4", Text(potion, "Count"));
+		Assert.Equal(2, g.GetExGachaTicketData(3001).count);
+		Assert.Equal(1001, g.FindCharByUID(55).ID);
 		// The shop's new list no longer holds 101: its row shows sold out.
 		Assert.True(potion.transform.Find("SoldOut").gameObject.activeSelf);
 		Assert.Equal(1, rig.Sent("as_set_achievements").GetValue("achievementValues").Array[0].Obj.GetNumber("count"));
