@@ -7,7 +7,7 @@ using Xunit;
 
 // The battle screen AS_BattleMainClass as the rules and the quest code call it: skills and terrain
 // states from table rows acting on the fighters it holds, team conditions, quest plans, achievements.
-public class BattleMainTests : IDisposable
+public class BattleMainTests : BattleRig
 {
 	const string SKILLS = @"{""skill"":[
 		{""id"":801,""type"":""terrain"",""target"":""team"",""modifier"":[{""ResistPoison"":1},{""AttackUP"":10},{""HPLossExchange"":{""HPLoss"":100,""Attack"":10}}]},
@@ -30,59 +30,8 @@ public class BattleMainTests : IDisposable
 		{""enemy"":[{""id"":1001,""level"":3,""pos"":4,""deadDrop"":{""eggID"":2001,""eggLevel"":1,""deadDropID"":9}}],""terrainState"":[{""id"":41,""startTurn"":1}]},
 		{""enemy"":[{""id"":1003,""level"":5,""pos"":4,""overkillDrop"":{""itemID"":7,""itemCount"":1,""overkillID"":5}}]}]}";
 
-	readonly string root = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
-	readonly AS_BattleMainClass battleMain;
-
-	public BattleMainTests()
+	public BattleMainTests() : base("AS_Skill", SKILLS, "AS_TerrainState", TERRAIN, "AS_CharacterDefine", CHARS)
 	{
-		Directory.CreateDirectory(Path.Combine(root, "Data"));
-		File.WriteAllText(Path.Combine(root, "Data", "AS_Skill.json"), SKILLS);
-		File.WriteAllText(Path.Combine(root, "Data", "AS_TerrainState.json"), TERRAIN);
-		File.WriteAllText(Path.Combine(root, "Data", "AS_CharacterDefine.json"), CHARS);
-		Boot();
-		battleMain = new GameObject().AddComponent<AS_BattleMainClass>();
-	}
-
-	// The start, with the tables reading this test's rows.
-	void Boot()
-	{
-		GameHost.Boot(Path.Combine(root, "persistent"));
-		Application.streamingAssetsPath = root;
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Directory.Delete(root, true);
-	}
-
-	AS_BattleCharacterClass AddChar(AS_Side side, int slot, AS_Element element, int race)
-	{
-		GameObject go = new GameObject();
-		AS_BattleCharacterClass battleChar = go.AddComponent<AS_BattleCharacterClass>();
-		battleChar.selfSide = side;
-		battleChar.oppSide = side == AS_Side.PLAYER_SIDE ? AS_Side.ENEMY_SIDE : AS_Side.PLAYER_SIDE;
-		battleChar.selfSlotID = slot;
-		battleChar.element1 = element;
-		battleChar.race = race;
-		battleChar.baseAttr.MaxHP = 1000;
-		battleChar.baseAttr.MaxSP = 100;
-		battleChar.baseAttr.Atk = 200;
-		battleChar.baseAttr.Def = 80;
-		battleChar.baseAttr.Hel = 100;
-		battleMain.AddChar(battleChar);
-		battleChar.EnterBattlefield();
-		return battleChar;
-	}
-
-	static void LoadTables()
-	{
-		Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_TerrainStateTable.Instance.loaded && AS_CharacterTable.Instance.loaded, 200));
-	}
-
-	static AS_SkillInstance Skill(AS_BattleCharacterBaseClass source, int id)
-	{
-		return new AS_SkillInstance(source, AS_SkillTable.Instance.GetSkillDefine(id));
 	}
 
 	static List<AS_SkillCondition> Conditions(string json)
@@ -150,35 +99,13 @@ public class BattleMainTests : IDisposable
 		Assert.Equal(40, enemy.Def);
 	}
 
-	// The game server stand-in on a free loopback port with one reply; the save names it.
-	GameServer StartServer(string endpoint, string reply)
-	{
-		string replies = Path.Combine(root, "replies");
-		Directory.CreateDirectory(replies);
-		File.WriteAllText(Path.Combine(replies, endpoint + ".json"), reply);
-		GameServer server = GameServer.Start(0, replies, Path.Combine(GameHost.RepoRoot, "host", "settings.json"));
-		server.Log = TextWriter.Null;
-		File.WriteAllText(Application.persistentDataPath + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\"}");
-		AS_GlobalData.Instance.Load();
-		return server;
-	}
-
-	// Runs a request as its caller does: CheckReply polled once a frame until the reply or the timeout.
-	static void Run(AS_Client cmd, Action execute, Func<bool> checkReply)
-	{
-		AS_Client.NewSeqNo();
-		execute();
-		Assert.True(Engine.RunUntil(() => !cmd.IsTimeout() && checkReply()));
-	}
-
 	[Fact]
 	public void QuestPlanFromTheEnterQuestReplyIsSavedAndResumedWithTheBattle()
 	{
 		LoadTables();
-		GameServer server = StartServer("as_enter_quest", ENTER_QUEST);
+		rig.Reply("as_enter_quest", ENTER_QUEST);
 		AS_ClientEnterQuest enterQuest = new AS_ClientEnterQuest();
-		Run(enterQuest, () => enterQuest.Execute(1, 0, 0, 0, 0, 0), enterQuest.CheckReply);
-		server.Stop();
+		Assert.True(ClientTests.Run(enterQuest, () => enterQuest.Execute(1, 0, 0, 0, 0, 0)));
 		Assert.True(enterQuest.result);
 		AS_QuestPrediction prediction = AS_QuestPrediction.Instance;
 		Assert.Equal(777, AS_GlobalData.Instance.checkNumber1);
@@ -212,21 +139,20 @@ public class BattleMainTests : IDisposable
 	[Fact]
 	public void QuestAchievementsCountTheClearedQuestsOnceTheServerStateIsIn()
 	{
-		File.WriteAllText(Path.Combine(root, "Data", "AS_AchievementsDefine.json"), @"{""data"":[
+		File.WriteAllText(Path.Combine(rig.dir, "Data", "AS_AchievementsDefine.json"), @"{""data"":[
 			{""id"":10000001,""type"":11,""cd"":{""id"":[1,2],""count"":2}},
 			{""id"":10000002,""type"":4,""cd"":{""count"":10}},
 			{""id"":10000003,""type"":11,""depend"":10000001,""cd"":{""id"":[3],""count"":1}}],""week"":7}");
-		File.WriteAllText(Path.Combine(root, "Data", "AS_AchievementsTimeLimit.json"),
+		File.WriteAllText(Path.Combine(rig.dir, "Data", "AS_AchievementsTimeLimit.json"),
 			@"{""schedule"":[{""data"":[{""id"":20000001,""type"":11,""cd"":{""id"":[1],""count"":1}}],""week"":7}]}");
-		Application.dataPath = root;
+		Application.dataPath = rig.dir;
 		Assert.True(Engine.RunUntil(() => AS_AchievementsTable.Instance.loaded, 200));
 		AS_GlobalData.Instance.AddClearQuest(1);
 		Assert.Empty(AS_AchievementsCheck.getUpdateQuestComplete());    // the player's state is not in yet
 
-		GameServer server = StartServer("as_get_all_achievements", @"{""result"":1,""achievements"":[{""id"":10000002,""v"":0,""count"":9}]}");
+		rig.Reply("as_get_all_achievements", @"{""result"":1,""achievements"":[{""id"":10000002,""v"":0,""count"":9}]}");
 		AS_ClientGetAllAchievement getAll = new AS_ClientGetAllAchievement();
-		Run(getAll, getAll.Execute, getAll.CheckReply);
-		server.Stop();
+		Assert.True(ClientTests.Run(getAll, getAll.Execute));
 
 		List<AS_AchievementDefine> update = AS_AchievementsCheck.getUpdateQuestComplete();
 		Assert.Equal(new[] { "10000001:1", "20000001:1" }, update.ConvertAll(a => a.id + ":" + a.curCount));
@@ -296,7 +222,7 @@ public class BattleMainTests : IDisposable
 	public void QuestFileWithASavedPartyStartsItsBattleAndMusic()
 	{
 		foreach (string file in new[] { "AS_HitDropDefine.json", "AS_QuestInfo.json" })
-			File.Copy(Path.Combine(GameHost.RepoRoot, "Assets", "StreamingAssets", "Data", file), Path.Combine(root, "Data", file));
+			File.Copy(Path.Combine(GameHost.RepoRoot, "Assets", "StreamingAssets", "Data", file), Path.Combine(rig.dir, "Data", file));
 		Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_EnemyTable.Instance.loaded && AS_QuestInfoTable.Instance.loaded, 200));
 		File.WriteAllText(Application.persistentDataPath + "/AS_SaveData.dat", @"{""curParty"":0,""party"":[{""charLeader"":0,""charUID"":[11,0,12]}],
 			""char"":[{""UID"":11,""ID"":1,""level"":2},{""UID"":12,""ID"":1,""level"":1}]}");
@@ -336,5 +262,65 @@ public class BattleMainTests : IDisposable
 		Assert.Equal(2, launcher.startTurn);
 		Assert.True(launcher.isRepeat);
 		Assert.NotNull(battleMain.transform.Find("BGM").GetComponent<AudioSource>().lastPlayedClip);
+	}
+}
+
+// A battle screen AS_BattleMainClass whose tables read the test's own rows (table file names and
+// their JSON, in pairs), started as the host starts from ScreenRig's save, no frame run yet; and
+// fighters with the same base stats added to it.
+public abstract class BattleRig : IDisposable
+{
+	protected readonly ScreenRig rig = new ScreenRig(false);
+	protected readonly AS_BattleMainClass battleMain;
+
+	protected BattleRig(params string[] tables)
+	{
+		Directory.CreateDirectory(rig.dir + "/Data");
+		for (int i = 0; i < tables.Length; i += 2)
+			File.WriteAllText(rig.dir + "/Data/" + tables[i] + ".json", tables[i + 1]);
+		Boot();
+		battleMain = new GameObject().AddComponent<AS_BattleMainClass>();
+	}
+
+	// The start, with the tables reading this test's rows.
+	protected void Boot()
+	{
+		GameHost.Boot(rig.dir + "/save");
+		Application.streamingAssetsPath = rig.dir;
+	}
+
+	public void Dispose()
+	{
+		rig.Dispose();
+	}
+
+	protected AS_BattleCharacterClass AddChar(AS_Side side = AS_Side.PLAYER_SIDE, int slot = 0, AS_Element element = AS_Element.ELE_WATER, int race = 0, int charID = 0)
+	{
+		GameObject go = new GameObject();
+		AS_BattleCharacterClass battleChar = go.AddComponent<AS_BattleCharacterClass>();
+		battleChar.charID = charID;
+		battleChar.selfSide = side;
+		battleChar.oppSide = side == AS_Side.PLAYER_SIDE ? AS_Side.ENEMY_SIDE : AS_Side.PLAYER_SIDE;
+		battleChar.selfSlotID = slot;
+		battleChar.element1 = element;
+		battleChar.race = race;
+		battleChar.baseAttr.MaxHP = 1000;
+		battleChar.baseAttr.MaxSP = 100;
+		battleChar.baseAttr.Atk = 200;
+		battleChar.baseAttr.Def = 80;
+		battleChar.baseAttr.Hel = 100;
+		battleMain.AddChar(battleChar);
+		battleChar.EnterBattlefield();
+		return battleChar;
+	}
+
+	protected static void LoadTables()
+	{
+		Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_TerrainStateTable.Instance.loaded && AS_CharacterTable.Instance.loaded, 200));
+	}
+
+	protected static AS_SkillInstance Skill(AS_BattleCharacterBaseClass source, int id)
+	{
+		return new AS_SkillInstance(source, AS_SkillTable.Instance.GetSkillDefine(id));
 	}
 }

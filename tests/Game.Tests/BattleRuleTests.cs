@@ -1,10 +1,9 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 // Battle rules: skills, items and terrain states loaded by their tables from JSON rows, built by the
 // modifier and condition factories, attached to fighters and applied.
-public class BattleRuleTests : System.IDisposable
+public class BattleRuleTests : BattleRig
 {
 	const string SKILLS = @"{""skill"":[
 		{""id"":901,""type"":""support"",""turn"":3,""modifier"":{""AttackUP"":50}},
@@ -26,58 +25,17 @@ public class BattleRuleTests : System.IDisposable
 	const string CHARS = @"{""character"":[{""id"":5,""name"":""Char 5"",""ability"":[21]}]}";
 	const string ABILITIES = @"{""ability"":[{""id"":21,""type"":""always"",""function"":{""AttackDamageUp"":20}}]}";
 
-	AS_BattleMainClass main;
-	string root = Path.Combine(Path.GetTempPath(), "battle-rules-" + System.Guid.NewGuid().ToString("N"));
-
-	public BattleRuleTests()
+	public BattleRuleTests() : base("AS_Skill", SKILLS, "AS_ItemDefine", ITEMS, "AS_TerrainState", TERRAIN, "AS_CharacterDefine", CHARS, "AS_Ability", ABILITIES)
 	{
-		Directory.CreateDirectory(Path.Combine(root, "Data"));
-		File.WriteAllText(Path.Combine(root, "Data", "AS_Skill.json"), SKILLS);
-		File.WriteAllText(Path.Combine(root, "Data", "AS_ItemDefine.json"), ITEMS);
-		File.WriteAllText(Path.Combine(root, "Data", "AS_TerrainState.json"), TERRAIN);
-
-		Engine.Reset();
-		Application.streamingAssetsPath = root;
-		Application.persistentDataPath = Path.Combine(root, "persistent");
-		new GameObject().AddComponent<AS_GlobalData>();
-		new GameObject().AddComponent<AS_ItemDataDefine>();
-		Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_TerrainStateTable.Instance.loaded
-			&& AS_ItemDataDefine.GetInstance().loaded, 200));
-		main = new GameObject().AddComponent<AS_BattleMainClass>();
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Directory.Delete(root, true);
-	}
-
-	AS_BattleCharacterClass Fighter(AS_Side side = AS_Side.PLAYER_SIDE, int slot = 0, AS_Element element = AS_Element.ELE_WATER, int charID = 0)
-	{
-		AS_BattleCharacterClass f = new GameObject().AddComponent<AS_BattleCharacterClass>();
-		f.charID = charID;
-		f.selfSide = side;
-		f.selfSlotID = slot;
-		f.element1 = element;
-		main.AddChar(f);
-		f.baseAttr.MaxHP = 1000;
-		f.baseAttr.MaxSP = 100;
-		f.baseAttr.Atk = 200;
-		f.baseAttr.Def = 80;
-		f.baseAttr.Hel = 100;
-		f.EnterBattlefield();
-		return f;
-	}
-
-	static AS_SkillInstance Skill(AS_BattleCharacterBaseClass source, int id)
-	{
-		return new AS_SkillInstance(source, AS_SkillTable.Instance.GetSkillDefine(id));
+		AS_AbilityTable.Instance.LoadData();
+		LoadTables();
+		Assert.True(Engine.RunUntil(() => AS_ItemDataDefine.GetInstance().loaded && AS_AbilityTable.Instance.loaded, 200));
 	}
 
 	[Fact]
 	public void AlwaysModifiersChangeTheRecomputedStatsUntilTheyExpire()
 	{
-		AS_BattleCharacterClass f = Fighter(), enemy = Fighter(AS_Side.ENEMY_SIDE);
+		AS_BattleCharacterClass f = AddChar(), enemy = AddChar(AS_Side.ENEMY_SIDE);
 		Assert.True(f.AddSkillInstance(Skill(f, 901)));
 		Assert.True(f.AddSkillInstance(Skill(enemy, 902)));
 		f.UpdateStatus();
@@ -97,11 +55,11 @@ public class BattleRuleTests : System.IDisposable
 	[Fact]
 	public void TurnModifiersActEachTurn()
 	{
-		AS_BattleCharacterClass f = Fighter(), enemy = Fighter(AS_Side.ENEMY_SIDE);
+		AS_BattleCharacterClass f = AddChar(), enemy = AddChar(AS_Side.ENEMY_SIDE);
 		f.SubHP(500);
 		f.AddSkillInstance(Skill(enemy, 903));
 		f.AddSkillInstance(Skill(f, 904));
-		main.LaunchTerrainState(AS_Side.PLAYER_SIDE, 41);
+		battleMain.LaunchTerrainState(AS_Side.PLAYER_SIDE, 41);
 
 		f.ApplyTurn();      // poison 200*10% = 20, regen 50, terrain regen 10% of 1000
 		Assert.Equal(630, f.HP);
@@ -115,7 +73,7 @@ public class BattleRuleTests : System.IDisposable
 	[Fact]
 	public void SectionModifiersActAtAStageAndStunEndsWithIt()
 	{
-		AS_BattleCharacterClass f = Fighter(), enemy = Fighter(AS_Side.ENEMY_SIDE);
+		AS_BattleCharacterClass f = AddChar(), enemy = AddChar(AS_Side.ENEMY_SIDE);
 		f.SubHP(500);
 		f.AddSkillInstance(Skill(f, 909));
 		f.AddSkillInstance(Skill(enemy, 910));
@@ -131,7 +89,7 @@ public class BattleRuleTests : System.IDisposable
 	[Fact]
 	public void OnceModifiersClearAStateAndHeal()
 	{
-		AS_BattleCharacterClass f = Fighter(), enemy = Fighter(AS_Side.ENEMY_SIDE);
+		AS_BattleCharacterClass f = AddChar(), enemy = AddChar(AS_Side.ENEMY_SIDE);
 		f.SubHP(600);
 		f.AddSkillInstance(Skill(enemy, 903));
 		Assert.True(f.HaveAbnormalState(AS_Modifier.POISON));
@@ -150,9 +108,9 @@ public class BattleRuleTests : System.IDisposable
 	[Fact]
 	public void AResistedStateIsNotAppliedNorActsWhenItWasThereFirst()
 	{
-		AS_BattleCharacterClass f = Fighter(), enemy = Fighter(AS_Side.ENEMY_SIDE);
+		AS_BattleCharacterClass f = AddChar(), enemy = AddChar(AS_Side.ENEMY_SIDE);
 		f.AddSkillInstance(Skill(enemy, 902));
-		main.LaunchTerrainState(AS_Side.PLAYER_SIDE, 42);
+		battleMain.LaunchTerrainState(AS_Side.PLAYER_SIDE, 42);
 		f.AddSkillInstance(Skill(f, 905));
 		Assert.False(f.AddSkillInstance(Skill(enemy, 903)));
 		f.ApplyTurn();
@@ -164,7 +122,7 @@ public class BattleRuleTests : System.IDisposable
 	[Fact]
 	public void ConditionsDecideWhetherASkillFires()
 	{
-		AS_BattleCharacterClass f = Fighter();
+		AS_BattleCharacterClass f = AddChar();
 		f.AddSkillInstance(Skill(f, 907));
 		Assert.Equal(200, f.Atk);
 		Assert.False(f.HaveAbnormalState(AS_Modifier.STR_UP));
@@ -172,8 +130,8 @@ public class BattleRuleTests : System.IDisposable
 		f.UpdateStatus();
 		Assert.Equal(400, f.Atk);
 
-		AS_BattleCharacterClass fire = Fighter(AS_Side.PLAYER_SIDE, 1, AS_Element.ELE_FIRE);
-		AS_BattleCharacterClass row2 = Fighter(AS_Side.PLAYER_SIDE, 4), row1 = Fighter(AS_Side.PLAYER_SIDE, 3);
+		AS_BattleCharacterClass fire = AddChar(AS_Side.PLAYER_SIDE, 1, AS_Element.ELE_FIRE);
+		AS_BattleCharacterClass row2 = AddChar(AS_Side.PLAYER_SIDE, 4), row1 = AddChar(AS_Side.PLAYER_SIDE, 3);
 		row2.AddSkillInstance(Skill(fire, 908));
 		row1.AddSkillInstance(Skill(fire, 908));
 		f.AddSkillInstance(Skill(row2, 908));
@@ -185,7 +143,7 @@ public class BattleRuleTests : System.IDisposable
 	[Fact]
 	public void ALimitedStateIsAdmittedOnlyUpToItsCount()
 	{
-		AS_BattleCharacterClass f = Fighter(), enemy = Fighter(AS_Side.ENEMY_SIDE);
+		AS_BattleCharacterClass f = AddChar(), enemy = AddChar(AS_Side.ENEMY_SIDE);
 		f.AddSkillInstance(Skill(f, 911));
 		Assert.True(f.AddSkillInstance(Skill(enemy, 903)));
 		f.ClearAbnormalState(AS_Modifier.POISON);
@@ -195,7 +153,7 @@ public class BattleRuleTests : System.IDisposable
 	[Fact]
 	public void TheBarrierTakesHitsFirstAndDeathEndsAtRevive()
 	{
-		AS_BattleCharacterClass f = Fighter();
+		AS_BattleCharacterClass f = AddChar();
 		f.AddSkillInstance(Skill(f, 912));
 		Assert.Equal(100, f.barrier);
 		f.SubHP(150);
@@ -213,7 +171,7 @@ public class BattleRuleTests : System.IDisposable
 	[Fact]
 	public void PostProcessReadsTheFinalMaxHPAndHPIsCappedToIt()
 	{
-		AS_BattleCharacterClass f = Fighter();
+		AS_BattleCharacterClass f = AddChar();
 		f.SubHP(200);
 		f.AddSkillInstance(Skill(f, 913));
 		Assert.Equal(500, f.MaxHP);
@@ -227,7 +185,7 @@ public class BattleRuleTests : System.IDisposable
 	[Fact]
 	public void SPFillsUpToMax()
 	{
-		AS_BattleCharacterClass f = Fighter();
+		AS_BattleCharacterClass f = AddChar();
 		f.AddSP(60);
 		f.AddSP(60);
 		Assert.Equal(100, f.SP);
@@ -236,12 +194,7 @@ public class BattleRuleTests : System.IDisposable
 	[Fact]
 	public void TheCharactersAlwaysAbilitiesActAfreshAtEachRecompute()
 	{
-		File.WriteAllText(Path.Combine(root, "Data", "AS_CharacterDefine.json"), CHARS);
-		File.WriteAllText(Path.Combine(root, "Data", "AS_Ability.json"), ABILITIES);
-		AS_AbilityTable.Instance.LoadData();
-		Assert.True(Engine.RunUntil(() => AS_CharacterTable.Instance.loaded && AS_AbilityTable.Instance.loaded, 200));
-
-		AS_BattleCharacterClass f = Fighter(charID: 5);
+		AS_BattleCharacterClass f = AddChar(charID: 5);
 		f.UpdateStatus();
 		Assert.Equal(1.2f, f.abilityFactor.AttackDamageFactor, 3);
 	}

@@ -38,20 +38,13 @@ public class ClientTests : IDisposable
 		"MS_ClientExchangeGift ms_exchange_gift|MS_ClientGiftExchangeResfresh ms_gift_exchange_refresh|MS_ClientGetGiftExchangeList ms_get_gift_exchange_list|" +
 		"MS_ClientAddCharHeart ms_add_char_heart";
 
-	readonly string dir = Path.Combine(Path.GetTempPath(), "ClientTests-" + Guid.NewGuid().ToString("N"));
-	readonly string replies;
-	readonly GameServer server;
+	readonly ScreenRig rig = new ScreenRig();
 
 	public ClientTests()
 	{
-		replies = Path.Combine(dir, "replies");
-		Directory.CreateDirectory(replies);
 		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Replies")))
-			File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
-		server = GameServer.Start(0, replies);
-		server.Log = TextWriter.Null;
+			File.Copy(file, Path.Combine(rig.dir, "replies", Path.GetFileName(file)));
 		WarmUp();
-		Boot("http://127.0.0.1:" + server.Port + "/asserver");
 	}
 
 	// The first exchange of the process is slow (code compiled on first use); request timeouts count
@@ -61,32 +54,20 @@ public class ClientTests : IDisposable
 	{
 		if (warm)
 			return;
-		WWW www = new WWW("http://127.0.0.1:" + server.Port + "/asserver/warm_up.php", new byte[] { (byte)'{', (byte)'}' });
+		WWW www = new WWW("http://127.0.0.1:" + rig.server.Port + "/asserver/warm_up.php", new byte[] { (byte)'{', (byte)'}' });
 		for (int i = 0; i < 1000 && !www.isDone; i++)
 			System.Threading.Thread.Sleep(10);
 		warm = true;
-		server.Received.Clear();
+		rig.server.Received.Clear();
 	}
 
 	public void Dispose()
 	{
-		server.Stop();
-		Engine.Reset();
-		Directory.Delete(dir, true);
-	}
-
-	// The start, from a plain-JSON save whose debugServerPath names the server.
-	void Boot(string serverPath)
-	{
-		string save = Path.Combine(dir, "save");
-		Directory.CreateDirectory(save);
-		File.WriteAllText(save + "/AS_SaveData.dat", "{\"debugServerPath\": \"" + serverPath + "\"}");
-		File.WriteAllText(save + "/AS_BaseData.dat", "{\"UID\": 1234, \"creationTime\": 1600000000, \"checksum\": 4321}");
-		GameHost.Boot(save);
+		rig.Dispose();
 	}
 
 	// Runs cmd as its caller does; true when the reply came, false when IsTimeout ended the wait.
-	static bool Run(AS_Client cmd, Action execute)
+	public static bool Run(AS_Client cmd, Action execute)
 	{
 		AS_Client.NewSeqNo();
 		execute();
@@ -105,11 +86,6 @@ public class ClientTests : IDisposable
 	static bool Result(AS_Client cmd)
 	{
 		return (bool)cmd.GetType().GetField("result").GetValue(cmd);
-	}
-
-	void Reply(string endpoint, string text)
-	{
-		File.WriteAllText(Path.Combine(replies, endpoint + ".json"), text);
 	}
 
 	public static IEnumerable<object[]> AllRequests()
@@ -131,7 +107,7 @@ public class ClientTests : IDisposable
 	[MemberData(nameof(AllRequests))]
 	public void EachRequestPostsToItsEndpointAndParsesTheReply(string className, string endpoint)
 	{
-		Reply(endpoint, "{\"result\": 1, \"UID\": 1234}");
+		rig.Reply(endpoint, "{\"result\": 1, \"UID\": 1234}");
 		Type type = typeof(AS_Client).Assembly.GetType(className);
 		AS_Client cmd = (AS_Client)Activator.CreateInstance(type);
 		MethodInfo execute = type.GetMethod("Execute");
@@ -140,7 +116,7 @@ public class ClientTests : IDisposable
 
 		Assert.False(cmd.ParseError());
 		Assert.True(Result(cmd));
-		KeyValuePair<string, string> request = Assert.Single(server.Received);
+		KeyValuePair<string, string> request = Assert.Single(rig.server.Received);
 		Assert.Equal(endpoint, request.Key);
 		JSONObject fields = JSONObject.Parse(request.Value);
 		Assert.Equal(1234, fields.GetNumber("UID"));
@@ -168,7 +144,7 @@ public class ClientTests : IDisposable
 		Assert.True(g.dailyAchievementEnabled && g.charHeartEnabled && !g.TicTacToeEnabled);
 		Assert.True(g.loaded);
 		// The body went protected under tag1/tag2 with the account fields and the action's sequence number.
-		JSONObject fields = JSONObject.Parse(server.Received.Single().Value);
+		JSONObject fields = JSONObject.Parse(rig.server.Received.Single().Value);
 		Assert.Equal(AS_Define.CLIENT_VERSION, fields.GetValue("clientVersion").Str);
 		Assert.True(fields.ContainsKey("seqNo") && fields.ContainsKey("pad"));
 	}
@@ -198,14 +174,14 @@ public class ClientTests : IDisposable
 		Assert.True(cmd.result);
 		Assert.Equal(new[] { 12 }, CharUIDs());
 		Assert.Equal(900, AS_GlobalData.Instance.playerData.playerMoney);
-		JSONObject fields = JSONObject.Parse(server.Received.Single().Value);
+		JSONObject fields = JSONObject.Parse(rig.server.Received.Single().Value);
 		Assert.Equal("12", fields.GetValue("sellCharUID1").Str);
 	}
 
 	[Fact]
 	public void ARefusedReplyKeepsTheCharactersAndGivesThePrompt()
 	{
-		Reply("as_sell_char", "{\"result\": 0, \"promptMsg\": \"Locked character\", \"deletedCharUID\": [11]}");
+		rig.Reply("as_sell_char", "{\"result\": 0, \"promptMsg\": \"Locked character\", \"deletedCharUID\": [11]}");
 
 		AS_ClientCharSell cmd = Sell(11);
 
@@ -219,8 +195,8 @@ public class ClientTests : IDisposable
 	public void ParseErrorWhenTheReplyIsNotJsonOrTheServerCouldNotReadTheRequest()
 	{
 		// A reply that is not JSON, protected (SendRequest_2) and plain (SendRequest).
-		Reply("as_get_gift_count", "<b>Fatal error</b>");
-		Reply("as_check_server", "<b>Fatal error</b>");
+		rig.Reply("as_get_gift_count", "<b>Fatal error</b>");
+		rig.Reply("as_check_server", "<b>Fatal error</b>");
 		AS_ClientGetGiftCount giftCount = new AS_ClientGetGiftCount();
 		AS_ClientCheckServer checkServer = new AS_ClientCheckServer();
 		Assert.True(Run(giftCount, giftCount.Execute));
@@ -229,14 +205,14 @@ public class ClientTests : IDisposable
 		Assert.True(checkServer.ParseError());
 
 		// The server's serverParseError: it could not read the request.
-		Reply("as_get_gift_count", "{\"result\": 0, \"serverParseError\": 1}");
+		rig.Reply("as_get_gift_count", "{\"result\": 0, \"serverParseError\": 1}");
 		giftCount = new AS_ClientGetGiftCount();
 		Assert.True(Run(giftCount, giftCount.Execute));
 		Assert.True(giftCount.ParseError());
 		Assert.False(giftCount.result);
 
 		// A body the server cannot read is answered from the reply folder all the same.
-		WWW www = new WWW("http://127.0.0.1:" + server.Port + "/asserver/as_get_gift_count.php", new byte[] { (byte)'{', (byte)'?' });
+		WWW www = new WWW("http://127.0.0.1:" + rig.server.Port + "/asserver/as_get_gift_count.php", new byte[] { (byte)'{', (byte)'?' });
 		Assert.True(Engine.RunUntil(() => www.isDone));
 		Assert.Contains("serverParseError", www.text);
 	}
@@ -244,7 +220,7 @@ public class ClientTests : IDisposable
 	[Fact]
 	public void AGachaListFetchedOnceKeepsItsDraws()
 	{
-		Reply("as_get_gacha_list", "{\"result\": 1, \"list\": {\"a\": {\"type\": 1}, \"b\": {\"type\": 2}}}");
+		rig.Reply("as_get_gacha_list", "{\"result\": 1, \"list\": {\"a\": {\"type\": 1}, \"b\": {\"type\": 2}}}");
 		AS_ClientGetGachaList cmd = new AS_ClientGetGachaList();
 
 		Assert.True(Run(cmd, cmd.Execute));
@@ -256,7 +232,7 @@ public class ClientTests : IDisposable
 	[Fact]
 	public void TwentyOneHelpersGiveTheFirstTwenty()
 	{
-		Reply("as_get_quest_assist", "{\"result\": 1, \"assist\": [" + string.Join(",", Enumerable.Range(1, 21).Select(i => "{\"playerUID\": " + i + "}")) + "]}");
+		rig.Reply("as_get_quest_assist", "{\"result\": 1, \"assist\": [" + string.Join(",", Enumerable.Range(1, 21).Select(i => "{\"playerUID\": " + i + "}")) + "]}");
 		AS_ClientGetQuestAssist cmd = new AS_ClientGetQuestAssist();
 
 		Assert.True(Run(cmd, cmd.Execute));
@@ -268,8 +244,8 @@ public class ClientTests : IDisposable
 	[Fact]
 	public void BodiesCarryListsEmbeddedJsonAndTheActionsSequenceNumber()
 	{
-		Reply("as_quest_fail", "{\"result\": 1}");
-		Reply("as_add_magic_stone", "{\"result\": 1}");
+		rig.Reply("as_quest_fail", "{\"result\": 1}");
+		rig.Reply("as_add_magic_stone", "{\"result\": 1}");
 		AS_GlobalData.Instance.checkNumber2 = new List<int> { 3, 4 };
 		AS_ClientQuestFail fail = new AS_ClientQuestFail();
 		Assert.True(Run(fail, () => fail.Execute(1, 2, 0, 0, 0, 1.5f, false)));
@@ -278,20 +254,20 @@ public class ClientTests : IDisposable
 		stone.Execute();
 		Assert.True(Engine.RunUntil(stone.CheckReply));
 
-		JSONObject failFields = JSONObject.Parse(server.Received[0].Value);
-		JSONObject stoneFields = JSONObject.Parse(server.Received[1].Value);
+		JSONObject failFields = JSONObject.Parse(rig.server.Received[0].Value);
+		JSONObject stoneFields = JSONObject.Parse(rig.server.Received[1].Value);
 		Assert.Equal(new[] { 3.0, 4.0 }, failFields.GetValue("checkNumber2").Array.Select(v => v.Number));
 		Assert.Equal(1.5, failFields.GetNumber("battleTime"));
 		Assert.Equal("A1", stoneFields.GetValue("receipt").Obj.GetValue("orderId").Str);
 		Assert.Equal(failFields.GetNumber("seqNo"), stoneFields.GetNumber("seqNo"));
 		Assert.True(Run(fail, () => fail.Execute(1, 2, 0, 0, 0, 1.5f, false)));
-		Assert.Equal(stoneFields.GetNumber("seqNo") + 1, JSONObject.Parse(server.Received[2].Value).GetNumber("seqNo"));
+		Assert.Equal(stoneFields.GetNumber("seqNo") + 1, JSONObject.Parse(rig.server.Received[2].Value).GetNumber("seqNo"));
 	}
 
 	[Fact]
 	public void NoServerGivesIsTimeoutAfterTheReadTimeout()
 	{
-		server.Stop();
+		rig.server.Stop();
 		AS_ClientGetGiftCount cmd = new AS_ClientGetGiftCount();
 
 		Assert.False(Run(cmd, cmd.Execute));
@@ -306,13 +282,13 @@ public class ClientTests : IDisposable
 		AS_GlobalData g = AS_GlobalData.Instance;
 		g.giftExchangeTimeStamp = 500;
 		g.giftExchangeDataList[1] = new MS_GiftExchangeData();
-		Reply("ms_get_gift_exchange_list", "{\"result\": 1, \"giftExchangeTimeStamp\": 500}");
+		rig.Reply("ms_get_gift_exchange_list", "{\"result\": 1, \"giftExchangeTimeStamp\": 500}");
 		MS_ClientGetGiftExchangeList list = new MS_ClientGetGiftExchangeList();
 
 		Assert.True(Run(list, () => list.Execute(g.giftExchangeTimeStamp)));
 
 		Assert.True(list.result);
 		Assert.Single(g.giftExchangeDataList);
-		Assert.Equal(500, JSONObject.Parse(server.Received.Single().Value).GetNumber("timeStamp"));
+		Assert.Equal(500, JSONObject.Parse(rig.server.Received.Single().Value).GetNumber("timeStamp"));
 	}
 }

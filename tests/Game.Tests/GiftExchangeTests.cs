@@ -231,14 +231,14 @@ public class GiftExchangeTests : IDisposable
 
 // The first scene's Data object started from a plain-JSON save whose debugServerPath names the game
 // server stand-in, which answers from a reply folder the tests write, and whose debugPatchPath names
-// the local folder dir/cdn.
+// the local folder dir/cdn; without start, the test boots from dir/save itself.
 public class ScreenRig : IDisposable
 {
 	public readonly string dir = Path.Combine(Path.GetTempPath(), "ScreenRig-" + Guid.NewGuid().ToString("N"));
 	readonly string replies;
-	readonly GameServer server;
+	public readonly GameServer server;
 
-	public ScreenRig()
+	public ScreenRig(bool start = true)
 	{
 		replies = Path.Combine(dir, "replies");
 		string save = Path.Combine(dir, "save");
@@ -249,6 +249,8 @@ public class ScreenRig : IDisposable
 		server.Log = TextWriter.Null;
 		File.WriteAllText(save + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\", \"debugPatchPath\": \"file://" + dir + "/cdn\"}");
 		File.WriteAllText(save + "/AS_BaseData.dat", "{\"UID\": 1234, \"creationTime\": 1600000000, \"checksum\": 4321}");
+		if (!start)
+			return;
 		GameHost.Boot(save);
 		Assert.True(GameHost.RunUntilLoaded());
 	}
