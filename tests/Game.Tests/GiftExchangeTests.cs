@@ -164,7 +164,8 @@ public class GiftExchangeTests : IDisposable
 		OpenStoneShop();
 		MS_GiftExchangeButtonClass potion = GoodsRows()[0];
 		Assert.Equal("3", Text(potion, "Count"));
-		rig.Reply("ms_exchange_gift", "{\"result\": 1, \"newMagicStone\": 995, \"item\": 1, \"newItemCount\": 4, \"shop\": {\"id\": 1, \"giftList\": [102, 103]}}");
+		rig.Reply("ms_exchange_gift", "{\"result\": 1, \"newMagicStone\": 995, \"item\": 1, \"newItemCount\": 4, \"shop\": {\"id\": 1, \"giftList\": [102, 103]}, " +
+			"\"exGachaTicket\": {\"3001\": 2}, \"newCharacter\": [{\"UID\": 55, \"ID\": 1001}]}");
 		rig.Reply("as_set_achievements", "{\"result\": 1, \"achievements\": [{\"id\": 10000002, \"v\": 0, \"count\": 1}]}");
 
 		ScreenRig.Click(potion, "ButtonClick");
@@ -177,6 +178,8 @@ public class GiftExchangeTests : IDisposable
 		Assert.Equal("995", shop.ShopPrice.text);
 		Assert.Equal(4, g.GetItemData(1).count);
 		Assert.Equal("4", Text(potion, "Count"));
+		Assert.Equal(2, g.GetExGachaTicketData(3001).count);
+		Assert.Equal(1001, g.FindCharByUID(55).ID);
 		// The shop's new list no longer holds 101: its row shows sold out.
 		Assert.True(potion.transform.Find("SoldOut").gameObject.activeSelf);
 		Assert.Equal(1, rig.Sent("as_set_achievements").GetValue("achievementValues").Array[0].Obj.GetNumber("count"));
@@ -228,14 +231,14 @@ public class GiftExchangeTests : IDisposable
 
 // The first scene's Data object started from a plain-JSON save whose debugServerPath names the game
 // server stand-in, which answers from a reply folder the tests write, and whose debugPatchPath names
-// the local folder dir/cdn.
+// the local folder dir/cdn; without start, the test boots from dir/save itself.
 public class ScreenRig : IDisposable
 {
 	public readonly string dir = Path.Combine(Path.GetTempPath(), "ScreenRig-" + Guid.NewGuid().ToString("N"));
 	readonly string replies;
-	readonly GameServer server;
+	public readonly GameServer server;
 
-	public ScreenRig()
+	public ScreenRig(bool start = true)
 	{
 		replies = Path.Combine(dir, "replies");
 		string save = Path.Combine(dir, "save");
@@ -246,6 +249,8 @@ public class ScreenRig : IDisposable
 		server.Log = TextWriter.Null;
 		File.WriteAllText(save + "/AS_SaveData.dat", "{\"debugServerPath\": \"http://127.0.0.1:" + server.Port + "/asserver\", \"debugPatchPath\": \"file://" + dir + "/cdn\"}");
 		File.WriteAllText(save + "/AS_BaseData.dat", "{\"UID\": 1234, \"creationTime\": 1600000000, \"checksum\": 4321}");
+		if (!start)
+			return;
 		GameHost.Boot(save);
 		Assert.True(GameHost.RunUntilLoaded());
 	}
