@@ -212,9 +212,10 @@ public class ClientTests : IDisposable
 		Assert.False(giftCount.result);
 
 		// A body the server cannot read is answered from the reply folder all the same.
+		rig.Reply("as_get_gift_count", "{\"result\": 1}");
 		WWW www = new WWW("http://127.0.0.1:" + rig.server.Port + "/asserver/as_get_gift_count.php", new byte[] { (byte)'{', (byte)'?' });
 		Assert.True(Engine.RunUntil(() => www.isDone));
-		Assert.Contains("serverParseError", www.text);
+		Assert.Equal("{\"result\": 1}", www.text);
 	}
 
 	[Fact]
