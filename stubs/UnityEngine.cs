@@ -885,12 +885,9 @@ namespace UnityEngine
 
 	public class WWWForm
 	{
-		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-		readonly List<(string name, byte[] contents, string fileName)> files = new List<(string, byte[], string)>();
+		public void AddField(string fieldName, string value) { }
 
-		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { files.Add((fieldName, contents, fileName)); }
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { }
 	}
 
 	// Reads file:// and plain paths at once; http(s) addresses are fetched in the background and
