@@ -77,9 +77,9 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 	}
 
 	/// <summary>
-	/// The current party takes its slots with the stats of its level, the whole team on the grid
-	/// before any enters, so that the leader's skill sees it; then the quest plan's first section
-	/// spawns.
+	/// The current party takes its slots with the stats of its level and its terrain skill, the whole
+	/// team on the grid before any enters, so that the leader's and terrain skills see it; then the
+	/// quest plan's first section spawns.
 	/// </summary>
 	public override void StartBattle() {
 		AS_PartyData party = AS_GlobalData.Instance.partyData[AS_GlobalData.Instance.curParty];
@@ -90,6 +90,8 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 				AS_LevelStat stat = AS_LevelTable.Instance.GetLevelTable(data.ID).stat[data.level];
 				AS_BattleCharacterClass member = NewChar(AS_Side.PLAYER_SIDE, slot, data.ID, data.level, stat.HP, stat.ATK, stat.DEF, stat.HEL);
 				member.isLeader = (slot == party.charLeader);
+				member.terrainSkillID = data.terrainSkillID;
+				member.terrainSkillLevel = data.terrainSkillLevel;
 				AddChar(member);
 				memberList.Add(member);
 			}

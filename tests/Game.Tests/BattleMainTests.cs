@@ -225,7 +225,7 @@ public class BattleMainTests : BattleRig
 			File.Copy(Path.Combine(GameHost.RepoRoot, "Assets", "StreamingAssets", "Data", file), Path.Combine(rig.dir, "Data", file));
 		Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_EnemyTable.Instance.loaded && AS_QuestInfoTable.Instance.loaded, 200));
 		File.WriteAllText(Application.persistentDataPath + "/AS_SaveData.dat", @"{""curParty"":0,""party"":[{""charLeader"":0,""charUID"":[11,0,12]}],
-			""char"":[{""UID"":11,""ID"":1,""level"":2},{""UID"":12,""ID"":1,""level"":1}]}");
+			""char"":[{""UID"":11,""ID"":1,""level"":2},{""UID"":12,""ID"":1,""level"":1,""terrainSkillID"":801,""terrainSkillLevel"":5}]}");
 		AS_GlobalData.Instance.Load();
 		AS_QuestDefineTable.Instance.GenerateQuestPrediction(1, battleMain);
 		AS_QuestPrediction prediction = AS_QuestPrediction.Instance;
@@ -233,8 +233,8 @@ public class BattleMainTests : BattleRig
 		Func<int, int, AS_BattleCharacterClass> grid = (side, slot) => battleMain.GetCharObject(side, slot)?.GetComponent<AS_BattleCharacterClass>();
 
 		AS_BattleCharacterClass leader = grid(0, 0), member = grid(0, 2);
-		Assert.Equal(new[] { 110, 55, 33, 11 }, new[] { leader.MaxHP, leader.Atk, leader.Def, leader.Hel });   // level 2, DefenceUP 50
-		Assert.Equal(new[] { 100, 50, 30, 10 }, new[] { member.HP, member.Atk, member.Def, member.Hel });     // level 1
+		Assert.Equal(new[] { 110, 63, 33, 11 }, new[] { leader.MaxHP, leader.Atk, leader.Def, leader.Hel });   // level 2, DefenceUP 50, the member's terrain skill's AttackUP 15
+		Assert.Equal(new[] { 100, 57, 30, 10 }, new[] { member.HP, member.Atk, member.Def, member.Hel });     // level 1
 		Assert.Equal(AS_Element.ELE_FIRE, member.element1);
 		Assert.Null(grid(0, 1));
 		List<AS_EnemyConfig> enemies = prediction.sectionList[0].enemyList;
