@@ -57,7 +57,7 @@ public static class GameHost
 	/// Engine.Reset(), the paths, the "Data" object with AS_ProjectSetting and AS_GlobalData set from
 	/// the settings, the title screen's background and the table singletons; runs no frame.
 	/// </summary>
-	public static void Boot(string persistentPath, string settingsPath = null)
+	public static void Boot(string persistentPath)
 	{
 		Engine.Reset();
 		Application.dataPath = Path.Combine(RepoRoot, "Assets");
@@ -65,7 +65,7 @@ public static class GameHost
 		Application.persistentDataPath = persistentPath;
 		Directory.CreateDirectory(persistentPath);
 
-		JsonElement settings = JsonDocument.Parse(File.ReadAllText(settingsPath ?? Path.Combine(RepoRoot, "host", "settings.json"))).RootElement;
+		JsonElement settings = JsonDocument.Parse(File.ReadAllText(Path.Combine(RepoRoot, "host", "settings.json"))).RootElement;
 
 		// The scene's objects get their inspector values before Awake, as a scene load gives them.
 		GameObject data = new GameObject { name = "Data" };
