@@ -263,6 +263,7 @@ public class CharacterBoxTests : IDisposable
 		Assert.Equal(501, sent.GetNumber("itemID"));
 		Assert.Equal(1, sent.GetNumber("count"));
 		Assert.Equal(2, g.GetExGachaTicketData(501).count);
+		Assert.Equal(15, g.charHeartList[1]);	// sync group 1's hearts, as the drama tiles read them
 		Assert.Equal("2", button.tmCount.text);
 		Assert.True(AS_MessageClass.instance.gameObject.activeSelf);	// heart level 0 -> 1, with the gifts' line
 		Assert.Equal(ST.s(89) + "\n" + ST.s(88), ScreenRig.MessageText());
