@@ -1045,7 +1045,7 @@ namespace UnityEngine
 						f.SetValue(c, value = array.Clone());
 					else if (value is IList && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
 						f.SetValue(c, value = Activator.CreateInstance(f.FieldType, value));
-					if (value is IList items)
+					if (value is IList items && !(value is Array { Rank: > 1 }))
 						for (int i = 0; i < items.Count; i++)
 							if (items[i] is Object item && map.TryGetValue(item, out Object itemCopy))
 								items[i] = itemCopy;
