@@ -55,8 +55,8 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 	}
 
 	/// <summary>
-	/// A fighter of the character at its level for the side's slot: element and races from the
-	/// character table, the base stats given. AddChar puts it on the grid.
+	/// A fighter of the character at its level for the side's slot: element, races and unit type
+	/// from the character table, the base stats given. AddChar puts it on the grid.
 	/// </summary>
 	private AS_BattleCharacterClass NewChar(AS_Side side, int slot, int charID, int level, int hp, int atk, int def, int hel) {
 		AS_BattleCharacterClass battleChar = new GameObject().AddComponent<AS_BattleCharacterClass>();
@@ -69,6 +69,7 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 		battleChar.element1 = charDefine.element1;
 		battleChar.race = charDefine.race;
 		battleChar.race2 = charDefine.race2;
+		battleChar.type1 = charDefine.type1;
 		battleChar.baseAttr.MaxHP = hp;
 		battleChar.baseAttr.Atk = atk;
 		battleChar.baseAttr.Def = def;
@@ -77,9 +78,9 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 	}
 
 	/// <summary>
-	/// The current party takes its slots with the stats of its level and its terrain skill, the whole
-	/// team on the grid before any enters, so that the leader's and terrain skills see it; then the
-	/// quest plan's first section spawns.
+	/// The current party takes its slots with the stats of its level, the SP gauge that its card shows
+	/// for its skill level and its terrain skill, the whole team on the grid before any enters, so
+	/// that the leader's and terrain skills see it; then the quest plan's first section spawns.
 	/// </summary>
 	public override void StartBattle() {
 		AS_PartyData party = AS_GlobalData.Instance.partyData[AS_GlobalData.Instance.curParty];
@@ -89,6 +90,7 @@ public class AS_BattleMainClass : AS_BattleMainBaseClass {
 			if(data != null) {
 				AS_LevelStat stat = AS_LevelTable.Instance.GetLevelTable(data.ID).stat[data.level];
 				AS_BattleCharacterClass member = NewChar(AS_Side.PLAYER_SIDE, slot, data.ID, data.level, stat.HP, stat.ATK, stat.DEF, stat.HEL);
+				member.baseAttr.MaxSP = AS_CharacterTable.Instance.GetCharDefine(data.ID).SP - (data.skillLevel - 1);
 				member.isLeader = (slot == party.charLeader);
 				member.terrainSkillID = data.terrainSkillID;
 				member.terrainSkillLevel = data.terrainSkillLevel;

@@ -19,7 +19,7 @@ public class BattleMainTests : BattleRig
 		{""id"":807,""type"":""support"",""turn"":3,""modifier"":{""DefenceDown"":50}},
 		{""id"":808,""type"":""support"",""apply"":""once"",""modifier"":{""EndAllOppositeSkill"":1}}
 	]}";
-	const string CHARS = @"{""char"":[{""id"":5,""element"":""fire"",""leaderSkill"":805},{""id"":1,""element"":""fire"",""race"":1,""leaderSkill"":806},{""id"":1001,""element"":""wood"",""race"":3}]}";
+	const string CHARS = @"{""char"":[{""id"":5,""element"":""fire"",""leaderSkill"":805},{""id"":1,""element"":""fire"",""race"":1,""type"":2,""SP"":8,""leaderSkill"":806},{""id"":1001,""element"":""wood"",""race"":3}]}";
 	const string TERRAIN = @"{""terrainState"":[
 		{""id"":41,""turn"":3,""modifier"":{""DefenceDown"":50}},
 		{""id"":42,""pos"":[0,1],""modifier"":{""DefenceUP"":50}}
@@ -225,7 +225,7 @@ public class BattleMainTests : BattleRig
 			File.Copy(Path.Combine(GameHost.RepoRoot, "Assets", "StreamingAssets", "Data", file), Path.Combine(rig.dir, "Data", file));
 		Assert.True(Engine.RunUntil(() => AS_SkillTable.Instance.loaded && AS_EnemyTable.Instance.loaded && AS_QuestInfoTable.Instance.loaded, 200));
 		File.WriteAllText(Application.persistentDataPath + "/AS_SaveData.dat", @"{""curParty"":0,""party"":[{""charLeader"":0,""charUID"":[11,0,12]}],
-			""char"":[{""UID"":11,""ID"":1,""level"":2},{""UID"":12,""ID"":1,""level"":1,""terrainSkillID"":801,""terrainSkillLevel"":5}]}");
+			""char"":[{""UID"":11,""ID"":1,""level"":2,""skillLevel"":3},{""UID"":12,""ID"":1,""level"":1,""terrainSkillID"":801,""terrainSkillLevel"":5}]}");
 		AS_GlobalData.Instance.Load();
 		AS_QuestDefineTable.Instance.GenerateQuestPrediction(1, battleMain);
 		AS_QuestPrediction prediction = AS_QuestPrediction.Instance;
@@ -236,6 +236,8 @@ public class BattleMainTests : BattleRig
 		Assert.Equal(new[] { 110, 63, 33, 11 }, new[] { leader.MaxHP, leader.Atk, leader.Def, leader.Hel });   // level 2, DefenceUP 50, the member's terrain skill's AttackUP 15
 		Assert.Equal(new[] { 100, 57, 30, 10 }, new[] { member.HP, member.Atk, member.Def, member.Hel });     // level 1
 		Assert.Equal(AS_Element.ELE_FIRE, member.element1);
+		Assert.Equal(AS_UnitType.ASSASSIN, member.type1);
+		Assert.Equal(6, leader.MaxSP);     // the card's SP 8 at skill level 3
 		Assert.Null(grid(0, 1));
 		List<AS_EnemyConfig> enemies = prediction.sectionList[0].enemyList;
 		for (int i = 0; i < 3; i++)
