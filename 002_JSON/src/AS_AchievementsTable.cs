@@ -486,7 +486,7 @@ public class AS_AchievementsTable : MonoBehaviour {
 	public void valiOldData(){
 		for(int i=timeLimit.table.Count-1;i>=0;--i){
 			AS_AchievementDefine data = timeLimit.table[i];
-			if(data.end < timeLimit.startTime){
+			if(data.week < 0 && data.end < timeLimit.startTime){
 				if(data.gain || data.curCount < data.cdCount)
 					timeLimit.table.Remove(data);
 			}
@@ -495,7 +495,7 @@ public class AS_AchievementsTable : MonoBehaviour {
 		for(int i=achEvent.table.Count-1;i>=0;--i){
 			AS_AchievementDefine data = achEvent.table[i];
 			// Event entries are also compared against timeLimit.startTime.
-			if(data.end < timeLimit.startTime){
+			if(data.week < 0 && data.end < timeLimit.startTime){
 				if(data.gain || data.curCount < data.cdCount)
 					achEvent.table.Remove(data);
 			}

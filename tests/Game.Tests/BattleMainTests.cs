@@ -144,7 +144,8 @@ public class BattleMainTests : BattleRig
 			{""id"":10000002,""type"":4,""cd"":{""count"":10}},
 			{""id"":10000003,""type"":11,""depend"":10000001,""cd"":{""id"":[3],""count"":1}}],""week"":7}");
 		File.WriteAllText(Path.Combine(rig.dir, "Data", "AS_AchievementsTimeLimit.json"),
-			@"{""schedule"":[{""data"":[{""id"":20000001,""type"":11,""cd"":{""id"":[1],""count"":1}}],""week"":7}]}");
+			@"{""schedule"":[{""data"":[{""id"":20000001,""type"":11,""cd"":{""id"":[1],""count"":1}}],""week"":7}," +
+			@"{""data"":[{""id"":20000002,""type"":99}],""time"":[{""start"":""1-1-2000 0:0:0"",""end"":""1-1-2100 0:0:0""}]}]}");
 		Application.dataPath = rig.dir;
 		Assert.True(Engine.RunUntil(() => AS_AchievementsTable.Instance.loaded, 200));
 		AS_GlobalData.Instance.AddClearQuest(1);
