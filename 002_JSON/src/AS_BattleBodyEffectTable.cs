@@ -557,7 +557,7 @@ public class AS_BattleBodyEffectTable : MonoBehaviour
 		
 		// effectTable must already exist here, which Init in Awake provides.
 		effectTable.Clear();
-		emptyTable = null;
+		emptyTable = new AS_BattleBodyEffectList();
 	}
 
 	public void Reload()

@@ -110,8 +110,8 @@ public class TableTests : IDisposable
 				Assert.Equal(0.5f, list.dataList[0].posY);
 				Assert.Equal("Effect02Prefab", list.GetEffectFile(1));
 				Assert.Equal("Body00", AS_BattleBodyEffectTable.Instance.GetEffectTable(0).dataList[0].particleName);
-				// LoadData's Reset drops the shared empty list, so an unknown id gives null.
-				Assert.Null(AS_BattleBodyEffectTable.Instance.GetEffectTable(99));
+				// After LoadData's Reset an unknown id still gives the shared empty list.
+				Assert.Empty(AS_BattleBodyEffectTable.Instance.GetEffectTable(99).dataList);
 			};
 			break;
 		case "chainSkill":
