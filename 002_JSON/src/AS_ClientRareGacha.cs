@@ -42,6 +42,7 @@ public class AS_ClientRareGacha : AS_Client
         result = false;
         UID = 0;
         newCharList.Clear();
+        gachaGift = null;
 
         exGachaTicketID = 0;
         newExGachaTicketCount = 0;
