@@ -80,11 +80,17 @@ public class AS_GachaBannerDefine : MonoBehaviour {
 			dataText = www.text;
 		}
 		
-		// This has no try/catch, unlike the other tables. If parsing throws, the coroutine stops
-		// with loaded still false and notExist still false.
-		md5 = AS_Define.CalculateMD5( dataText );
-		JSONObject JObj = JSONObject.Parse( dataText );
-		ParseBannerJSONObject( JObj );
+		// If parsing throws, the coroutine stops with loaded still false and notExist set to true.
+		try {
+			md5 = AS_Define.CalculateMD5( dataText );
+			JSONObject JObj = JSONObject.Parse( dataText );
+			ParseBannerJSONObject( JObj );
+		} catch( Exception e ) {
+			AS_Log.Error( "ERROR: Data parsing error. File:" + url );
+			AS_Log.Error( "Exception:" + e.ToString() );
+			notExist = true;
+			yield break;
+		}
 		loaded = true;
 	}
 
