@@ -44,7 +44,7 @@ public class AS_GiftExchangeTable : MonoBehaviour
     {
         // The first instance survives scene changes; any later copy destroys itself so only one
         // table stays loaded.
-        if (instance == null)
+        if (instance == null || instance == this)
         {
             instance = this;
             DontDestroyOnLoad(gameObject);
