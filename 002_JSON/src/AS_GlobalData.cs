@@ -1883,6 +1883,10 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
                         if (e.Current.Type == Boomlagoon.JSON.JSONValueType.Object) {
                             AS_FriendData tmp = new AS_FriendData();
                             ParseFriendDataJSONObject(e.Current.Obj, tmp);
+                            Boomlagoon.JSON.JSONValue friendUIDValue = e.Current.Obj.GetValue("UID");
+                            if (friendUIDValue != null && friendUIDValue.Type == Boomlagoon.JSON.JSONValueType.Number) {
+                                tmp.UID = (int)friendUIDValue.Number;
+                            }
                             friendData.Add(tmp);
                         }
                     }

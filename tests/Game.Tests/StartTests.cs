@@ -13,6 +13,7 @@ public class StartTests : IDisposable
 		             { ""charUID"": [ 12 ] }, { ""charUID"": [ 13 ] } ],
 		""char"": [ { ""UID"": 11, ""ID"": 101, ""level"": 5 }, { ""UID"": 12, ""ID"": 102, ""level"": 1 } ],
 		""item"": [ { ""itemID"": 3, ""count"": 7 } ],
+		""friend"": [ { ""UID"": 77, ""name"": ""Pal"" } ],
 		""debugServerPath"": ""http://127.0.0.1:5123/asserver""
 	}";
 
@@ -58,6 +59,7 @@ public class StartTests : IDisposable
 		Assert.Equal(2, data.charData.Count);
 		Assert.Equal(101, data.FindCharByUID(11).ID);
 		Assert.Equal(7, data.GetItemData(3).count);
+		Assert.True(data.CheckFriend(77));
 		Assert.Equal("http://127.0.0.1:5123/asserver", data.debugServerPath);
 		Assert.Equal(data.debugServerPath, data.serverPath);
 	}
