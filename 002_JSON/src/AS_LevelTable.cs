@@ -477,9 +477,8 @@ public class AS_LevelTable : MonoBehaviour
 		loaded = false;
 		
 		levelTable.Clear();
-		// After Reset, GetLevelTable returns null for unknown ids until Init runs again; LoadData
-		// does not recreate emptyTable.
-		emptyTable = null;
+		// After Reset, GetLevelTable returns a fresh empty table for unknown ids.
+		emptyTable = new AS_LevelDefine();
 	}
 	
 	
