@@ -273,13 +273,12 @@ public class AS_LoginGiftTable : MonoBehaviour {
 		JSONObject jLoginGiftObj = new JSONObject();
 		jLoginGiftObj.Add( "year", 			(double)loginGift.year );
 		jLoginGiftObj.Add( "month", 		(double)loginGift.month );
-		// Writes days 1 to totalDay, which assumes the days run without gaps from 1. For example,
-		// days {1,2,5} give totalDay 3, so days 1 to 3 are saved, day 3 is empty and throws, and
-		// day 5 is dropped.
-		for( int day = 1; day <= loginGift.totalDay; day++ ) {
+		// Walks days 1 to 31, skipping empty slots, until totalDay filled days have been written.
+		int saved = 0;
+		for( int day = 1; day <= 31 && saved < loginGift.totalDay; day++ ) {
+			if( loginGift.gift[day] == null ) continue;
+			saved++;
 			JSONObject jGift = new JSONObject();
-			// ENERGY_TICKET and QUEST_TICKET have no case here, so those days are saved as empty
-			// objects and reload as MONEY 0.
 			switch( loginGift.gift[day].type )
 			{
 				case AS_LoginGiftType.MONEY:
@@ -307,6 +306,12 @@ public class AS_LoginGiftTable : MonoBehaviour {
 					break;
 				case AS_LoginGiftType.CONTINUE_TICKET:
 					jGift.Add( "continue",	(double)loginGift.gift[day].number );
+					break;
+				case AS_LoginGiftType.ENERGY_TICKET:
+					jGift.Add( "energy",	(double)loginGift.gift[day].number );
+					break;
+				case AS_LoginGiftType.QUEST_TICKET:
+					jGift.Add( "quest",		(double)loginGift.gift[day].number );
 					break;
 				case AS_LoginGiftType.GACHA_TICKET_EX:
 					jGift.Add( "gachaEx",		(double)loginGift.gift[day].number );

@@ -38,15 +38,15 @@ public class FoundationTests
 			AS_LoginGiftTable table = new GameObject().AddComponent<AS_LoginGiftTable>();
 			table.ParseLoginGiftTable(JSONObject.Parse(
 				"{ \"md5\": \"abc\", \"loginGift\": [ { \"year\": 2026, \"month\": 12, " +
-				"\"1\": { \"m\": 1500 }, \"2\": { \"c\": 7, \"count\": 2 }, \"3\": { \"gachaEx\": 1 } } ] }"));
-			Assert.Equal(3, table.loginGift.totalDay);
+				"\"1\": { \"m\": 1500 }, \"2\": { \"c\": 7, \"count\": 2 }, \"3\": { \"gachaEx\": 1 }, \"5\": { \"energy\": 2 } } ] }"));
+			Assert.Equal(4, table.loginGift.totalDay);
 
 			table.SaveData();
 			string text = File.ReadAllText(dir + "/Data/AS_LoginGiftTable.json");
 			JSONObject saved = JSONObject.Parse(text);
 			Assert.Equal("abc", saved.GetValue("md5").Str);
 			JSONObject month = saved.GetValue("loginGift").Array[0].Obj;
-			Assert.Equal(new[] { "year", "month", "1", "2", "3" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(month, p => p.Key)));
+			Assert.Equal(new[] { "year", "month", "1", "2", "3", "5" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(month, p => p.Key)));
 			Assert.Contains("1500", text);
 			Assert.Null(saved.GetValue("missing"));
 
@@ -57,6 +57,8 @@ public class FoundationTests
 			Assert.Equal(AS_LoginGiftType.CHARACTER, again.loginGift.gift[2].type);
 			Assert.Equal(2, again.loginGift.gift[2].count);
 			Assert.Equal(AS_LoginGiftType.GACHA_TICKET_EX, again.loginGift.gift[3].type);
+			Assert.Equal(AS_LoginGiftType.ENERGY_TICKET, again.loginGift.gift[5].type);
+			Assert.Equal(2, again.loginGift.gift[5].number);
 		}
 		finally
 		{
