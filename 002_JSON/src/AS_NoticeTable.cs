@@ -204,8 +204,8 @@ public class AS_NoticeTable : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Writes only id, title, summary, image, content, startTime and endTime. Group, new, platform,
-	/// week, type and value are lost on a save and reload, so week comes back as -1.
+	/// Writes id, title, summary, image, content, group, new, platform, startTime, week, endTime,
+	/// type and value, so a save and reload keeps every parsed field.
 	/// </summary>
 	public void SaveData() {
 		string url = Application.persistentDataPath + FILENAME;
@@ -220,8 +220,18 @@ public class AS_NoticeTable : MonoBehaviour
 			jData.Add( "summary", 	   notice.summary );
 			jData.Add( "image", 	   notice.image );
 			jData.Add( "content", 	   notice.content );
+			jData.Add( "group", 	   (double)notice.group );
+			jData.Add( "new", 		   (double)( notice.IsNew ? 1 : 0 ) );
+			jData.Add( "platform", 	   (double)notice.platform );
 			jData.Add( "startTime",    notice.startTime );
+			jData.Add( "week", 		   (double)notice.week );
 			jData.Add( "endTime",      notice.endTime );
+			jData.Add( "type", 		   (double)notice.Type );
+			if( !string.IsNullOrEmpty( notice.valueStr ) ) {
+				jData.Add( "value", 	   notice.valueStr );
+			} else {
+				jData.Add( "value", 	   (double)notice.value );
+			}
 
 			jsonArray.Add( jData );
 		}
