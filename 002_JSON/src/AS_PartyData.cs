@@ -35,5 +35,6 @@ public class AS_PartyData
         charUID[1]  = 2;
         charUID[2]  = 3;
         charUID[3]  = 4;
+        charSize    = 4;
     }
 }
