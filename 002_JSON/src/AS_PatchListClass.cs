@@ -639,7 +639,7 @@ public class AS_PatchListClass : MonoBehaviour
 
                         if(keyVal >= 0)
                         {
-                            list.Add(keyVal, md5Val);
+                            list[keyVal] = md5Val;
                         }
                     }
                 }
