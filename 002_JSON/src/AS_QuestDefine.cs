@@ -165,9 +165,9 @@ public class AS_QuestDefine
                 }
 
                 // Fallback to the quest-wide enemyPool, scaled to its own total so a pick always
-                // lands. This index throws if enemyPool is empty. Pool enemies keep pos and
+                // lands. It is skipped when enemyPool is empty. Pool enemies keep pos and
                 // motherCharID at 0.
-                if (enemyID <= 0 || level <= 0)
+                if ((enemyID <= 0 || level <= 0) && enemyPool.Count > 0)
                 {
                     float maxRate = enemyPool[enemyPool.Count - 1].accumulatedRate;
                     float rate = UnityEngine.Random.Range(0.0f, maxRate);
