@@ -97,9 +97,19 @@ public class AS_ShopBannerDefine : MonoBehaviour
         // changes it.
         md5 = AS_Define.CalculateMD5(dataText);
         
-        JSONObject JObj = JSONObject.Parse(dataText);
+        try
+        {
+            JSONObject JObj = JSONObject.Parse(dataText);
 
-        ParseBannerJSONObject(JObj);
+            ParseBannerJSONObject(JObj);
+        }
+        catch(System.Exception e)
+        {
+            AS_Log.Error("ERROR: Data parsing error. File:" + url);
+            AS_Log.Error("Exception:" + e.ToString());
+            notExist = true;
+            yield break;
+        }
 
         loaded = true;
     }
