@@ -671,6 +671,12 @@ namespace UnityEngine
 				if (ReferenceEquals(c.owner, this) && c.methodName == methodName)
 					c.done = true;
 		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null && ReferenceEquals(routine.owner, this))
+				routine.done = true;
+		}
 	}
 
 	public class Renderer : Component

@@ -68,6 +68,7 @@ public class AS_CharacterBoxButtonClass : MonoBehaviour {
 	public bool LockChar = false;						//　ロックされてるかのフラグ
 
     private bool Loading = false;						//　アイコン読み込み中かのフラグ
+    private Coroutine iconLoadRoutine = null;
 	private bool isDrama = false;						//　絆ドラマ再生可能かのフラグ
     private AS_LockCharCallback MainLockCallBack = null;
 
@@ -104,7 +105,7 @@ public class AS_CharacterBoxButtonClass : MonoBehaviour {
         else
         {
             this.Loading = true;
-            StartCoroutine(WaitLoadIcon(assetsObj));
+            iconLoadRoutine = StartCoroutine(WaitLoadIcon(assetsObj));
         }
 	}
 
@@ -600,6 +601,10 @@ public class AS_CharacterBoxButtonClass : MonoBehaviour {
 		LockChar = false;
         
 		Loading = false;
+		if (iconLoadRoutine != null) {
+			StopCoroutine (iconLoadRoutine);
+			iconLoadRoutine = null;
+		}
 		isSelectMarked = false;
 		selectMarkCount = 0;
 
@@ -805,6 +810,7 @@ public class AS_CharacterBoxButtonClass : MonoBehaviour {
         bool PointEvent = false;
         bool RaidEvent = false;
         float BufParam = 0;
+        float RaidParam = 0;
 
         // A character is in a bonus only while the table has an event, the player's event ID is
         // set and the list contains charID.
@@ -816,9 +822,10 @@ public class AS_CharacterBoxButtonClass : MonoBehaviour {
         // If both events list the character, BufParam holds the raid value but the point format is
         // chosen, because PointEvent is checked first.
         if (AS_RaidEventTableClass.instance.EventID > 0 && AS_GlobalData.Instance.raidEventID > 0 && AS_RaidEventTableClass.instance.CharList.Count > 0
-            && AS_RaidEventTableClass.instance.CharList.TryGetValue(this.charID, out BufParam))
+            && AS_RaidEventTableClass.instance.CharList.TryGetValue(this.charID, out RaidParam))
         {
             RaidEvent = true;
+            BufParam = RaidParam;
         }
 
         if (PointEvent || RaidEvent)
