@@ -212,14 +212,14 @@ public class AS_SortMenuClass : MonoBehaviour {
 				childTr.Find("ButtonRace"+a).localPosition = DummyRace.transform.localPosition + new Vector3(idx%3 * 0.3f,idx/3 * -0.1f,0.0f);
 			}
 			Vector3 pos = ButtonRaceAll.transform.localPosition;
-			// Integer division gives the row below the grid. A length of 26 gives 26/3 = 8, so y
-			// is 0.8 below DummyRace. The content length then adds 0.1 to that distance.
-			pos.y = DummyRace.transform.localPosition.y + (selectRace.Length/3)*-0.1f;
+			// Integer division gives the row below the grid. A length of 26 gives 27/3 = 9, so y
+			// is 0.9 below DummyRace. The content length then adds 0.1 to that distance.
+			pos.y = DummyRace.transform.localPosition.y + ((selectRace.Length+1)/3)*-0.1f;
 			ButtonRaceAll.transform.localPosition = pos;
 			pos = ButtonRaceClear.transform.localPosition;
-			pos.y = DummyRace.transform.localPosition.y + (selectRace.Length/3)*-0.1f;
+			pos.y = DummyRace.transform.localPosition.y + ((selectRace.Length+1)/3)*-0.1f;
 			ButtonRaceClear.transform.localPosition = pos;
-			scrollAreaClass.ContentLength = Mathf.Abs(DummyRace.transform.localPosition.y + (selectRace.Length/3)*-0.1f) + 0.1f;
+			scrollAreaClass.ContentLength = Mathf.Abs(DummyRace.transform.localPosition.y + ((selectRace.Length+1)/3)*-0.1f) + 0.1f;
 		}
 	}
 	// Race folder Create
