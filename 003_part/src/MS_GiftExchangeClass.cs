@@ -290,9 +290,9 @@ public class MS_GiftExchangeClass : MonoBehaviour
             RefrechPrice(data);
 
             MS_GiftExchangeGoodsDefine goods = data.goodsList.Find(x => x.id == BuyItemID);
-            // Achievement updates run only for goods with magicStone above zero; the money and
-            // exchangePoint checks below are nested inside that condition.
-            if (goods.magicStone > 0)
+            // Achievement updates run for goods priced in magicStone, money or exchangePoint; the
+            // money and exchangePoint checks below pick the matching extra achievements.
+            if (goods.magicStone > 0 || goods.money > 0 || goods.exchangePoint > 0)
             {
                 if (AS_GlobalData.Instance.achievementEnabled)
                 {
