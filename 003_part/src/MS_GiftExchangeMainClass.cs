@@ -209,6 +209,8 @@ public class MS_GiftExchangeMainClass : MonoBehaviour
     void Build()
     {
         ScrollableArea.gameObject.SetActive(true);
+        if (TableList != null)
+            foreach (GameObject old in TableList) Destroy(old);
         TableList = new List<GameObject>();
         onlyOne= false;
 
