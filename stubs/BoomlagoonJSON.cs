@@ -1,6 +1,6 @@
 // Working replacement of the Boomlagoon.JSON library (JSONObject, JSONValue, JSONArray), handing on
 // to System.Text.Json. Only the members the project calls. JSONValueType is the project's own enum
-// (002_JSON/src/Boomlagoon/JSON/AS_Define.cs), so this file is compiled with the game.
+// (Assets/Scripts/Boomlagoon/JSON/AS_Define.cs), so this file is compiled with the game.
 using System;
 using System.Collections;
 using System.Collections.Generic;
