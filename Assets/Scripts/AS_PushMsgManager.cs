@@ -34,7 +34,6 @@ public class AS_PushMsgManager : MonoBehaviour
 	#endregion
 
 	#region Maltiplatform Client 
-	// [step 7]
 	// store first plugin init
 	public bool	initOK = false;
 
@@ -96,7 +95,6 @@ public class AS_PushMsgManager : MonoBehaviour
 		AS_Log.Warning("AS_PushMsgManager.Start");
 
 
-		// [step 7]
 		// Register a callback handler for receiving the RegId 
 		Manager.Instance.OnSendRegistrationId += SendRegistrationId;
 
@@ -189,14 +187,12 @@ public class AS_PushMsgManager : MonoBehaviour
 	#region Register Callback function
 
 
-	// [step 7]
 	protected void SendRegistrationId(string providerName, string registrationId)
 	{
 		UnityEngine.Debug.LogWarning("SendRegistrationId: providerName: " + providerName + ", registrationId: " + registrationId);
 		StartCoroutine(_SendRegistrationId(providerName,registrationId));
 	}
 
-	// [step 7]
 	protected IEnumerator _SendRegistrationId(string _providerName, string _registrationId)
 	{
 		// Any platform other than Android reports IPHONE_PUSH.
@@ -257,7 +253,6 @@ public class AS_PushMsgManager : MonoBehaviour
 
 	#region Maltiplatform Client Register token functions
 
-	// [step 7]
 	// some one call this function,then into SendClientRegisterToken command.
 	public void ClientRegisterToken ()
 	{
