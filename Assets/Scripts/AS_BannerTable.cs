@@ -141,7 +141,7 @@ public class AS_BannerTable : MonoBehaviour {
 				// A "value" key holds either a number or a string; the field that does not match
 				// is reset to 0 or empty.
 				val.value = kvp.Value.Type == JSONValueType.Number ? ( int )kvp.Value.Number : 0;
-				val.valueStr = ( int )kvp.Value.Type == ( int )JSONValueType.String ? kvp.Value.Str : string.Empty;
+				val.valueStr = kvp.Value.Type == JSONValueType.String ? kvp.Value.Str : string.Empty;
 			}
 			else if( string.Compare( kvp.Key, "startTime", true ) == 0 ) 
 			{
