@@ -457,13 +457,11 @@ public class AS_AchievementsTable : MonoBehaviour {
 		}
 		int idx = id/10000000;
 		AS_AchievementList list;
-		// Literal group numbers here, while the other overload uses the AS_AchievementType
-		// constants.
-		if(idx == 1){
+		if(idx == AS_AchievementType.GROUP_N){
 			list = normal;
-		}else if(idx == 2){
+		}else if(idx == AS_AchievementType.GROUP_T){
 			list = timeLimit;
-		}else if(idx == 3){
+		}else if(idx == AS_AchievementType.GROUP_E){
 			list = achEvent;
 		}else{
 			AS_Log.Error("ERROR: Achievement id "+id);
