@@ -71,8 +71,8 @@ public class AS_CharacterUpgrade
 
         int intValue = 0;
 
-        int stuffLevel = 0;
-        int cardTypeValue = 0;
+        int stuffCount = 0;
+        int stuffLevelSum = 0;
 
         AS_CharData target = AS_GlobalData.Instance.FindCharByUID(TargetUID);
         if (target == null)
@@ -84,15 +84,15 @@ public class AS_CharacterUpgrade
         {
             if (0 < stuffUID[i])
             {
-                ++stuffLevel;
+                ++stuffCount;
                 AS_CharData data = AS_GlobalData.Instance.FindCharByUID(stuffUID[i]);
                 if (data != null)
                 {
-                    cardTypeValue += data.level;
+                    stuffLevelSum += data.level;
                 }
             }
         }
 
-        return (int)(target.level * stuffLevel * val1 + cardTypeValue * val2 + (intValue - val3 * (1 + stuffLevel)) * val4);
+        return (int)(target.level * stuffCount * val1 + stuffLevelSum * val2 + (intValue - val3 * (1 + stuffCount)) * val4);
     }
 }
