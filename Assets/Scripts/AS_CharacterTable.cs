@@ -60,7 +60,7 @@ public class AS_CharacterDefine
 		maxLevel = 0;
 		// This restores the same default of 70 as the field initializer, and Reset must keep the
 		// two in step.
-		maxSyncBase = 70;
+		maxSyncBase = AS_Define.DEFAULT_MAX_SYNC_RATE;
 		leaderSkill = 0;
 		skill = 0;
 		skillUpGroup = 0;
@@ -107,7 +107,7 @@ public class AS_CharacterDefine
     public int size;
 	public int cost;
 	public int maxLevel;
-	public int maxSyncBase = 70;
+	public int maxSyncBase = AS_Define.DEFAULT_MAX_SYNC_RATE;
 	public int leaderSkill;
 	public int skill;
 	public int skillUpGroup;
