@@ -779,7 +779,7 @@ public class AS_CharStatusClass : MonoBehaviour
 			{
 				// The shown value is the base display value plus the skill level and turns green
 				// once any level is gained.
-				skillDes = (((AS_SupportDefine)AS_SkillTable.Instance.GetSkillDefine(CharData.terrainSkillID)).displayValue + CharData.terrainSkillLevel).ToString();
+				skillDes = (AS_SkillTable.Instance.GetSkillDefine(CharData.terrainSkillID).displayValue + CharData.terrainSkillLevel).ToString();
 				if(CharData.terrainSkillLevel > 0)
 				{
 					skillDes = "<color=#00F000FF>" + skillDes + "</color>";
@@ -1327,7 +1327,7 @@ public class AS_CharStatusClass : MonoBehaviour
 			mr.GetComponent<Renderer>().enabled = true;
 			mrShadow.GetComponent<Renderer>().enabled = true;
 			mrShadow.transform.localPosition = mr.transform.localPosition = new Vector3 (0f, mr.material.mainTexture.height * 0.5f, 0);
-			mrShadow.transform.localScale = mr.transform.localScale = new Vector3 ((int)mr.material.mainTexture.width, (int)mr.material.mainTexture.height, 1f);
+			mrShadow.transform.localScale = mr.transform.localScale = new Vector3 (mr.material.mainTexture.width, mr.material.mainTexture.height, 1f);
 			
 			float y = SkillLayer.transform.position.y;
 			float y1 = y;
