@@ -114,7 +114,7 @@ public class AS_GachaBannerDefine : MonoBehaviour {
 						aBanner.name = kvp.Value.Str;
 					} else if (string.Compare (kvp.Key, "value", true) == 0) {
 						aBanner.value = kvp.Value.Type == JSONValueType.Number ? (int)kvp.Value.Number : 0;
-						aBanner.valueStr = (int)kvp.Value.Type == (int)JSONValueType.String ? kvp.Value.Str : string.Empty;
+						aBanner.valueStr = kvp.Value.Type == JSONValueType.String ? kvp.Value.Str : string.Empty;
 					} else if (string.Compare( kvp.Key, "startTime", true) == 0) {
 						aBanner.startTime = kvp.Value.Str;
 					} else if (string.Compare(kvp.Key, "endTime", true) == 0) {
