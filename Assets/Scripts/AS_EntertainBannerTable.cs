@@ -138,9 +138,9 @@ public class AS_EntertainBannerTable : MonoBehaviour
 					if(String.Compare(pair.Key, "type", true) == 0)
 						tmpBanner.Type     = (AS_BannerDefine.BANNER_TYPE)(int)pair.Value.Number;
 					else if(String.Compare(pair.Key, "title", true) == 0)
-						tmpBanner.title    = (string)pair.Value.Str;
+						tmpBanner.title    = pair.Value.Str;
 					else if(String.Compare(pair.Key, "name", true) == 0)
-						tmpBanner.name     = (string)pair.Value.Str;
+						tmpBanner.name     = pair.Value.Str;
 					else if(String.Compare(pair.Key, "value", true) == 0){
 						
 						// value accepts either a number or a string; whichever kind is absent is
@@ -149,9 +149,9 @@ public class AS_EntertainBannerTable : MonoBehaviour
 						tmpBanner.valueStr = (pair.Value.Type == JSONValueType.String) ? pair.Value.Str : String.Empty;
 					}
 					else if(String.Compare(pair.Key, "startTime", true) == 0)
-						tmpBanner.startTime = (string)pair.Value.Str;
+						tmpBanner.startTime = pair.Value.Str;
 					else if(String.Compare(pair.Key, "endTime", true) == 0)
-						tmpBanner.endTime  = (string)pair.Value.Str;
+						tmpBanner.endTime  = pair.Value.Str;
 					
 				}
 				BannerList.Add(tmpBanner);
