@@ -589,9 +589,9 @@ public class AS_EnemyTable : MonoBehaviour
         // Turns the three rates into running totals for a single roll; rates 0.2, 0.1 and 0.05
         // give 0.2, 0.3 and 0.35, so a roll under 0.2 picks an item, under 0.3 a treasure, under
         // 0.35 an egg. The result depends on the rates being non-negative.
-        drop.rateTable[0] = drop.itemRate;
-        drop.rateTable[1] = drop.rateTable[0] + drop.treasureRate;
-        drop.rateTable[2] = drop.rateTable[1] + drop.eggRate;
+        drop.rateTable[AS_DeadDropDefine.ITEM_INDEX] = drop.itemRate;
+        drop.rateTable[AS_DeadDropDefine.TREASURE_INDEX] = drop.rateTable[AS_DeadDropDefine.ITEM_INDEX] + drop.treasureRate;
+        drop.rateTable[AS_DeadDropDefine.EGG_INDEX] = drop.rateTable[AS_DeadDropDefine.TREASURE_INDEX] + drop.eggRate;
     }
 
     void ParseActionRateJSONObject(JSONObject jsonObject, AS_ActionRate actionRate)
