@@ -186,7 +186,7 @@ public class AS_NoticeTable : MonoBehaviour
 			else if( string.Compare( kvp.Key, "value", true ) == 0 ) 
 			{
 				notice.value = kvp.Value.Type == JSONValueType.Number ? ( int )kvp.Value.Number : 0;
-				notice.valueStr = ( int )kvp.Value.Type == ( int )JSONValueType.String ? kvp.Value.Str : string.Empty;
+				notice.valueStr = kvp.Value.Type == JSONValueType.String ? kvp.Value.Str : string.Empty;
 			}
 		}
 	}
