@@ -54,10 +54,10 @@ public class AS_PatchListClass : MonoBehaviour
     private readonly string LOCAL_FILE_VERSION = "/AS_LocalPatchVersion.txt";
     private readonly string LOCAL_FILEIOS_VERSION = "/AS_LocalPatchVersionIOS.txt";
 
-    // cpi_19491 OTAからダウンロードされた画像ファイルのリストバージョン情報(ファイル単位)
+    // OTAからダウンロードされた画像ファイルのリストバージョン情報(ファイル単位)
     public string FileVersion = "";
 
-    // cpi_19491 OTAからダウンロードされた画像ファイルのリストバージョン情報(ファイル単位)
+    // OTAからダウンロードされた画像ファイルのリストバージョン情報(ファイル単位)
     public string LocalFileVersion = "";
 
 
@@ -105,7 +105,7 @@ public class AS_PatchListClass : MonoBehaviour
 
     public bool sourceValid = false;
 
-    //cpi_19491 バージョンフラグ
+    //バージョンフラグ
     public bool loadedVersionSource = false;
     public bool loadedVersionLocal = false;
 
@@ -1354,8 +1354,8 @@ public class AS_PatchListClass : MonoBehaviour
     public void FileRestore()
     {
 
-        #region cpi_19491
-        // cpi_19491 現在保持されているファイルバージョンをクリア
+        #region
+        // 現在保持されているファイルバージョンをクリア
         FileVersion = string.Empty;
         // Clears the stored list version first. After this, CompareFileVersion reports a mismatch
         // until a server version is loaded again, and the local version file holds an empty
@@ -1401,7 +1401,7 @@ public class AS_PatchListClass : MonoBehaviour
         ClearLocal();
     }
 
-    #region cpi_19491 以下 検閲ファイルバージョン管理用の処理
+    #region 以下 検閲ファイルバージョン管理用の処理
 
     /// <summary>
     /// OTAからダウンロードされた画像ファイルのリストバージョン情報(ファイル単位)をローカルから読み込む処理の開始
