@@ -187,7 +187,7 @@ public class AS_PlayerData
         _staminaUpdateTime      = DateTime.Now;
         maxStamina              = 22;
         maxCost                 = 10;
-        characterListLimit      = 30;
+        characterListLimit      = AS_Define.INIT_CHAR_DATA_LIMIT;
         itemListLimit           = 10;
         friendListLimit         = 20;
         shopFriendLimit         = 0;
