@@ -273,14 +273,14 @@ public class AS_GiftExchangeTable : MonoBehaviour
 
         foreach (KeyValuePair<string, JSONValue> kvPair in RPArray.Obj)
         {
-            int def = 0;
-            int.TryParse(kvPair.Key, out def);
-            if (def == 0 || charList.ContainsKey(def))
+            int charID = 0;
+            int.TryParse(kvPair.Key, out charID);
+            if (charID == 0 || charList.ContainsKey(charID))
             {
-                AS_Log.Error("Error AS_GiftExchangeDefine , duplicate ID : " + def);
+                AS_Log.Error("Error AS_GiftExchangeDefine , duplicate ID : " + charID);
                 continue;
             }
-            charList.Add(def, (int)kvPair.Value.Number);
+            charList.Add(charID, (int)kvPair.Value.Number);
         }
     }
 
