@@ -117,15 +117,15 @@ public class AS_ShopBannerDefine : MonoBehaviour
     public void ParseBannerJSONObject(JSONObject JObj)
     {
         // If there is no Shop array, the list is still cleared and stays empty.
-        JSONValue ZeroRecoveryJVal = JObj.GetValue("Shop");
+        JSONValue shopJVal = JObj.GetValue("Shop");
         BannerList.Clear();
-        if(ZeroRecoveryJVal.Type == JSONValueType.Array)
+        if(shopJVal.Type == JSONValueType.Array)
         {
-            IEnumerator<JSONValue> ZeroRecoveryEnum = ZeroRecoveryJVal.Array.GetEnumerator();
-            while(ZeroRecoveryEnum.MoveNext())
+            IEnumerator<JSONValue> shopEnum = shopJVal.Array.GetEnumerator();
+            while(shopEnum.MoveNext())
             {
                 AS_BannerDefine banner = new AS_BannerDefine();
-                foreach(KeyValuePair<string, JSONValue> pair in ZeroRecoveryEnum.Current.Obj)
+                foreach(KeyValuePair<string, JSONValue> pair in shopEnum.Current.Obj)
                 {
                     // This check is not part of the else-if chain below, but since the keys differ
                     // only one branch ever matches.
