@@ -75,19 +75,19 @@ public class AS_SkillInstance : AS_SupportInstance
     {
         foreach(AS_Modifier mod in this.skillDefine.alwaysModifierList)
         {
-            buffStateType |= ((ulong)mod.stateType);
+            buffStateType |= mod.stateType;
         }
         foreach(AS_Modifier mod in this.skillDefine.turnModifierList)
         {
-            buffStateType |= ((ulong)mod.stateType);
+            buffStateType |= mod.stateType;
         }
         foreach(AS_Modifier mod in this.skillDefine.sectionModifierList)
         {
-            buffStateType |= ((ulong)mod.stateType);
+            buffStateType |= mod.stateType;
         }
         foreach(AS_Modifier mod in this.skillDefine.onceModifierList)
         {
-            buffStateType |= ((ulong)mod.stateType);
+            buffStateType |= mod.stateType;
         }
     }
 
@@ -262,19 +262,19 @@ public class AS_ItemInstance : AS_SupportInstance
     {
         foreach(AS_Modifier mod in this.itemDefine.alwaysModifierList)
         {
-            buffStateType |= ((ulong)mod.stateType);
+            buffStateType |= mod.stateType;
         }
         foreach(AS_Modifier mod in this.itemDefine.turnModifierList)
         {
-            buffStateType |= ((ulong)mod.stateType);
+            buffStateType |= mod.stateType;
         }
         foreach(AS_Modifier mod in this.itemDefine.sectionModifierList)
         {
-            buffStateType |= ((ulong)mod.stateType);
+            buffStateType |= mod.stateType;
         }
         foreach(AS_Modifier mod in this.itemDefine.onceModifierList)
         {
-            buffStateType |= ((ulong)mod.stateType);
+            buffStateType |= mod.stateType;
         }
     }
 
