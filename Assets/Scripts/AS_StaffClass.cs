@@ -55,7 +55,7 @@ public class AS_StaffClass : MonoBehaviour
     {
         if (instance == null)
         {
-            GameObject loadRes = ((UnityEngine.Object)Resources.Load("UIPrefabs/StaffLayer", typeof(GameObject))) as GameObject;
+            GameObject loadRes = Resources.Load("UIPrefabs/StaffLayer", typeof(GameObject)) as GameObject;
             GameObject createUI = UnityEngine.Object.Instantiate(loadRes) as GameObject;
             createUI.transform.parent = GameObject.Find("tk2dCamera MainUI/Anchor (MiddleCenter)").transform;
             createUI.transform.localPosition = loadRes.transform.localPosition;
