@@ -104,12 +104,12 @@ public class AS_StaffClass : MonoBehaviour
                 pos.y -= 45;
             }
         }
-        int hightHalf = ScreenCmd.HightUI();
-        TextList.localPosition = new Vector3(0,hightHalf*-0.5f,0);
-        // If hightHalf is 640 and pos.y is -215, the start is -320 and PosEnd = -320 + 215 + 640 +
+        int hight = ScreenCmd.HightUI();
+        TextList.localPosition = new Vector3(0,hight*-0.5f,0);
+        // If hight is 640 and pos.y is -215, the start is -320 and PosEnd = -320 + 215 + 640 +
         // 50 = 585.
-        PosEnd = TextList.localPosition.y + Mathf.Abs(pos.y) + hightHalf + 50;
-        StaffLayer.transform.Find("SkipButton").localPosition = new Vector3(-480,hightHalf*0.5f - 100,-1);
+        PosEnd = TextList.localPosition.y + Mathf.Abs(pos.y) + hight + 50;
+        StaffLayer.transform.Find("SkipButton").localPosition = new Vector3(-480,hight*0.5f - 100,-1);
     }
     void SkipButtonDown() {
         Speed = 500.0f;
