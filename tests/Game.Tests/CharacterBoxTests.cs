@@ -44,7 +44,7 @@ public class CharacterBoxTests : IDisposable
 		list.DummyBox = prefab.transform.Find("ScrollableArea/Content/Box").gameObject;
 		list.DummyBox.GetComponent<AS_CharacterBoxButtonClass>();
 		list.DummyBox.SetActive(false);
-		list = ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<AS_CharacterListMainClass>();
+		list = UnityEngine.Object.Instantiate(prefab).GetComponent<AS_CharacterListMainClass>();
 		Engine.RunFrames(1);
 		return list;
 	}
@@ -101,7 +101,7 @@ public class CharacterBoxTests : IDisposable
 		menu.ButtonTextAll = prefab.transform.Find("ButtonAll/Text").GetComponent<TextMesh>();
 		menu.ButtonElementAll = prefab.transform.Find("ScrollableArea/Content/ButtonElementAll").gameObject;
 		menu.ButtonElementClear = prefab.transform.Find("ScrollableArea/Content/ButtonElementClear").gameObject;
-		return ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<AS_SortMenuClass>();
+		return UnityEngine.Object.Instantiate(prefab).GetComponent<AS_SortMenuClass>();
 	}
 
 	static AS_CharStatusClass Hold(AS_CharacterBoxButtonClass tile)
@@ -392,7 +392,7 @@ public class CharacterBoxTests : IDisposable
 		GameHost.Boot(rig.dir + "/save");
 		Assert.True(GameHost.RunUntilLoaded());
 		AS_CharacterListMainClass list = OpenList();
-		GameObject obj = (GameObject)UnityEngine.Object.Instantiate(list.DummyBox);
+		GameObject obj = UnityEngine.Object.Instantiate(list.DummyBox);
 		obj.SetActive(true);
 		AS_CharacterBoxButtonClass tile = obj.GetComponent<AS_CharacterBoxButtonClass>();
 
