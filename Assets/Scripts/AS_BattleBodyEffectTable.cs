@@ -207,7 +207,7 @@ public class AS_BattleBodyEffectTable : MonoBehaviour
 		
         foreach( KeyValuePair< int, AS_CharacterDefine > kvp in AS_CharacterTable.Instance.GetCharacterTable() )
         {
-            int charID = (int)kvp.Key;
+            int charID = kvp.Key;
             
             if ( charID <= 0 )
             	continue;
@@ -242,7 +242,7 @@ public class AS_BattleBodyEffectTable : MonoBehaviour
 		
         foreach( KeyValuePair< int, AS_CharacterDefine > kvp in AS_CharacterTable.Instance.GetCharacterTable() )
         {
-            int charID = (int)kvp.Key;
+            int charID = kvp.Key;
             
             if ( charID <= 0 )
             	continue;
@@ -602,7 +602,7 @@ public class AS_BattleBodyEffectTable : MonoBehaviour
 		//	for characters
 	    foreach( KeyValuePair< int, AS_CharacterDefine > kvp in AS_CharacterTable.Instance.GetCharacterTable() )
 	    {
-	        int charID = (int)kvp.Key;
+	        int charID = kvp.Key;
 	        
 	        if ( charID <= 0 )
 	        	continue;

@@ -1310,20 +1310,20 @@ public class AS_GlobalData : UnityEngine.MonoBehaviour {
         saveObject["TotalExpense"] = TotalExpense;
 
         // 从服务器获取的开关状态
-        saveObject["syncRateUIEnabled"] = (int)(this.syncRateUIEnabled ? 1 : 0);
-        saveObject["battleSnapshotEnabled"] = (int)(this.battleSnapshotEnabled ? 1 : 0);
-        saveObject["newQuestListEnabled"] = (int)(this.newQuestListEnabled ? 1 : 0);
-        saveObject["writeLogEnabled"] = (int)(this.writeLogEnabled ? 1 : 0);
-        saveObject["partyTeamLimitEnabled"] = (int)(this.partyTeamLimitEnabled ? 1 : 0);
-        saveObject["shopPartyTeamLimitEnabled"] = (int)(this.shopPartyTeamLimitEnabled ? 1 : 0);
-        saveObject["keepLeaderSkillEnabled"] = (int)(this.keepLeaderSkillEnabled ? 1 : 0);
-        saveObject["achievementEnabled"] = (int)(this.achievementEnabled ? 1 : 0);
-        saveObject["inviteCodeEnabled"] = (int)(this.inviteCodeEnabled ? 1 : 0);
-        saveObject["rareGachaNoLimit"] = (int)(this.rareGachaNoLimit ? 1 : 0);
-        saveObject["giftExchangeEnabled"] = (int)(this.giftExchangeEnabled ? 1 : 0);
-        saveObject["dailyAchievementEnabled"] = (int)(this.dailyAchievementEnabled ? 1 : 0);
-        saveObject["charHeartEnabled"] = (int)(this.charHeartEnabled ? 1 : 0);
-        saveObject["TicTacToeEnabled"] = (int)(this.TicTacToeEnabled ? 1 : 0);
+        saveObject["syncRateUIEnabled"] = this.syncRateUIEnabled ? 1 : 0;
+        saveObject["battleSnapshotEnabled"] = this.battleSnapshotEnabled ? 1 : 0;
+        saveObject["newQuestListEnabled"] = this.newQuestListEnabled ? 1 : 0;
+        saveObject["writeLogEnabled"] = this.writeLogEnabled ? 1 : 0;
+        saveObject["partyTeamLimitEnabled"] = this.partyTeamLimitEnabled ? 1 : 0;
+        saveObject["shopPartyTeamLimitEnabled"] = this.shopPartyTeamLimitEnabled ? 1 : 0;
+        saveObject["keepLeaderSkillEnabled"] = this.keepLeaderSkillEnabled ? 1 : 0;
+        saveObject["achievementEnabled"] = this.achievementEnabled ? 1 : 0;
+        saveObject["inviteCodeEnabled"] = this.inviteCodeEnabled ? 1 : 0;
+        saveObject["rareGachaNoLimit"] = this.rareGachaNoLimit ? 1 : 0;
+        saveObject["giftExchangeEnabled"] = this.giftExchangeEnabled ? 1 : 0;
+        saveObject["dailyAchievementEnabled"] = this.dailyAchievementEnabled ? 1 : 0;
+        saveObject["charHeartEnabled"] = this.charHeartEnabled ? 1 : 0;
+        saveObject["TicTacToeEnabled"] = this.TicTacToeEnabled ? 1 : 0;
         saveObject["expenseWarning1"] = this.expenseWarning1;
         saveObject["expenseWarning2"] = this.expenseWarning2;
         saveObject["expenseWarning3"] = this.expenseWarning3;
