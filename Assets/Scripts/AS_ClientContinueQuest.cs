@@ -39,7 +39,6 @@ public class AS_ClientContinueQuest : AS_Client
     
     public bool CheckReply()
     {
-        // This is the only client here that passes true to InternalCheckReply.
         return InternalCheckReply(true);
     }
     

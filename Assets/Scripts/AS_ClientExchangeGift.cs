@@ -32,7 +32,7 @@ public class AS_ClientExchangeGift : AS_Client
     }
 
     /// <summary>
-    /// Passes false to InternalCheckReply, as every request class here does.
+    /// Passes false to InternalCheckReply.
     /// </summary>
     public bool CheckReply()
     {

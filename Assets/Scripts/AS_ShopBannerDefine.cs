@@ -116,7 +116,7 @@ public class AS_ShopBannerDefine : MonoBehaviour
 
     public void ParseBannerJSONObject(JSONObject JObj)
     {
-        // If there is no Shop array, the list is still cleared and stays empty.
+        // If Shop is not an array, the list is still cleared and stays empty.
         JSONValue shopJVal = JObj.GetValue("Shop");
         BannerList.Clear();
         if(shopJVal.Type == JSONValueType.Array)
